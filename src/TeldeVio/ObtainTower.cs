@@ -1,0 +1,23 @@
+using UnityEngine;
+using Core.Utilities;
+using TowerDefense.Towers;
+using TowerDefense.Level;
+using UnityEngine.UI;
+using Protobuf;
+
+namespace TeldeVio
+{
+    public class ObtainTower : EndlessBuff
+    {
+        public override void Handle()
+        {
+            Tower tTower = Singleton<EndlessRandomTower>.instance.GetRandomTower();
+            // 放置塔不成功
+            if (!Singleton<EndlessRandomTower>.instance.RandomPlaceTower(tTower, (int)BuffList[BuffList.Count - 1].Config.buff_effect[1] - 1))
+            {
+                // 添加钻石  buff_effect[2] 放置失败加钻石数
+                Singleton<EndlessLevelManager>.instance.Currency.AddCurrency((int)BuffList[BuffList.Count - 1].Config.buff_effect[2]);
+            }
+        }
+    }
+}

@@ -1,0 +1,108 @@
+using System.Collections.Generic;
+using TeldeVio;
+using UnityEngine;
+
+namespace TowerDefense.Level;
+
+/// <summary>
+/// Holds lasting buffs only; one-time buffs are applied in AddBuff and never stored here.
+/// </summary>
+public class EndlessBuffManager : Core.Utilities.Singleton<EndlessBuffManager>
+{
+	public List<EndlessBuffConfig> BuffList;
+
+	protected override void Awake()
+	{
+		base.Awake();
+		BuffList = new List<EndlessBuffConfig>();
+	}
+
+	public void AddBuff(EndlessBuffConfig buff)
+	{
+		if (buff.LifeCycleType == EndlessBuffLifeCycleType.Once)
+		{
+			switch (buff.EffectType)
+			{
+			case EndlessBuffEffectType.Gold:
+				Core.Utilities.Singleton<EndlessLevelManager>.instance.Currency.AddCurrency(buff.Config.buff_effect[1]);
+				break;
+			case EndlessBuffEffectType.ObtainTower:
+			{
+				// A tower is drawn from the skill pool only while the game start time is within
+				// EndlessRandomTower.SKILL_TOWER_TIME.
+				bool flag = Core.Utilities.Singleton<EndlessUIStart>.instance.GameStartTime <= EndlessRandomTower.SKILL_TOWER_TIME;
+				Towers.Tower randomTower = Core.Utilities.Singleton<EndlessRandomTower>.instance.GetRandomTower(flag);
+				// buff_effect[1] is passed less one, so a config value of 3 passes 2; if placement
+				// fails, buff_effect[2] is granted as gold instead.
+				if (!Core.Utilities.Singleton<EndlessRandomTower>.instance.RandomPlaceTower(randomTower, buff.Config.buff_effect[1] - 1, 0, -1, -1))
+				{
+					Core.Utilities.Singleton<EndlessLevelManager>.instance.Currency.AddCurrency(buff.Config.buff_effect[2]);
+				}
+				break;
+			}
+			}
+		}
+		else
+		{
+			BuffList.Add(buff);
+		}
+	}
+
+	public void RemoveBuff(EndlessBuffConfig buff)
+	{
+		BuffList.Remove(buff);
+	}
+
+	public void UpdateBuffList(int waves = 1)
+	{
+		for (int count = BuffList.Count, i = 0; i < count; i++)
+		{
+			if (BuffList[i].LifeCycleType == EndlessBuffLifeCycleType.LimitedWave)
+			{
+				BuffList[i].TackEffectWaves += waves;
+				// A buff with TotalEffectWaves 3 expires after three waves of one, or on one call
+				// with waves 3.
+				if (BuffList[i].TackEffectWaves >= BuffList[i].TotalEffectWaves)
+				{
+					// After removal the next buff shifts into slot i, so the count is refreshed
+					// and i is stepped back to check that slot again.
+					BuffList.Remove(BuffList[i]);
+					count = BuffList.Count;
+					i--;
+				}
+			}
+		}
+	}
+
+	public List<EndlessBuffConfig> GetBuffListByEffectType(EndlessBuffEffectType type, int id)
+	{
+		List<EndlessBuffConfig> list = new List<EndlessBuffConfig>();
+		// Element matching uses id divided by 10000, rounded down, so id 20305 gives 2.
+		int num = (int)Mathf.Floor((float)id / 10000f);
+		for (int i = 0; i < BuffList.Count; i++)
+		{
+			if (BuffList[i].EffectType != type)
+			{
+				continue;
+			}
+			bool flag = false;
+			switch (BuffList[i].UseTarget)
+			{
+			case EndlessBuffUseTarget.All:
+				flag = true;
+				break;
+			case EndlessBuffUseTarget.Element:
+				flag = num == BuffList[i].Config.target_type[1];
+				break;
+			case EndlessBuffUseTarget.Designated:
+				flag = id == BuffList[i].Config.target_type[1];
+				break;
+			}
+			if (flag)
+			{
+				list.Add(BuffList[i]);
+			}
+		}
+		return list;
+	}
+}

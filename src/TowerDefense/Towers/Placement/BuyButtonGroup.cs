@@ -1,0 +1,23 @@
+using UnityEngine;
+
+namespace TowerDefense.Towers.Placement
+{
+	/// <summary>
+	/// Pairs a buy button's transform with the grid cell it builds on.
+	/// </summary>
+	public class BuyButtonGroup
+	{
+		public Transform button;
+		/// <summary>
+		/// Column and row of the target cell.
+		/// </summary>
+		public int x, y;
+
+		public BuyButtonGroup(Transform t, int x, int y)
+		{
+			this.button = t;
+			this.x = x;
+			this.y = y;
+		}
+	}
+}
