@@ -10,8 +10,6 @@ using TeldeVio;
 using System;
 using TowerDefense.Towers;
 using TowerDefense.UI.HUD;
-using Core.Audio;
-using Core.Utils;
 using DG.Tweening;
 
 /// <summary>
@@ -631,7 +629,7 @@ public class AgentInsManager : Singleton<AgentInsManager>
         }
     }
 
-    public void ExecBombAttack( Vector3 pos, int sid, int slevel, bool opponent )
+    public void ExecBombAttack( Vector3 pos, int sid, int slevel, bool opponent = false )
     {
         // Skill tables are looked up with slevel + 1.
         skilllevelinfo skinfo = JsonDataCenter.GetSkillLevelInfo(sid, slevel+1 );
@@ -729,7 +727,7 @@ public class AgentInsManager : Singleton<AgentInsManager>
     /// <summary>
     /// waveline is a zero-based index into the five lanes and must be in 0..4.
     /// </summary>
-    public void ExecWavelineAttack( int waveline, int sid, int slevel, bool opponent )
+    public void ExecWavelineAttack( int waveline, int sid, int slevel, bool opponent = false )
     {
         skilllevelinfo skinfo = JsonDataCenter.GetSkillLevelInfo( sid, slevel + 1 );
         if ( skinfo == null )
@@ -806,7 +804,7 @@ public class AgentInsManager : Singleton<AgentInsManager>
     /// Each lane is handled separately, so the multi-kill event can fire once per lane, and kills
     /// are never summed across lanes.
     /// </summary>
-    public void ExecAllWavelineAttack(int sid, int slevel, bool opponent)
+    public void ExecAllWavelineAttack(int sid, int slevel, bool opponent = false)
     {
         skilllevelinfo skinfo = JsonDataCenter.GetSkillLevelInfo(sid, slevel + 1);
         if (skinfo == null)

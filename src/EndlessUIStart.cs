@@ -49,7 +49,7 @@ public class EndlessUIStart : Singleton<EndlessUIStart>
             GameObject go = new GameObject("ManagerRoot");
             go.AddComponent<DoNotDestory>();
             go.AddComponent<MasterSocket>();
-            go.AddComponent<TALTERIO_SDKManager>();
+            go.AddComponent<GA_SDK_Manager>();
             go.AddComponent<AudioSourceManager>();
             go.AddComponent<JsonDataReader>();
             go.AddComponent<JsonDataInit>();
@@ -184,12 +184,12 @@ public class EndlessUIStart : Singleton<EndlessUIStart>
     void InitSDK()
     {
         // If no manager exists yet, these fall back to components on this object.
-        if (TALTERIO_SDKManager.Ins == null)
+        if (GA_SDK_Manager.Ins == null)
         {
-            gameObject.AddComponent<TALTERIO_SDKManager>();
+            gameObject.AddComponent<GA_SDK_Manager>();
         }
-        TALTERIO_SDKManager.Ins.ArriveBattle();
-        TALTERIO_SDKManager.Ins.Statistics(4);
+        GA_SDK_Manager.Ins.ArriveBattle();
+        GA_SDK_Manager.Ins.Statistics(4);
 
         if (AudioSourceManager.Ins == null)
         {

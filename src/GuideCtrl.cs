@@ -161,7 +161,7 @@ public class GuideCtrl : MonoBehaviour
         if (currentIndex == -1)
         {
             CommonDebugHelper.DebugError("第1步开始, 对话");
-            TDAA_SDKManager.Ins.Statistics((int)StatisticsType.FirstGuideStart);
+            GA_SDK_Manager.Ins.Statistics((int)StatisticsType.FirstGuideStart);
             currentIndex = 0;
             needIndex = 2;
             panel.SetGuideUI(true);
@@ -182,8 +182,8 @@ public class GuideCtrl : MonoBehaviour
         if (currentIndex == -1)
         {
             CommonDebugHelper.DebugError("第2步开始，购买火元素");
-            TDAA_SDKManager.Ins.Statistics((int)StatisticsType.FirstGuideStart2);
-            TDAA_SDKManager.Ins.GuideStep(1);
+            GA_SDK_Manager.Ins.Statistics((int)StatisticsType.FirstGuideStart2);
+            GA_SDK_Manager.Ins.GuideStep(1);
             currentIndex = 0;
             needIndex = 2;
             panel.SetGuideUI(false);
@@ -229,7 +229,7 @@ public class GuideCtrl : MonoBehaviour
         if (currentIndex == -1)
         {
             CommonDebugHelper.DebugError("第3步开始，介绍火元素");
-            TDAA_SDKManager.Ins.GuideStep(2);
+            GA_SDK_Manager.Ins.GuideStep(2);
             currentIndex = 0;
             needIndex = 2;
             panel.Step2(currentIndex);
@@ -251,7 +251,7 @@ public class GuideCtrl : MonoBehaviour
         if (currentIndex == -1)
         {
             CommonDebugHelper.DebugError("第4步开始，引导合成火元素");
-            TDAA_SDKManager.Ins.GuideStep(3);
+            GA_SDK_Manager.Ins.GuideStep(3);
             currentIndex = 0;
             needIndex = 2;
             panel.Step3(currentIndex, "");
@@ -286,7 +286,7 @@ public class GuideCtrl : MonoBehaviour
         if (currentIndex == -1)
         {
             CommonDebugHelper.DebugError("第5步开始，上阵火元素 ");
-            TDAA_SDKManager.Ins.GuideStep(4);
+            GA_SDK_Manager.Ins.GuideStep(4);
             currentIndex = 0;
             panel.StopShowDragPath(true);
             panel.Step4(currentIndex, allGuideDic[currentStep][currentIndex]);
@@ -309,7 +309,7 @@ public class GuideCtrl : MonoBehaviour
         if (currentIndex == -1)
         {
             CommonDebugHelper.DebugError("第6步开始，开打第一波");
-            TDAA_SDKManager.Ins.GuideStep(5);
+            GA_SDK_Manager.Ins.GuideStep(5);
             EventCenter.Ins.BroadCast((int)GuideEventId.StartCharge);
             // currentIndex stays -1 here. The step's first line only appears once ChargingEnd sets
             // the index to 0.
@@ -340,7 +340,7 @@ public class GuideCtrl : MonoBehaviour
         if (currentIndex == -1)
         {
             CommonDebugHelper.DebugError("第7步开始，出怪");
-            TDAA_SDKManager.Ins.GuideStep(6);
+            GA_SDK_Manager.Ins.GuideStep(6);
             panel.SetGuideUI(false);
             EventCenter.Ins.BroadCast((int)GuideEventId.GenerateEnemy);
         }
@@ -367,7 +367,7 @@ public class GuideCtrl : MonoBehaviour
         if (currentIndex == -1)
         {
             CommonDebugHelper.DebugError("第8步开始，跳过了");
-            TDAA_SDKManager.Ins.GuideStep(7);
+            GA_SDK_Manager.Ins.GuideStep(7);
             currentIndex = 0;
             needIndex = 1;
             panel.SetGuideUI(false);
@@ -389,7 +389,7 @@ public class GuideCtrl : MonoBehaviour
         if (currentIndex == -1)
         {
             CommonDebugHelper.DebugError("第9步开始,介绍水元素");
-            TDAA_SDKManager.Ins.GuideStep(8);
+            GA_SDK_Manager.Ins.GuideStep(8);
             TeldeVio.GameConfig.CanOpenNewTower = false;
 
             currentIndex = 0;
@@ -404,7 +404,7 @@ public class GuideCtrl : MonoBehaviour
         if (currentIndex == -1)
         {
             CommonDebugHelper.DebugError("第10步开始，购买水元素，第二步上阵");
-            TDAA_SDKManager.Ins.GuideStep(9);
+            GA_SDK_Manager.Ins.GuideStep(9);
             currentIndex = 0;
             needIndex = 2;
             panel.SetGuideUI(false);
@@ -447,7 +447,7 @@ public class GuideCtrl : MonoBehaviour
         if (currentIndex == -1)
         {
             CommonDebugHelper.DebugError("第11步开始，自己编的，需要修改，反正就是引导换位置");
-            TDAA_SDKManager.Ins.GuideStep(10);
+            GA_SDK_Manager.Ins.GuideStep(10);
             currentIndex = 0;
             needIndex = 2;
             panel.SetGuideUI(true);
@@ -468,7 +468,7 @@ public class GuideCtrl : MonoBehaviour
         if (currentIndex == -1)
         {
             CommonDebugHelper.DebugError("第12步开始，已经换了位置");
-            TDAA_SDKManager.Ins.GuideStep(11);
+            GA_SDK_Manager.Ins.GuideStep(11);
             currentIndex = 0;
             needIndex = 1;
             panel.Step11Drag(currentIndex);
@@ -520,7 +520,7 @@ public class GuideCtrl : MonoBehaviour
         if (currentIndex == -1)
         {
             CommonDebugHelper.DebugError("第13步开始，对话框说明技能");
-            TDAA_SDKManager.Ins.GuideStep(12);
+            GA_SDK_Manager.Ins.GuideStep(12);
             currentIndex = 0;
             needIndex = 2;
             panel.Step12();
@@ -540,7 +540,7 @@ public class GuideCtrl : MonoBehaviour
         if (currentIndex == -1)
         {
             CommonDebugHelper.DebugError("第14步开始，引导释放技能");
-            TDAA_SDKManager.Ins.GuideStep(13);
+            GA_SDK_Manager.Ins.GuideStep(13);
             currentIndex = 0;
             needIndex = 2;
             panel.Step13("释放技能", AfterSkillDone);
@@ -568,7 +568,7 @@ public class GuideCtrl : MonoBehaviour
         if (currentIndex == -1)
         {
             CommonDebugHelper.DebugError("第15步开始，引导释放技能");
-            TDAA_SDKManager.Ins.GuideStep(14);
+            GA_SDK_Manager.Ins.GuideStep(14);
             currentIndex = 0;
             needIndex = 2;
             panel.Step14();
@@ -584,7 +584,7 @@ public class GuideCtrl : MonoBehaviour
     void Finish()
     {
         Debug.Log("新手指导已经完成了");
-        TDAA_SDKManager.Ins.GuideStep(13);
+        GA_SDK_Manager.Ins.GuideStep(13);
         // Tower opening and buying stay locked from Init and Step8 until this point.
         TeldeVio.GameConfig.CanOpenNewTower = true;
         TeldeVio.GameConfig.CanBuyNewTower = true;

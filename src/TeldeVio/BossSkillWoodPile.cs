@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Core.Utilities;
-using TeldeVio.Pve;
 using TowerDefense.Level;
 using TowerDefense.Agents;
 

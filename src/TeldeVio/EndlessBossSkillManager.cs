@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Core.Utilities;
 using TowerDefense.Level;
-using FormulaBase;
-using TeldeVio.Pve;
 using TowerDefense.UI.HUD;
 
 namespace TeldeVio

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Core.Utilities;
-using FormulaBase;
 using MoreMountains.NiceVibrations;
 
 namespace TeldeVio

@@ -3,8 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Core.Utilities;
 using TowerDefense.Level;
-using FormulaBase;
-using TeldeVio.Pve;
 using DG.Tweening;
 
 
@@ -47,6 +45,7 @@ namespace TeldeVio
 
         public void OnClick()
         {
+            ClickDropEvent?.Invoke(DropData);
         }
 
         /// <summary>

@@ -1,9 +1,7 @@
 using TowerDefense.Level;
 using TowerDefense.UI.HUD;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
-using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
 using Core.Utilities;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TowerDefense.Level;
-using TowerDefense.Projectiles;
+using TowerDefense.UI.HUD;
 using TowerDefense.Towers;
 using TowerDefense.Towers.Projectiles;
 using Core.Utilities;

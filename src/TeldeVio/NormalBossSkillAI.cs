@@ -1,6 +1,5 @@
 using UnityEngine;
 using Core.Utilities;
-using TeldeVio.Pve;
 
 namespace TeldeVio
 {

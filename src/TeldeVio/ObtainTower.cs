@@ -11,7 +11,7 @@ namespace TeldeVio
     {
         public override void Handle()
         {
-            Tower tTower = Singleton<EndlessRandomTower>.instance.GetRandomTower();
+            Tower tTower = Singleton<EndlessRandomTower>.instance.GetRandomTower(EFeatureTower.NULL);
             // 放置塔不成功
             if (!Singleton<EndlessRandomTower>.instance.RandomPlaceTower(tTower, (int)BuffList[BuffList.Count - 1].Config.buff_effect[1] - 1))
             {

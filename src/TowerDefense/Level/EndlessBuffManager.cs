@@ -24,19 +24,19 @@ public class EndlessBuffManager : Core.Utilities.Singleton<EndlessBuffManager>
 			switch (buff.EffectType)
 			{
 			case EndlessBuffEffectType.Gold:
-				Core.Utilities.Singleton<EndlessLevelManager>.instance.Currency.AddCurrency(buff.Config.buff_effect[1]);
+				Core.Utilities.Singleton<EndlessLevelManager>.instance.Currency.AddCurrency((int)buff.Config.buff_effect[1]);
 				break;
 			case EndlessBuffEffectType.ObtainTower:
 			{
 				// A tower is drawn from the skill pool only while the game start time is within
 				// EndlessRandomTower.SKILL_TOWER_TIME.
 				bool flag = Core.Utilities.Singleton<EndlessUIStart>.instance.GameStartTime <= EndlessRandomTower.SKILL_TOWER_TIME;
-				Towers.Tower randomTower = Core.Utilities.Singleton<EndlessRandomTower>.instance.GetRandomTower(flag);
+				Towers.Tower randomTower = Core.Utilities.Singleton<EndlessRandomTower>.instance.GetRandomTower(flag ? EFeatureTower.Skill_Fire : EFeatureTower.NULL);
 				// buff_effect[1] is passed less one, so a config value of 3 passes 2; if placement
 				// fails, buff_effect[2] is granted as gold instead.
-				if (!Core.Utilities.Singleton<EndlessRandomTower>.instance.RandomPlaceTower(randomTower, buff.Config.buff_effect[1] - 1, 0, -1, -1))
+				if (!Core.Utilities.Singleton<EndlessRandomTower>.instance.RandomPlaceTower(randomTower, (int)buff.Config.buff_effect[1] - 1, 0, -1, -1))
 				{
-					Core.Utilities.Singleton<EndlessLevelManager>.instance.Currency.AddCurrency(buff.Config.buff_effect[2]);
+					Core.Utilities.Singleton<EndlessLevelManager>.instance.Currency.AddCurrency((int)buff.Config.buff_effect[2]);
 				}
 				break;
 			}

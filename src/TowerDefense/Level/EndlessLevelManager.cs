@@ -3,11 +3,9 @@ using TeldeVio;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Core.Audio;
 using Core.Health;
 using Core.Utilities;
 using Core.Economy;
-using TowerDefense.Environment.StayAway;
 using TowerDefense.Nodes;
 using TowerDefense.Towers.Data;
 using TowerDefense.Towers.Placement;
@@ -262,7 +260,7 @@ namespace TowerDefense.Level
         private void Start()
         {
             EndlessBuffSelect.instance.BuffSelectCompleted += this.OnBuffSelectCompleted;
-            EndlessGameUI.instance.GameOverEvent = (Action)Delegate.Combine(EndlessGameUI.instance.GameOverEvent, new Action(this.SafelyCallLevelCompleted));
+            EndlessGameUI.instance.GameOverEvent += this.SafelyCallLevelCompleted;
             this.homeBasePositionList = new List<Vector3>();
             // The first lane's start-to-end distance is used as the tunnel length for every lane.
             this.tunelLength = Mathf.Abs(this.StartingNodeList[0].transform.position.z - this.EndNodeList[0].transform.position.z);
@@ -445,7 +443,7 @@ namespace TowerDefense.Level
         {
             isBuffSelectCompleted = false;
             EndlessBuffConfig endlessBuffConfig = EndlessBuffData.GetBuffByIndex(index);
-            EndlessBuffManager.instance.AddBuff(endlessBuffConfig);
+            TeldeVio.EndlessBuffManager.instance.AddBuff(endlessBuffConfig);
             EventCenter.Ins.BroadCast(41);
         }
 

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using TowerDefense.Agents.Data;
 using TowerDefense.Towers.Data;
 using TowerDefense.UI.HUD;
-using TowerDefense.UI.Menu.WinOrLoose;
 using UnityEngine;
 
 namespace TowerDefense.Level
@@ -377,7 +376,7 @@ namespace TowerDefense.Level
                 // index; an index equal to TotalWaves means all rounds are done.
                 CurrentWaveIndex++;
 
-                EndlessBuffManager.instance.UpdateBuffList(1);
+                TeldeVio.EndlessBuffManager.instance.UpdateBuffList(1);
                 EndlessBossSkillManager.instance.Reset();
                 EventCenter.Ins.BroadCast(EventID.ROUND_SPAWN_END, Level, CurrentWaveIndex);
                 if (CurrentWaveIndex >= TotalWaves) {

@@ -1,7 +1,7 @@
 using TeldeVio;
 using TMPro;
-using TowerDefense.Core.Economy;
-using TowerDefense.Core.Utilities;
+using Core.Economy;
+using Core.Utilities;
 using TowerDefense.Level;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,0 +1,9 @@
+namespace Core.Input
+{
+    /// <summary>
+    /// The mouse cursor with no button pressed.
+    /// </summary>
+    public class MouseCursorInfo : PointerInfo
+    {
+    }
+}

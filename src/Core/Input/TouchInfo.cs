@@ -1,0 +1,10 @@
+namespace Core.Input
+{
+    /// <summary>
+    /// A finger on the screen.
+    /// </summary>
+    public class TouchInfo : PointerActionInfo
+    {
+        public int touchId;
+    }
+}

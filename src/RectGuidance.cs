@@ -1,0 +1,34 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The tutorial's dark mask with a rectangular hole over the control to touch. It holds the
+/// hole: its target, its centre in the mask's own space and its width and height.
+/// </summary>
+public class RectGuidance : MonoBehaviour
+{
+    public Image target;
+    public Vector2 center;
+    public float width;
+    public float height;
+
+    /// <summary>
+    /// A hole of x by y centred on pos, a point given in the mask's space.
+    /// </summary>
+    public void InitForCamera(Image target, Vector2 pos, float x, float y)
+    {
+        this.target = target;
+        center = pos;
+        width = x;
+        height = y;
+    }
+
+    /// <summary>
+    /// A hole of x by y over the target, moved by offset.
+    /// </summary>
+    public void InitForCamera(Image target, float x, float y, Vector2 offset)
+    {
+        Vector3 local = transform.InverseTransformPoint(target.transform.position);
+        InitForCamera(target, new Vector2(local.x, local.y) + offset, x, y);
+    }
+}

@@ -1,0 +1,9 @@
+namespace TowerDefense.Towers
+{
+    /// <summary>
+    /// Something that sends a tower's attacks at its targets.
+    /// </summary>
+    public interface ILauncher
+    {
+    }
+}
