@@ -29,6 +29,9 @@ namespace UnityEngine
 
         public Color color { get; set; } = Color.white;
 
+        /// <summary>The renderer whose own copy this is (Renderer.material), or null for a shared material.</summary>
+        internal Renderer owner;
+
         public Material() { }
 
         public Material(Material source)

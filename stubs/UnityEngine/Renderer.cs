@@ -1,14 +1,27 @@
 // Stand-in for the Unity engine: Renderer and MeshRenderer; they hold a material and an enabled flag, nothing is drawn.
 namespace UnityEngine
 {
-    /// <summary>Draws nothing; holds its material (material and sharedMaterial are the same slot here) and enabled.</summary>
+    /// <summary>Draws nothing; holds its material and enabled. Reading material gives this renderer its own copy, as in Unity.</summary>
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
 
-        public Material material { get; set; }
+        private Material m_Material;
 
-        public Material sharedMaterial { get { return material; } set { material = value; } }
+        public Material material
+        {
+            get
+            {
+                if (m_Material != null && m_Material.owner != this)
+                {
+                    m_Material = new Material(m_Material) { owner = this };
+                }
+                return m_Material;
+            }
+            set { m_Material = value; }
+        }
+
+        public Material sharedMaterial { get { return m_Material; } set { m_Material = value; } }
 
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
     }

@@ -1,0 +1,308 @@
+// host/ stands in for the Unity player that loads the scenes: Player turns typed commands into
+// frames, touches and keys.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using TMPro;
+using TowerDefense.Towers.Placement;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// Runs the frames (30 a second) and the commands: wait SECONDS, click TARGET, drag FROM TO,
+    /// key NAME, screen, quit. A target is a UI object's path (or the end of it), "cell X,Y" (a
+    /// grid cell) or "lane N" (the middle of lane 1..5); a path with spaces is written in quotes.
+    /// </summary>
+    internal static class Player
+    {
+        private const float FrameTime = 1f / 30f;
+        private const int DragFrames = 6;
+
+        /// <summary>
+        /// One frame; the GUI labels are those it draws.
+        /// </summary>
+        public static void Step()
+        {
+            GUI.ClearLabels();
+            StandIn.Step(FrameTime);
+        }
+
+        /// <summary>
+        /// Runs one command line; false for quit.
+        /// </summary>
+        public static bool Run(string line)
+        {
+            List<string> words = Split(line);
+            if (words.Count == 0 || words[0].StartsWith("#"))
+            {
+                return true;
+            }
+            Console.WriteLine("> " + line.Trim());
+            try
+            {
+                return Execute(words);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("[host] " + e.Message);
+                return true;
+            }
+        }
+
+        private static bool Execute(List<string> words)
+        {
+            int at = 1;
+            switch (words[0])
+            {
+                case "wait":
+                    float seconds = words.Count > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1f;
+                    for (int i = 0; i < (int)Math.Round(seconds / FrameTime) && !StandIn.QuitRequested; i++)
+                    {
+                        Step();
+                    }
+                    break;
+                case "click":
+                    Click(Target(words, ref at));
+                    break;
+                case "drag":
+                    object from = Target(words, ref at);
+                    Drag(from, Target(words, ref at));
+                    break;
+                case "key":
+                    KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);
+                    StandIn.KeyDown(key);
+                    Step();
+                    StandIn.KeyUp(key);
+                    break;
+                case "screen":
+                    PrintScreen();
+                    break;
+                case "dbg":
+                    foreach (GameObject g in StandIn.GameObjects())
+                    {
+                        if (g.transform.parent == null || g.GetComponent<TowerDefense.Towers.Tower>() != null || g.GetComponent<TowerDefense.Agents.Agent>() != null)
+                        {
+                            Console.WriteLine("[dbg] " + StandIn.PathOf(g) + " active=" + g.activeInHierarchy + " pos=" + g.transform.position);
+                        }
+                    }
+                    break;
+                case "quit":
+                    return false;
+                default:
+                    Console.WriteLine("[host] unknown command: " + words[0]);
+                    break;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// A click on a UI object goes to the pointer-click handlers of it or its nearest parent
+        /// that has one (Button, EventTriggerListener); a click on the board is a tap.
+        /// </summary>
+        private static void Click(object target)
+        {
+            if (target is GameObject go)
+            {
+                EventSystem.pointerOverUI = true;
+                PointerEventData data = new PointerEventData(EventSystem.current) { position = go.transform.position };
+                for (Transform t = go.transform; t != null; t = t.parent)
+                {
+                    if (ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.pointerClickHandler))
+                    {
+                        break;
+                    }
+                }
+                Step();
+                EventSystem.pointerOverUI = false;
+            }
+            else if (target is Vector2 point)
+            {
+                StandIn.SetMousePosition(point);
+                StandIn.MouseButtonDown(0);
+                Step();
+                StandIn.MouseButtonUp(0);
+                Step();
+            }
+        }
+
+        /// <summary>
+        /// On the board: press, move over a few frames, let go (read through UnityEngine.Input).
+        /// From a UI object: begin drag, drag over a few frames, enter the object dropped on, end drag.
+        /// </summary>
+        private static void Drag(object from, object to)
+        {
+            if (from == null || to == null)
+            {
+                return;
+            }
+            Vector2 start = Point(from);
+            Vector2 end = Point(to);
+            if (from is Vector2)
+            {
+                StandIn.SetMousePosition(start);
+                StandIn.MouseButtonDown(0);
+                Step();
+                for (int i = 1; i <= DragFrames; i++)
+                {
+                    StandIn.SetMousePosition(Vector2.Lerp(start, end, (float)i / DragFrames));
+                    Step();
+                }
+                StandIn.MouseButtonUp(0);
+                Step();
+                return;
+            }
+            GameObject dragged = (GameObject)from;
+            GameObject target = to as GameObject;
+            EventSystem.pointerOverUI = true;
+            PointerEventData data = new PointerEventData(EventSystem.current) { position = start };
+            ExecuteEvents.Execute(dragged, data, ExecuteEvents.beginDragHandler);
+            Step();
+            for (int i = 1; i <= DragFrames; i++)
+            {
+                data.position = Vector2.Lerp(start, end, (float)i / DragFrames);
+                if (i == DragFrames && target != null && target != dragged)
+                {
+                    ExecuteEvents.Execute(target, data, ExecuteEvents.pointerEnterHandler);
+                }
+                ExecuteEvents.Execute(dragged, data, ExecuteEvents.dragHandler);
+                Step();
+            }
+            ExecuteEvents.Execute(dragged, data, ExecuteEvents.endDragHandler);
+            if (target != null && target != dragged)
+            {
+                ExecuteEvents.Execute(target, data, ExecuteEvents.pointerExitHandler);
+            }
+            Step();
+            EventSystem.pointerOverUI = false;
+        }
+
+        /// <summary>
+        /// Prints each active UI text and image (path, then the text or the sprite's name; not those
+        /// under a CanvasGroup faded out) and the GUI labels of the last frame.
+        /// </summary>
+        private static void PrintScreen()
+        {
+            foreach (GameObject go in StandIn.GameObjects())
+            {
+                if (go.transform.parent == null)
+                {
+                    PrintTree(go.transform);
+                }
+            }
+            foreach (string label in GUI.labels)
+            {
+                Console.WriteLine("[screen] GUI \"" + label.TrimEnd('\n') + "\"");
+            }
+        }
+
+        private static void PrintTree(Transform t)
+        {
+            CanvasGroup group = t.GetComponent<CanvasGroup>();
+            if (!t.gameObject.activeInHierarchy || group != null && group.alpha <= 0f)
+            {
+                return;
+            }
+            foreach (Graphic g in t.GetComponents<Graphic>())
+            {
+                if (!g.enabled)
+                {
+                    continue;
+                }
+                string path = StandIn.PathOf(t.gameObject);
+                if (g is Text text)
+                {
+                    Console.WriteLine("[screen] " + path + " \"" + text.text + "\"");
+                }
+                else if (g is TMP_Text tmp)
+                {
+                    Console.WriteLine("[screen] " + path + " \"" + tmp.text + "\"");
+                }
+                else if (g is Image image)
+                {
+                    Console.WriteLine("[screen] " + path + " <" + (image.sprite != null ? image.sprite.name : "") + ">");
+                }
+            }
+            for (int i = 0; i < t.childCount; i++)
+            {
+                PrintTree(t.GetChild(i));
+            }
+        }
+
+        /// <summary>
+        /// The target starting at words[at]: a screen point for "cell X,Y" and "lane N", else the
+        /// active UI object with that path (or ending with it).
+        /// </summary>
+        private static object Target(List<string> words, ref int at)
+        {
+            if (at >= words.Count)
+            {
+                Console.WriteLine("[host] missing target");
+                return null;
+            }
+            string word = words[at++];
+            if ((word == "cell" || word == "lane") && at < words.Count)
+            {
+                string[] n = words[at++].Split(',');
+                Vector3 world;
+                TowerPlacementGridEndless grid = GameObject.FindGameObjectWithTag("PlaceTower").GetComponent<TowerPlacementGridEndless>();
+                if (word == "cell")
+                {
+                    world = grid.GridToWorld(new Core.Utilities.IntVector2(int.Parse(n[0]), int.Parse(n[1])), new Core.Utilities.IntVector2(1, 1));
+                }
+                else
+                {
+                    world = BattleScene.LaneMiddle(int.Parse(n[0]));
+                }
+                Vector3 screen = GameObject.Find("SceneCamera3D").GetComponent<Camera>().WorldToScreenPoint(world);
+                return new Vector2(screen.x, screen.y);
+            }
+            GameObject found = null;
+            foreach (GameObject go in StandIn.GameObjects())
+            {
+                string path = StandIn.PathOf(go);
+                if (go.activeInHierarchy && (path == word || path.EndsWith("/" + word)))
+                {
+                    found = go;
+                    if (path == word)
+                    {
+                        break;
+                    }
+                }
+            }
+            if (found == null)
+            {
+                Console.WriteLine("[host] no active object " + word);
+            }
+            return found;
+        }
+
+        private static Vector2 Point(object target)
+        {
+            return target is GameObject go ? (Vector2)go.transform.position : (Vector2)target;
+        }
+
+        /// <summary>
+        /// Words split at spaces; a part in double quotes is one word.
+        /// </summary>
+        private static List<string> Split(string line)
+        {
+            List<string> words = new List<string>();
+            string[] parts = line.Trim().Split('"');
+            for (int i = 0; i < parts.Length; i++)
+            {
+                if (i % 2 == 1)
+                {
+                    words.Add(parts[i]);
+                }
+                else
+                {
+                    words.AddRange(parts[i].Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries));
+                }
+            }
+            return words;
+        }
+    }
+}

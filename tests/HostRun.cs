@@ -1,0 +1,55 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Runs the program as the README starts it (the host, in a fresh working directory) with a
+    /// command script, and gives back what it printed.
+    /// </summary>
+    internal static class HostRun
+    {
+        /// <summary>
+        /// Runs the script; prefs, when given, is written to PlayerPrefs.txt first (null: a first start).
+        /// The working directory is kept in Dir for a second run.
+        /// </summary>
+        public static string Run(string script, string prefs = "GemBattleGuide=1", string dir = null, string scene = null)
+        {
+            Dir = dir ?? Directory.CreateTempSubdirectory("endless").FullName;
+            if (prefs != null)
+            {
+                File.WriteAllText(Path.Combine(Dir, "PlayerPrefs.txt"), prefs + "\n");
+            }
+            File.WriteAllText(Path.Combine(Dir, "script.txt"), script + "\nquit\n");
+            string host = Path.Combine(AppContext.BaseDirectory, "Host.dll");
+            ProcessStartInfo start = new ProcessStartInfo("dotnet")
+            {
+                WorkingDirectory = Dir,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                UseShellExecute = false,
+            };
+            start.ArgumentList.Add(host);
+            start.ArgumentList.Add("--script");
+            start.ArgumentList.Add("script.txt");
+            if (scene != null)
+            {
+                start.ArgumentList.Add("--scene");
+                start.ArgumentList.Add(scene);
+            }
+            using (Process p = Process.Start(start))
+            {
+                string output = p.StandardOutput.ReadToEndAsync().Result + p.StandardError.ReadToEnd();
+                p.WaitForExit();
+                Assert.True(p.ExitCode == 0, "host exited with " + p.ExitCode + "\n" + output);
+                return output;
+            }
+        }
+
+        public static string Dir;
+    }
+}
