@@ -80,15 +80,6 @@ namespace Host
                 case "screen":
                     PrintScreen();
                     break;
-                case "dbg":
-                    foreach (GameObject g in StandIn.GameObjects())
-                    {
-                        if (g.transform.parent == null || g.GetComponent<TowerDefense.Towers.Tower>() != null || g.GetComponent<TowerDefense.Agents.Agent>() != null)
-                        {
-                            Console.WriteLine("[dbg] " + StandIn.PathOf(g) + " active=" + g.activeInHierarchy + " pos=" + g.transform.position);
-                        }
-                    }
-                    break;
                 case "quit":
                     return false;
                 default:

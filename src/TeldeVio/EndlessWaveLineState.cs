@@ -1,12 +1,13 @@
 namespace TeldeVio
 {
     /// <summary>
-    /// The state of one lane's spawning in a round. The default is Spawning, never Destroyed.
+    /// The state of one lane's spawning in a round. A lane that has not started spawning counts as
+    /// completed (the default), so restarting or stopping the waves passes it by.
     /// </summary>
     public enum EndlessWaveLineState
     {
-        Spawning,
         SpawnCompleted,
+        Spawning,
         Destroyed
     }
 }

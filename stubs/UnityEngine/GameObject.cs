@@ -187,8 +187,9 @@ namespace UnityEngine
                 {
                     continue;
                 }
+                // As in Unity, only the first object of a path must be active; the rest is followed like Transform.Find.
                 Transform found = parts.Length > 1 ? go.transform.Find(parts[1]) : go.transform;
-                if (found != null && found.owner.activeInHierarchy)
+                if (found != null && go.activeInHierarchy)
                 {
                     return found.owner;
                 }
