@@ -47,8 +47,9 @@ namespace Host
             sceneCamera.gameObject.tag = "MainCamera";
             Kit.Add<Camera>(null, "BackCamera").transform.position = sceneCamera.transform.position;
             sceneCamera.gameObject.AddComponent<ViewPortAdj>();
-            sceneCamera.gameObject.AddComponent<PostProcessorConfigurationSelector>().highQualityProfile =
-                ScriptableObject.CreateInstance<PostProcessingProfile>();
+            PostProcessingProfile profile = ScriptableObject.CreateInstance<PostProcessingProfile>();
+            profile.name = "HighQualityProfile";
+            sceneCamera.gameObject.AddComponent<PostProcessorConfigurationSelector>().highQualityProfile = profile;
             Kit.Obj(null, "MainUI", true);
             Kit.Obj(null, "ParticleSystemObject");
 
@@ -260,6 +261,10 @@ namespace Host
             {
                 Kit.Button(gm.GMPanel.transform, gmButtons[i]).onClick.AddListener(gmActions[i]);
             }
+            TowerDefense.UI.SceneLoader loader = gm.GMPanel.AddComponent<TowerDefense.UI.SceneLoader>();
+            Kit.Button(gm.GMPanel.transform, "Restart").onClick.AddListener(loader.RestartCurrentScene);
+            Kit.Button(gm.GMPanel.transform, "LevelSelect").onClick.AddListener(loader.LoadScene);
+            Kit.Button(gm.GMPanel.transform, "Quit").onClick.AddListener(loader.quitGame);
 
             EndlessDropManager drops = managers.AddComponent<EndlessDropManager>();
             drops.DropPrefab = Prefabs.DropReward;

@@ -3,8 +3,11 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using Core.Utilities;
 using TMPro;
+using TowerDefense.Towers;
 using TowerDefense.Towers.Placement;
+using TowerDefense.UI.HUD;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -187,6 +190,56 @@ namespace Host
             {
                 Console.WriteLine("[screen] GUI \"" + label.TrimEnd('\n') + "\"");
             }
+            PrintBoard();
+        }
+
+        /// <summary>
+        /// The board, as nothing is drawn: each grid cell with the materials its tile shows (look,
+        /// drag preview, tower shadow) and the tower standing on it (its shown level; CanPlace when
+        /// lit as a drop target), the ghost being dragged and each particle effect playing.
+        /// </summary>
+        private static void PrintBoard()
+        {
+            foreach (PlacementTile tile in UnityEngine.Object.FindObjectsOfType<PlacementTile>())
+            {
+                TowerPlacementGridEndless grid = tile.GetComponentInParent<TowerPlacementGridEndless>();
+                IntVector2 cell = grid.WorldToGrid(tile.transform.position, new IntVector2(1, 1));
+                string line = "[screen] cell " + cell.x + "," + cell.y + Look(tile.tileRenderer) + Look(tile.canPlaceRenderer) + Look(tile.towerVSRenderer);
+                foreach (Tower tower in UnityEngine.Object.FindObjectsOfType<Tower>())
+                {
+                    TowerLevel level = tower.currentTowerLevel;
+                    if (tower.placementArea == (IPlacementArea)grid && tower.gridPosition.x == cell.x && tower.gridPosition.y == cell.y && level.gameObject.activeSelf)
+                    {
+                        line += " " + tower.towerName + " " + level.name + (level.canPlaceEffect != null && level.canPlaceEffect.activeSelf ? " CanPlace" : "");
+                    }
+                }
+                Console.WriteLine(line);
+            }
+            foreach (TowerPlacementGhost ghost in UnityEngine.Object.FindObjectsOfType<TowerPlacementGhost>())
+            {
+                Vector3 at = ghost.transform.position;
+                Console.WriteLine("[screen] ghost " + ghost.name + " at " + Mathf.RoundToInt(at.x) + "," + Mathf.RoundToInt(at.z));
+            }
+            foreach (ParticleSystem effect in UnityEngine.Object.FindObjectsOfType<ParticleSystem>())
+            {
+                if (effect.isPlaying)
+                {
+                    Console.WriteLine("[screen] effect " + StandIn.PathOf(effect.gameObject));
+                }
+            }
+        }
+
+        /// <summary>
+        /// " <material>" (with its texture) for a renderer that shows, else nothing.
+        /// </summary>
+        private static string Look(Renderer renderer)
+        {
+            if (!renderer.enabled || !renderer.gameObject.activeInHierarchy || renderer.sharedMaterial == null)
+            {
+                return "";
+            }
+            Texture texture = renderer.sharedMaterial.GetTexture("_MainTex");
+            return " <" + renderer.sharedMaterial.name + (texture != null ? ":" + texture.name : "") + ">";
         }
 
         private static void PrintTree(Transform t)

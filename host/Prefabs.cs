@@ -2,6 +2,7 @@
 // Resources paths or held for the scene's fields, with the components and children the code looks up.
 using System.Collections.Generic;
 using ActionGameFramework.Health;
+using ActionGameFramework.Projectiles;
 using Core.Utilities;
 using TeldeVio;
 using TMPro;
@@ -32,7 +33,8 @@ namespace Host
         public static readonly List<AgentConfiguration> Monsters = new List<AgentConfiguration>();
 
         /// <summary>
-        /// The gem towers (fire, water, wood), then the two skill towers.
+        /// The gem towers (fire, water, wood), the two skill towers, then the CopyCat, GrowUp and
+        /// LightTower towers (EndlessRandomTower keeps only the first five).
         /// </summary>
         public static readonly TowerLibrary Towers = new TowerLibrary();
 
@@ -55,7 +57,7 @@ namespace Host
             {
                 Effect(path);
             }
-            Effect("Prefabs/Endless/AgentDeathEffect", null, typeof(Poolable));
+            Effect("Prefabs/Endless/AgentDeathEffect", null, typeof(Poolable), typeof(SelfDestroyTimer));
 
             for (int resource = 101; resource <= 103; resource++)
             {
@@ -73,6 +75,9 @@ namespace Host
             Towers.Add(Tower("BlinkTower", EFeatureTower.NULL, 109, 30101, 0.5f));
             Towers.Add(Tower("SkillFireTower", EFeatureTower.Skill_Fire, 99902, 0, 0f));
             Towers.Add(Tower("SkillBombTower", EFeatureTower.Skill_Bomb, 99901, 0, 0f));
+            Towers.Add(Tower("CopyTower", EFeatureTower.CopyCat, 0, 0, 0f));
+            Towers.Add(Tower("GrowTower", EFeatureTower.GrowUp, 0, 0, 0f));
+            Towers.Add(Tower("LightTower", EFeatureTower.LightTower, 0, 0, 0f));
 
             Tile = StandIn.Prefab(null, go =>
             {
@@ -81,9 +86,18 @@ namespace Host
                 tile.tileRenderer = Kit.Add<MeshRenderer>(go.transform, "Tile");
                 tile.canPlaceRenderer = Kit.Add<MeshRenderer>(go.transform, "CanPlace");
                 tile.towerVSRenderer = Kit.Add<MeshRenderer>(go.transform, "TowerShadow");
-                tile.emptyMaterial = tile.filledMaterial = tile.waitBuyMat = tile.openMat = tile.destroyedMat = Mat;
-                tile.canPlaceMat = tile.selectMat = tile.towerVSMat = Mat;
-                tile.fire = tile.wood = tile.water = new Texture2D();
+                tile.emptyMaterial = Named("Empty");
+                tile.filledMaterial = Named("Filled");
+                tile.waitBuyMat = Named("WaitBuy");
+                tile.openMat = Named("Open");
+                tile.destroyedMat = Named("Destroyed");
+                tile.canPlaceMat = Named("CanPlace");
+                tile.selectMat = Named("Blocked");
+                tile.canPlaceRenderer.enabled = false;
+                tile.towerVSMat = tile.towerVSRenderer.sharedMaterial = Named("TowerShadow");
+                tile.fire = new Texture2D { name = "Fire" };
+                tile.wood = new Texture2D { name = "Wood" };
+                tile.water = new Texture2D { name = "Water" };
             }).GetComponent<PlacementTile>();
 
             BloodText = Blood("BloodText");
@@ -95,21 +109,28 @@ namespace Host
                 EndlessDropReward drop = go.AddComponent<EndlessDropReward>();
                 drop.Icon = Kit.Add<Image>(go.transform, "Icon");
                 drop.LightParticle = Kit.Particles(go.transform, "Light");
+                go.AddComponent<Image>();
+                go.AddComponent<Button>().onClick.AddListener(drop.OnClick);
             });
+        }
+
+        private static Material Named(string name)
+        {
+            return new Material { name = name };
         }
 
         /// <summary>
         /// An effect: its ParticleSystem on child 0, as the code plays it.
         /// </summary>
-        public static GameObject Effect(string path, string name = null, System.Type extra = null)
+        public static GameObject Effect(string path, string name = null, params System.Type[] extra)
         {
             return StandIn.Prefab(path, go =>
             {
                 go.name = name ?? go.name;
                 Kit.Particles(go.transform, "Particle System");
-                if (extra != null)
+                foreach (System.Type type in extra)
                 {
-                    go.AddComponent(extra);
+                    go.AddComponent(type);
                 }
             });
         }
@@ -162,6 +183,7 @@ namespace Host
                 FinalPanel panel = go.AddComponent<FinalPanel>();
                 panel.resultText = Kit.Add<Text>(go.transform, "Result");
                 panel.scoreText = Kit.Add<Text>(go.transform, "Score");
+                Kit.Button(go.transform, "BackBtn").onClick.AddListener(panel.ReturnToMainMenu);
             });
             Kit.UiPrefab("UI/Favorite/FavoritePanel", "FavoritePanel", go =>
             {
@@ -170,7 +192,7 @@ namespace Host
                 panel.yesButton = Kit.Button(go.transform, "Yes");
                 panel.noButton = Kit.Button(go.transform, "No");
             });
-            Kit.UiPrefab("UI/BuffPreview/BuffItem", "BuffItem", go => Card(go));
+            Kit.UiPrefab("UI/BuffPreview/BuffItem", "BuffItem", go => Card(go).BorderImage.gameObject.SetActive(false));
         }
 
         /// <summary>
@@ -243,9 +265,11 @@ namespace Host
         }
 
         /// <summary>
-        /// A tower with five levels (Level0..Level4) and its ghost. A gem tower's level has an
-        /// Attack child: AttackAffector and HitscanLauncher, with a model whose "Attack" state calls
-        /// TowerFireTrigger.OnFire; its shots deal 20 per level with the element's attack id.
+        /// A tower with five levels (Level0..Level4; upgrading to level L costs 100 L, a tower of
+        /// level L sells for 50 (L + 1)) and its ghost. A gem tower's level has an Attack child:
+        /// AttackAffector and a launcher, with a model whose "Attack" state calls
+        /// TowerFireTrigger.OnFire; its shots deal 20 per level with the element's attack id (the fire
+        /// gem's two top levels also explode among the monsters around their target).
         /// </summary>
         private static Tower Tower(string name, EFeatureTower feature, int attributeId, int attackId, float chargeTime)
         {
@@ -274,24 +298,41 @@ namespace Host
                 for (int level = 0; level < 5; level++)
                 {
                     TowerLevel towerLevel = Kit.Add<TowerLevel>(go.transform, "Level" + level);
+                    towerLevel.cost = 100 * level;
+                    towerLevel.sell = 50 * (level + 1);
                     towerLevel.upgradeEffect = Kit.Particles(towerLevel.transform, "Upgrade");
                     towerLevel.canPlaceEffect = Kit.Obj(towerLevel.transform, "CanPlace");
                     towerLevel.canPlaceEffect.SetActive(false);
                     if (feature == EFeatureTower.NULL)
                     {
-                        Attack(towerLevel.transform, name + "Shot" + level, attackId, 20 * (level + 1), chargeTime);
+                        Attack(towerLevel.transform, name + "Shot" + level, attributeId, attackId, 20 * (level + 1), chargeTime, attributeId == 101 && level >= 3 ? 1f : 0f);
                     }
                 }
             }).GetComponent<Tower>();
         }
 
-        private static void Attack(Transform level, string shot, int attackId, float damage, float chargeTime)
+        /// <summary>
+        /// A level's attack: the fire gem strikes at once (hitscan), the water gem's shot homes in,
+        /// the wood gem's shell flies in an arc at where the monster stands.
+        /// </summary>
+        private static void Attack(Transform level, string shot, int gem, int attackId, float damage, float chargeTime, float chain)
         {
             AttackAffector attack = Kit.Add<AttackAffector>(level, "Attack");
-            HitscanLauncher launcher = attack.gameObject.AddComponent<HitscanLauncher>();
-            launcher.fireParticleObj = hitEffect;
-            launcher.fireParticleSystem1 = Kit.Particles(attack.transform, "Fire1");
-            launcher.fireParticleSystem2 = Kit.Particles(attack.transform, "Fire2");
+            if (gem == 101)
+            {
+                HitscanLauncher launcher = attack.gameObject.AddComponent<HitscanLauncher>();
+                launcher.fireParticleObj = hitEffect;
+                launcher.fireParticleSystem1 = Kit.Particles(attack.transform, "Fire1");
+                launcher.fireParticleSystem2 = Kit.Particles(attack.transform, "Fire2");
+            }
+            else if (gem == 105)
+            {
+                attack.gameObject.AddComponent<HomingLauncher>().fireParticleSystem = Kit.Particles(attack.transform, "Fire1");
+            }
+            else
+            {
+                attack.gameObject.AddComponent<BallisticLauncher>();
+            }
             attack.projectilePoints = new[] { Kit.Obj(attack.transform, "FirePoint").transform };
             attack.chargeTime = chargeTime;
             attack.fireAnimator = Kit.Add<Animator>(attack.transform, "Model");
@@ -303,8 +344,27 @@ namespace Host
                 go.name = shot;
                 go.AddComponent<Poolable>();
                 go.AddComponent<Damager>().damage = damage;
-                go.AddComponent<BallisticAttack>().attributeId = attackId;
-                go.AddComponent<HitscanAttack>();
+                BallisticAttack ballisticAttack = go.AddComponent<BallisticAttack>();
+                ballisticAttack.attributeId = attackId;
+                ballisticAttack.chainAttackRate = chain;
+                if (gem == 101)
+                {
+                    go.AddComponent<HitscanAttack>();
+                    return;
+                }
+                go.AddComponent<SelfDestroyTimer>();
+                if (gem == 105)
+                {
+                    HomingLinearProjectile homing = go.AddComponent<HomingLinearProjectile>();
+                    homing.startSpeed = 40f;
+                    homing.acceleration = 40f;
+                }
+                else
+                {
+                    BallisticProjectile shell = go.AddComponent<BallisticProjectile>();
+                    shell.speed = 200f;
+                    shell.hitRadius = 6f;
+                }
             });
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Core.Utilities;
+using Protobuf;
 using TowerDefense.Level;
 using UnityEngine;
 
@@ -9,7 +10,7 @@ namespace TeldeVio
     /// <summary>
     /// The boss's drops. At the end of a round a drop may fall (the round's drop rate); it is picked
     /// up when clicked, after its auto-pickup time, or when the level ends. Picked drops are kept
-    /// for the run's prop panels.
+    /// for the run's prop panels; a gold drop also adds its coins to the battle's gold.
     /// </summary>
     public class EndlessDropManager : Singleton<EndlessDropManager>
     {
@@ -117,6 +118,11 @@ namespace TeldeVio
             Destroy(dropObjects[drop.Id]);
             dropObjects.Remove(drop.Id);
             Debug.Log(string.Format("获得掉落：{0} id {1} ×{2}", drop.Reward.type, drop.Reward.id, drop.Reward.count));
+            if (drop.Reward.type == CURRENCY.Gold)
+            {
+                EndlessLevelManager.instance.Currency.AddCurrency(drop.Reward.count);
+                EventCenter.Ins.BroadCast(EventType.playGetGoldNum);
+            }
             if (ObtainDropEvent != null)
             {
                 ObtainDropEvent(drop);

@@ -127,9 +127,25 @@ namespace TeldeVio
             }
         }
 
+        /// <summary>
+        /// The listeners of an id, after dropping those of destroyed components: the scene's
+        /// components add listeners and most never remove them, so a reloaded scene leaves them behind.
+        /// </summary>
         private T GetListeners<T>(int eventId) where T : class
         {
             Delegate current;
+            if (!m_Listeners.TryGetValue(eventId, out current))
+            {
+                return null;
+            }
+            foreach (Delegate listener in current.GetInvocationList())
+            {
+                UnityEngine.Object owner = listener.Target as UnityEngine.Object;
+                if (!ReferenceEquals(owner, null) && owner == null)
+                {
+                    RemoveListener(eventId, listener);
+                }
+            }
             if (!m_Listeners.TryGetValue(eventId, out current))
             {
                 return null;

@@ -6,7 +6,8 @@ namespace TeldeVio
 {
     /// <summary>
     /// The results panel of a run: shows the reached level and wave ("成绩 N关 M波") and the score,
-    /// and once shown plays its effect through the action it was given.
+    /// and once shown plays its effect through the action it was given. Its back button leads to
+    /// the main menu through the scene's settlement.
     /// </summary>
     public class FinalPanel : MonoBehaviour
     {
@@ -24,6 +25,15 @@ namespace TeldeVio
         public void SetPlayEffectAC(Action ac)
         {
             m_PlayEffect = ac;
+        }
+
+        /// <summary>
+        /// The back button's listener. The panel is a prefab put under the UI camera's canvas, so it
+        /// finds the settlement of that UI (kept inactive) instead of referencing it.
+        /// </summary>
+        public void ReturnToMainMenu()
+        {
+            transform.root.GetComponentInChildren<EndlessSettlement>(true).ReturnToMainMenu();
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace TeldeVio
         {
             Tower tTower = Singleton<EndlessRandomTower>.instance.GetRandomTower(EFeatureTower.NULL);
             // 放置塔不成功
-            if (!Singleton<EndlessRandomTower>.instance.RandomPlaceTower(tTower, (int)BuffList[BuffList.Count - 1].Config.buff_effect[1] - 1))
+            if (!Singleton<EndlessRandomTower>.instance.RandomPlaceTower(tTower, (int)BuffList[BuffList.Count - 1].Config.buff_effect[1] - 1, 0))
             {
                 // 添加钻石  buff_effect[2] 放置失败加钻石数
                 Singleton<EndlessLevelManager>.instance.Currency.AddCurrency((int)BuffList[BuffList.Count - 1].Config.buff_effect[2]);

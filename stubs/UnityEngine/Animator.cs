@@ -102,9 +102,13 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// Sets a bool parameter, logged as "Animator OBJECT: NAME = VALUE" since no state shows it.
+        /// </summary>
         public void SetBool(string name, bool value)
         {
             rt.parameters[name] = value;
+            Debug.Log("Animator " + gameObject.name + ": " + name + " = " + value);
         }
 
         public void Play(string stateName, int layer, float normalizedTime)

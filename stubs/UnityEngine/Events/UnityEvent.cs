@@ -9,20 +9,39 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
 
     /// <summary>
-    /// Holds listeners added from code and calls them all on Invoke.
+    /// Holds listeners and calls them all on Invoke. Listeners added while the host builds a scene or a
+    /// prefab are what Unity's Inspector would hold (persistent): Instantiate keeps those.
     /// </summary>
     public class UnityEvent
     {
         private readonly List<UnityAction> listeners = new List<UnityAction>();
+        internal readonly List<UnityAction> persistent = new List<UnityAction>();
 
         public void AddListener(UnityAction call)
         {
+            if (Engine.assetMode || Engine.deferWake)
+            {
+                AddPersistentListener(call);
+                return;
+            }
             listeners.Add(call);
         }
 
+        /// <summary>
+        /// A listener as the Inspector sets it: Instantiate's copy of the event keeps it.
+        /// </summary>
+        internal void AddPersistentListener(UnityAction call)
+        {
+            listeners.Add(call);
+            persistent.Add(call);
+        }
+
+        /// <summary>
+        /// As in Unity, removes the listeners added from code; the persistent ones stay.
+        /// </summary>
         public void RemoveAllListeners()
         {
-            listeners.Clear();
+            listeners.RemoveAll(call => !persistent.Contains(call));
         }
 
         /// <summary>

@@ -9,10 +9,20 @@ namespace UnityEngine.PostProcessing
     }
 
     /// <summary>
-    /// Holds the camera's current profile.
+    /// Holds the camera's current profile; setting it is logged, as nothing is drawn.
     /// </summary>
     public sealed class PostProcessingBehaviour : MonoBehaviour
     {
-        public PostProcessingProfile profile;
+        private PostProcessingProfile m_Profile;
+
+        public PostProcessingProfile profile
+        {
+            get { return m_Profile; }
+            set
+            {
+                m_Profile = value;
+                Debug.Log("PostProcessing " + gameObject.name + ": profile " + (value != null ? value.name : "none"));
+            }
+        }
     }
 }
