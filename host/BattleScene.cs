@@ -47,9 +47,7 @@ namespace Host
             sceneCamera.gameObject.tag = "MainCamera";
             Kit.Add<Camera>(null, "BackCamera").transform.position = sceneCamera.transform.position;
             sceneCamera.gameObject.AddComponent<ViewPortAdj>();
-            PostProcessingProfile profile = ScriptableObject.CreateInstance<PostProcessingProfile>();
-            profile.name = "HighQualityProfile";
-            sceneCamera.gameObject.AddComponent<PostProcessorConfigurationSelector>().highQualityProfile = profile;
+            sceneCamera.gameObject.AddComponent<PostProcessorConfigurationSelector>().highQualityProfile = ScriptableObject.CreateInstance<PostProcessingProfile>();
             Kit.Obj(null, "MainUI", true);
             Kit.Obj(null, "ParticleSystemObject");
 

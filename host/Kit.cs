@@ -39,9 +39,9 @@ namespace Host
         /// <summary>
         /// The component T on the object at path under parent, added when the object lacks it.
         /// </summary>
-        public static T Add<T>(Transform parent, string path, bool ui = false) where T : Component
+        public static T Add<T>(Transform parent, string path) where T : Component
         {
-            GameObject go = Obj(parent, path, ui);
+            GameObject go = Obj(parent, path);
             T c = go.GetComponent<T>();
             return c != null ? c : go.AddComponent<T>();
         }

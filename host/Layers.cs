@@ -1,6 +1,4 @@
 // host/ stands in for the Unity player that loads the scenes: the project's layer settings.
-using UnityEngine;
-
 namespace Host
 {
     /// <summary>
@@ -13,14 +11,5 @@ namespace Host
         public const int BattleArea = 10;
         public const int Tower = 11;
         public const int Ground = 12;
-
-        public static void Register()
-        {
-            StandIn.SetLayerName(Placement, "Placement");
-            StandIn.SetLayerName(WaveLine, "WaveLine");
-            StandIn.SetLayerName(BattleArea, "BattleArea");
-            StandIn.SetLayerName(Tower, "Tower");
-            StandIn.SetLayerName(Ground, "Ground");
-        }
     }
 }

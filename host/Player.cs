@@ -294,7 +294,7 @@ namespace Host
                 TowerPlacementGridEndless grid = GameObject.FindGameObjectWithTag("PlaceTower").GetComponent<TowerPlacementGridEndless>();
                 if (word == "cell")
                 {
-                    world = grid.GridToWorld(new Core.Utilities.IntVector2(int.Parse(n[0]), int.Parse(n[1])), new Core.Utilities.IntVector2(1, 1));
+                    world = grid.GridToWorld(new IntVector2(int.Parse(n[0]), int.Parse(n[1])), new IntVector2(1, 1));
                 }
                 else
                 {

@@ -28,7 +28,6 @@ namespace Host
                 return;
             }
             registered = true;
-            Layers.Register();
             Prefabs.Register();
             StandIn.RegisterScene(First, Loading);
             StandIn.RegisterScene(GameConfig.NextSceneName, BattleScene.Build);

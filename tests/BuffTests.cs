@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using Host;
 using LitJson;
 using TeldeVio;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.HostRun;
 
 namespace Game.Tests
 {
@@ -19,11 +19,6 @@ namespace Game.Tests
     /// </summary>
     public class BuffTests
     {
-        private static string[] Screens(string output)
-        {
-            return output.Split("> screen")[1..];
-        }
-
         private static string Text(string screen, string path)
         {
             return Regex.Match(screen, Regex.Escape(path) + " \"([^\"]*)\"").Groups[1].Value;
@@ -386,7 +381,7 @@ namespace Game.Tests
 
         public static void ResetStatics()
         {
-            typeof(EventCenter).GetField("s_Ins", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            HostRun.ResetEvents();
             EndlessBuffData.SetData(Rows());
             EndlessBuffData.InitEndlessBuffPool(1);
             Time.timeScale = 1f;

@@ -7,6 +7,7 @@ using TeldeVio;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.HostRun;
 
 namespace Game.Tests
 {
@@ -22,12 +23,6 @@ namespace Game.Tests
         /// Picks a buff at each level until the hearts run out (no towers are built).
         /// </summary>
         private static readonly string ToTheEnd = "wait 8\n" + Repeat("click Card0\nclick SelectBtn\nwait 60\n", 6);
-
-        private static string Repeat(string lines, int times)
-        {
-            return string.Concat(Enumerable.Repeat(lines, times));
-        }
-
         /// <summary>
         /// The output cut at each "> screen" command: [0] is what came before the first.
         /// </summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using Core.Economy;
 using Core.Utilities;
@@ -15,6 +14,7 @@ using TowerDefense.Nodes;
 using TowerDefense.UI.HUD;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.HostRun;
 
 namespace Game.Tests
 {
@@ -52,11 +52,6 @@ namespace Game.Tests
             "wait 28\nclick GMButton\nclick Energy\nclick Close\nclick FireSkillBtn\nwait 1"));
 
         private bool board;
-
-        private static string Repeat(string text, int times)
-        {
-            return string.Concat(Enumerable.Repeat(text, times));
-        }
 
         // ---- the jobs, from the host's start ----
 
@@ -410,11 +405,6 @@ namespace Game.Tests
             }
             StandIn.LoadScene("Empty");
             ResetEvents();
-        }
-
-        private static void ResetEvents()
-        {
-            typeof(EventCenter).GetField("s_Ins", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
     }
 }

@@ -1,6 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using TeldeVio;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -17,7 +20,7 @@ namespace Game.Tests
         /// Runs the script; prefs, when given, is written to PlayerPrefs.txt first (null: a first start).
         /// The working directory is kept in Dir for a second run.
         /// </summary>
-        public static string Run(string script, string prefs = "GemBattleGuide=1", string dir = null, string scene = null)
+        public static string Run(string script, string prefs = "GemBattleGuide=1", string dir = null)
         {
             Dir = dir ?? Directory.CreateTempSubdirectory("endless").FullName;
             if (prefs != null)
@@ -36,11 +39,6 @@ namespace Game.Tests
             start.ArgumentList.Add(host);
             start.ArgumentList.Add("--script");
             start.ArgumentList.Add("script.txt");
-            if (scene != null)
-            {
-                start.ArgumentList.Add("--scene");
-                start.ArgumentList.Add(scene);
-            }
             using (Process p = Process.Start(start))
             {
                 string output = p.StandardOutput.ReadToEndAsync().Result + p.StandardError.ReadToEnd();
@@ -51,5 +49,26 @@ namespace Game.Tests
         }
 
         public static string Dir;
+
+        /// <summary>
+        /// The "screen" sections of a run's output, in order.
+        /// </summary>
+        public static string[] Screens(string output)
+        {
+            return output.Split("> screen")[1..];
+        }
+
+        public static string Repeat(string lines, int times)
+        {
+            return string.Concat(Enumerable.Repeat(lines, times));
+        }
+
+        /// <summary>
+        /// Empties the static event bus, for in-process tests.
+        /// </summary>
+        public static void ResetEvents()
+        {
+            typeof(EventCenter).GetField("s_Ins", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
     }
 }

@@ -1,12 +1,12 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using TeldeVio;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.HostRun;
 
 namespace Game.Tests
 {
@@ -26,11 +26,6 @@ namespace Game.Tests
         /// </summary>
         private const string Fire = Energy + Burn + Burn + "wait 3\n" + Energy + Burn + Burn;
 
-        private static string[] Screens(string output)
-        {
-            return output.Split("> screen")[1..];
-        }
-
         private static int Clock(string screen)
         {
             Match m = Regex.Match(screen, "TimeText \"(\\d\\d):(\\d\\d)\"");
@@ -42,6 +37,7 @@ namespace Game.Tests
         {
             string output = HostRun.Run("wait 1.2\nscreen\nwait 4.8\nscreen\n" + Pick + "wait 5\nscreen");
             string[] screens = Screens(output);
+            Assert.DoesNotContain("Exception", output);
             Assert.Contains("Panel/CountDown \"3\"", screens[0]);
             Assert.Contains("UIStartMask", screens[0]);
             Assert.DoesNotContain("BossInfo", screens[0]);
@@ -143,11 +139,6 @@ namespace Game.Tests
             Assert.Contains("SwitchSpeed/Icon <UI/Endless/Speed/1>", screens[2]);
             Assert.InRange(Clock(screens[1]) - Clock(screens[0]), 7, 9);
             Assert.InRange(Clock(screens[2]) - Clock(screens[1]), 3, 5);
-        }
-
-        private static void ResetEvents()
-        {
-            typeof(EventCenter).GetField("s_Ins", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         /// <summary>

@@ -12,6 +12,7 @@ using TowerDefense.Agents;
 using TowerDefense.Level;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.HostRun;
 
 namespace Game.Tests
 {
@@ -22,15 +23,6 @@ namespace Game.Tests
     /// </summary>
     public class ScreenTests
     {
-        /// <summary>
-        /// The "screen" sections of a host run's output, in order.
-        /// </summary>
-        private static string[] Screens(string output)
-        {
-            string[] parts = output.Split("> screen");
-            return parts[1..];
-        }
-
         [Fact]
         public void LoadingDotsGrowToSixThenResetWhileTheNextSceneLoads()
         {

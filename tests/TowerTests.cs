@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Core.Utilities;
 using Host;
 using TeldeVio;
@@ -15,6 +14,7 @@ using TowerDefense.Towers.Projectiles;
 using TowerDefense.UI.HUD;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.HostRun;
 
 namespace Game.Tests
 {
@@ -32,11 +32,6 @@ namespace Game.Tests
         private static string Part(string output, int screen)
         {
             return output.Split("> screen")[screen];
-        }
-
-        private static string Repeat(string commands, int times)
-        {
-            return string.Concat(Enumerable.Repeat(commands, times));
         }
 
         private static string ToRow(int row)
@@ -169,7 +164,7 @@ namespace Game.Tests
             finally
             {
                 StandIn.LoadScene("Empty");
-                typeof(EventCenter).GetField("s_Ins", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                HostRun.ResetEvents();
                 GameConfig.IsNewbie = newbie;
             }
         }

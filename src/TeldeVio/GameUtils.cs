@@ -1,10 +1,7 @@
-using System.Collections.Generic;
-using UnityEngine;
-
 namespace TeldeVio
 {
     /// <summary>
-    /// Small helpers: unique agent ids and list shuffling.
+    /// Small helpers: unique agent ids.
     /// </summary>
     public static class GameUtils
     {
@@ -16,20 +13,6 @@ namespace TeldeVio
         public static int GetId()
         {
             return ++lastId;
-        }
-
-        /// <summary>
-        /// Puts the items in a random order, in place.
-        /// </summary>
-        public static void Shuffle<T>(List<T> list)
-        {
-            for (int i = list.Count - 1; i > 0; i--)
-            {
-                int j = Random.Range(0, i + 1);
-                T tmp = list[i];
-                list[i] = list[j];
-                list[j] = tmp;
-            }
         }
     }
 }

@@ -5,15 +5,13 @@ namespace TeldeVio
 {
     /// <summary>
     /// The health bar above an agent (a child of it, so it follows). The bar's x scale is the
-    /// health left; the bar is hidden at full health unless showWhenFull.
+    /// health left; the bar is hidden at full health.
     /// </summary>
     public class HealthVisualizer : MonoBehaviour
     {
         public Transform healthBar;
 
         public Transform backgroundBar;
-
-        public bool showWhenFull;
 
         private DamageableBehaviour m_Damageable;
 
@@ -36,7 +34,7 @@ namespace TeldeVio
             scale.x = normalizedHealth;
             healthBar.localScale = scale;
 
-            bool show = showWhenFull || normalizedHealth < 1f;
+            bool show = normalizedHealth < 1f;
             healthBar.gameObject.SetActive(show);
             if (backgroundBar != null)
             {

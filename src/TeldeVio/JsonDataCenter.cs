@@ -10,14 +10,8 @@ namespace TeldeVio
     /// </summary>
     public static class JsonDataCenter
     {
-        /// <summary>
-        /// Seconds of warning before the versus mode's tower level rises.
-        /// </summary>
-        public const float TOWERLVLUP_CDTIME = 10f;
-
         public static Dictionary<int, geminfo> gemInfoDic = new Dictionary<int, geminfo>();
 
-        private static Dictionary<Type, IList> tables = new Dictionary<Type, IList>();
         private static Dictionary<Type, Dictionary<int, object>> idTables = new Dictionary<Type, Dictionary<int, object>>();
         private static Dictionary<long, skilllevelinfo> skillLevelDic = new Dictionary<long, skilllevelinfo>();
 
@@ -32,7 +26,6 @@ namespace TeldeVio
             {
                 byId[(int)idField.GetValue(rows[i])] = rows[i];
             }
-            tables[typeof(T)] = rows;
             idTables[typeof(T)] = byId;
 
             if (typeof(T) == typeof(skilllevelinfo))
@@ -65,19 +58,6 @@ namespace TeldeVio
                 return (T)row;
             }
             return default(T);
-        }
-
-        /// <summary>
-        /// Every row of a table in file order; empty when there is no such table.
-        /// </summary>
-        public static List<T> GetList<T>()
-        {
-            IList rows;
-            if (tables.TryGetValue(typeof(T), out rows))
-            {
-                return (List<T>)rows;
-            }
-            return new List<T>();
         }
 
         /// <summary>

@@ -22,13 +22,12 @@ namespace TeldeVio
             JsonDataCenter.AddTable(Rows<buffinfo>(datas["buffinfo.json"]));
             JsonDataCenter.AddTable(Rows<skilllevelinfo>(datas["skilllevelinfo.json"]));
             JsonDataCenter.AddTable(Rows<battle>(datas["battle.json"]));
-            JsonDataCenter.AddTable(Rows<posWeight>(datas["posWeight.json"]));
             JsonDataCenter.AddTable(Rows<geminfo>(datas["geminfo.json"]));
 
             EndlessPortData.SetData(Rows<endless_port>(datas["endless_port.json"]), Rows<endless_enemy>(datas["endless_enemy.json"]));
             EndlessBuffData.SetData(Rows<endless_buff>(datas["endless_buff.json"]));
-            EndlessBossData.Init(Rows<endless_boss>(datas["endless_boss.json"]));
-            EndlessBossSkillData.Init(Rows<boss_skill>(datas["boss_skill.json"]));
+            JsonDataCenter.AddTable(Rows<endless_boss>(datas["endless_boss.json"]));
+            JsonDataCenter.AddTable(Rows<boss_skill>(datas["boss_skill.json"]));
             GuideConfig.showWords = JsonMapper.ToObject<string[]>(datas["GuideConfig.json"]["showWords"].ToJson());
 
             GameConfig.JsonReadDone = true;

@@ -20,7 +20,6 @@ namespace TeldeVio
             "buffinfo.json",
             "skilllevelinfo.json",
             "battle.json",
-            "posWeight.json",
             "geminfo.json",
             "GuideConfig.json"
         };

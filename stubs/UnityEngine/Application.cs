@@ -10,9 +10,6 @@ namespace UnityEngine
         /// <summary>The folder StreamingAssets beside the program's assembly.</summary>
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 
-        /// <summary>The working directory.</summary>
-        public static string persistentDataPath { get { return Directory.GetCurrentDirectory(); } }
-
         public static int targetFrameRate { get; set; } = -1;
 
         public static void Quit()
@@ -22,7 +19,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>The screen size in pixels (portrait 1080×1920 unless the host sets another with StandIn.SetScreen).</summary>
+    /// <summary>The screen size in pixels (portrait 1080×1920).</summary>
     public static class Screen
     {
         public static int width { get; internal set; } = 1080;

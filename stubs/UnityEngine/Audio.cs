@@ -13,8 +13,6 @@ namespace UnityEngine
     /// </summary>
     public sealed class AudioSource : Behaviour
     {
-        public AudioClip clip { get; set; }
-
         public void Play()
         {
         }

@@ -8,15 +8,7 @@ namespace UnityEngine
     /// </summary>
     public sealed class Camera : Behaviour
     {
-        public bool orthographic { get; set; } = true;
-
         public float orthographicSize { get; set; } = 5f;
-
-        public float fieldOfView { get; set; } = 60f;
-
-        public int pixelWidth { get { return Screen.width; } }
-
-        public int pixelHeight { get { return Screen.height; } }
 
         /// <summary>The first active, enabled camera tagged "MainCamera".</summary>
         public static Camera main
@@ -46,8 +38,6 @@ namespace UnityEngine
             float k = UnitsPerPixel;
             return new Ray(new Vector3(c.x + (pos.x - Screen.width / 2f) * k, c.y, c.z + (pos.y - Screen.height / 2f) * k), Vector3.down);
         }
-
-        public Vector3 ScreenToWorldPoint(Vector3 pos) { return ScreenPointToRay(pos).GetPoint(pos.z); }
 
         public Vector3 WorldToScreenPoint(Vector3 position)
         {

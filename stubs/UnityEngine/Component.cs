@@ -31,8 +31,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
 
         public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
-
-        public bool CompareTag(string t) { return owner.tag == t; }
     }
 
     /// <summary>A component that can be enabled and disabled; a disabled MonoBehaviour gets no Update.</summary>

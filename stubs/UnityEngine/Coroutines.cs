@@ -14,8 +14,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal readonly System.Collections.Generic.Stack<IEnumerator> stack = new System.Collections.Generic.Stack<IEnumerator>();
-        internal IEnumerator routine;
-        internal string methodName;
         internal bool done, endOfFrame;
         internal object waitFor;
         internal int resumeFrame;
@@ -37,65 +35,6 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>A wait that lasts while keepWaiting is true (checked once a frame).</summary>
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current { get { return null; } }
-
-        public bool MoveNext() { return keepWaiting; }
-
-        public virtual void Reset() { }
-    }
-
-    /// <summary>Waits the given seconds of unscaled time.</summary>
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private float until = -1f;
-
-        public float waitTime { get; set; }
-
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (until < 0f)
-                {
-                    until = Time.realtimeSinceStartup + waitTime;
-                }
-                if (Time.realtimeSinceStartup + 1e-5f < until)
-                {
-                    return true;
-                }
-                until = -1f;
-                return false;
-            }
-        }
-    }
-
-    /// <summary>Waits until the predicate is true.</summary>
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-
-    /// <summary>Waits while the predicate is true.</summary>
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-
-        public override bool keepWaiting { get { return predicate(); } }
-    }
-
     /// <summary>
     /// Work that finishes later (a scene load, a web request); a coroutine that yields it resumes once isDone.
     /// Subclasses (e.g. UnityWebRequestAsyncOperation) set isDone/progress and call Complete().
@@ -107,8 +46,6 @@ namespace UnityEngine
         public float progress { get; protected internal set; }
 
         public bool allowSceneActivation { get; set; } = true;
-
-        public int priority { get; set; }
 
         public event Action<AsyncOperation> completed;
 

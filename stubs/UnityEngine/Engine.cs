@@ -20,7 +20,6 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
         internal static bool assetMode, deferWake;
         internal static Scene activeScene = new Scene { name = "", buildIndex = -1 };
-        internal static float levelLoadTime;
         private const double Epsilon = 1e-5; // frame deltas like 1/30 add up with rounding: 30 of them count as 1 s
         private static double time, unscaledTime;
         private static string pendingScene;
@@ -230,7 +229,7 @@ namespace UnityEngine
                     else if (!now)
                     {
                         Deactivate(mb);
-                        StopCoroutines(mb, null, null);
+                        StopCoroutines(mb);
                     }
                 }
             }
@@ -238,7 +237,7 @@ namespace UnityEngine
 
         // ---- coroutines ----
 
-        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string name)
+        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
         {
             if (routine == null)
             {
@@ -249,18 +248,18 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = mb, routine = routine, methodName = name };
+            var co = new Coroutine { owner = mb };
             co.stack.Push(routine);
             coroutines.Add(co);
             Advance(co);
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour mb, object which, string name)
+        internal static void StopCoroutines(MonoBehaviour mb)
         {
             foreach (Coroutine co in coroutines)
             {
-                if (co.owner == (object)mb && (which == null && name == null || which == co || which == co.routine || name != null && name == co.methodName))
+                if (co.owner == (object)mb)
                 {
                     co.done = true;
                 }
@@ -346,11 +345,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour mb, string name)
         {
             invokes.RemoveAll(i => i.target == (object)mb && (name == null || i.name == name));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour mb, string name)
-        {
-            return invokes.Exists(i => i.target == (object)mb && i.name == name);
         }
 
         private static void RunInvokes()
@@ -464,7 +458,7 @@ namespace UnityEngine
                 {
                     Call(mb, "OnDestroy");
                 }
-                StopCoroutines(mb, null, null);
+                StopCoroutines(mb);
                 CancelInvoke(mb, null);
                 behaviours.Remove(mb);
             }
@@ -508,7 +502,6 @@ namespace UnityEngine
                 }
             }
             activeScene = new Scene { name = name, buildIndex = sceneNames.IndexOf(name) };
-            levelLoadTime = (float)time;
             if (sceneBuilders.TryGetValue(name, out Action build))
             {
                 var old = new HashSet<GameObject>(objects);
@@ -584,7 +577,7 @@ namespace UnityEngine
                     mb.started = true;
                     if (Call(mb, "Start") is IEnumerator routine)
                     {
-                        StartCoroutine(mb, routine, "Start");
+                        StartCoroutine(mb, routine);
                     }
                 }
             }

@@ -175,8 +175,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         /// <summary>An active object by name, or by path "a/b/c" starting at an object named "a".</summary>
         public static GameObject Find(string name)
         {
@@ -202,8 +200,6 @@ namespace UnityEngine
             GameObject[] all = FindGameObjectsWithTag(tag);
             return all.Length > 0 ? all[0] : null;
         }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {

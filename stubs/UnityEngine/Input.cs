@@ -10,11 +10,7 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; internal set; }
 
-        public static bool GetKey(KeyCode key) { return held.Contains(key); }
-
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 
         public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
 

@@ -68,12 +68,6 @@ namespace UnityEngine
             }
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            T[] all = FindObjectsOfType<T>();
-            return all.Length > 0 ? all[0] : null;
-        }
-
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var list = new List<T>();

@@ -9,8 +9,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
 
-        public bool isTrigger { get; set; }
-
         public Vector3 center { get; set; }
 
         public Vector3 size { get; set; } = Vector3.one;
@@ -92,15 +90,10 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A set of layers as bits; layer names come from a small table the host can extend (StandIn.SetLayerName).</summary>
+    /// <summary>A set of layers as bits.</summary>
     [Serializable]
     public struct LayerMask
     {
-        internal static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        internal static readonly string[] table = new string[32];
-
-        static LayerMask() { Array.Copy(names, table, names.Length); }
-
         private int mask;
 
         public int value { get { return mask; } set { mask = value; } }
@@ -108,27 +101,5 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) { return m.mask; }
 
         public static implicit operator LayerMask(int intVal) { return new LayerMask { mask = intVal }; }
-
-        public static int NameToLayer(string layerName)
-        {
-            int i = Array.IndexOf(table, layerName);
-            return string.IsNullOrEmpty(layerName) ? -1 : i;
-        }
-
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? table[layer] ?? "" : ""; }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (string n in layerNames)
-            {
-                int l = NameToLayer(n);
-                if (l >= 0)
-                {
-                    m |= 1 << l;
-                }
-            }
-            return m;
-        }
     }
 }

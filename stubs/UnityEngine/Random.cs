@@ -1,12 +1,10 @@
-// Stand-in for the Unity engine: Random, a seedable generator (System.Random inside).
+// Stand-in for the Unity engine: Random (System.Random inside).
 namespace UnityEngine
 {
-    /// <summary>Random numbers; Random.InitState(seed) makes a run repeatable.</summary>
+    /// <summary>Random numbers, unseeded.</summary>
     public static class Random
     {
         private static System.Random rng = new System.Random();
-
-        public static void InitState(int seed) { rng = new System.Random(seed); }
 
         /// <summary>An int in [min, max); min when max &lt;= min.</summary>
         public static int Range(int minInclusive, int maxExclusive)

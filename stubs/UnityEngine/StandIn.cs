@@ -88,15 +88,6 @@ namespace UnityEngine
 
         public static void SetMousePosition(Vector2 position) { Input.mousePosition = position; }
 
-        public static void SetScreen(int width, int height)
-        {
-            Screen.width = width;
-            Screen.height = height;
-        }
-
-        /// <summary>Names a layer for LayerMask.NameToLayer/GetMask (0 Default, 1 TransparentFX, 2 Ignore Raycast, 4 Water, 5 UI are set).</summary>
-        public static void SetLayerName(int layer, string name) { LayerMask.table[layer] = name; }
-
         /// <summary>The live scene GameObjects (active or not), in creation order.</summary>
         public static IReadOnlyList<GameObject> GameObjects() { return Engine.objects.ToArray(); }
 

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: Time; the host's frames advance it (StandIn.Step).
 namespace UnityEngine
 {
-    /// <summary>Frame times. deltaTime = the host's frame delta × timeScale; realtimeSinceStartup sums the unscaled deltas.</summary>
+    /// <summary>Frame times. deltaTime = the host's frame delta × timeScale; unscaledTime sums the unscaled deltas.</summary>
     public static class Time
     {
         public static float timeScale { get; set; } = 1f;
@@ -9,9 +9,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - Engine.levelLoadTime; } }
         public static int frameCount { get; internal set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
     }
 }

@@ -20,8 +20,6 @@ namespace UnityEngine
 
         public Vector3 localScale { get { return localScl; } set { localScl = value; } }
 
-        public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
-
         public Vector3 position
         {
             get { return parentTransform is null ? localPos : parentTransform.TransformPoint(localPos); }
@@ -89,12 +87,6 @@ namespace UnityEngine
             Engine.ApplyActiveChanges(before);
         }
 
-        public void SetPositionAndRotation(Vector3 pos, Quaternion rot)
-        {
-            position = pos;
-            rotation = rot;
-        }
-
         /// <summary>A descendant by path "a/b/c" of child names (inactive ones too), or null.</summary>
         public Transform Find(string n)
         {
@@ -139,8 +131,6 @@ namespace UnityEngine
         }
 
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
         public bool IsChildOf(Transform p)
         {
