@@ -47,7 +47,7 @@ namespace Host
             sceneCamera.gameObject.tag = "MainCamera";
             Kit.Add<Camera>(null, "BackCamera").transform.position = sceneCamera.transform.position;
             sceneCamera.gameObject.AddComponent<ViewPortAdj>();
-            sceneCamera.gameObject.AddComponent<PostProcessorConfigurationSelector>().highQualityProfile = ScriptableObject.CreateInstance<PostProcessingProfile>();
+            sceneCamera.gameObject.AddComponent<PostProcessorConfigurationSelector>().highQualityProfile = Resources.Load<PostProcessingProfile>("HighQualityProfile");
             Kit.Obj(null, "MainUI", true);
             Kit.Obj(null, "ParticleSystemObject");
 
