@@ -84,15 +84,24 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>
+        /// Picked in the game's first 30 s (SKILL_TOWER_TIME) it gives a skill tower, which is used up
+        /// on a lane.
+        /// </summary>
         [Fact]
-        public void ObtainTowerGivesAFreeLevelTwoGemOrGoldWhenNoCellIsFree()
+        public void ObtainTowerGivesAFreeLevelTwoSkillTowerEarlyOrGoldWhenNoCellIsFree()
         {
             using (Battle battle = new Battle(1, 2, 3))
             {
                 battle.Pick("宝石馈赠");
                 string screen = battle.Run("screen");
-                Assert.Single(Regex.Matches(screen, "cell \\d,\\d <\\w+> \\w+ Level1"));
+                Match tower = Regex.Match(screen, "cell (\\d,\\d) <\\w+> Skill(Fire|Bomb)Tower Level1");
+                Assert.True(tower.Success, screen);
                 Assert.Contains("GoldText \"300\"", screen);
+                screen = battle.Run("drag cell " + tower.Groups[1].Value + " lane 3\nscreen");
+                Assert.Matches("effect (Lanes/Lane3/Line/Burn|WaveLines/BombEffect)\n", screen);
+                Assert.DoesNotContain("SkillFireTower", screen);
+                Assert.DoesNotContain("SkillBombTower", screen);
             }
             using (Battle battle = new Battle(1, 2, 3))
             {
@@ -128,6 +137,17 @@ namespace Game.Tests
             Assert.Equal(Clock(screens[0]), Clock(screens[1]));
             Assert.DoesNotContain("BuffPreviewPanel", screens[2]);
             Assert.InRange(Clock(screens[2]) - Clock(screens[1]), 2, 4);
+        }
+
+        /// <summary>
+        /// The preview opened before the level's lane starts pauses it too; its back button lets it
+        /// start, so the monsters come.
+        /// </summary>
+        [Fact]
+        public void LaneThatStartsAfterThePreviewClosedStillSpawns()
+        {
+            string output = HostRun.Run("wait 7\nclick Card0\nclick SelectBtn\nclick BuffPreviewButton\nclick BackBtn\nwait 32\nscreen");
+            Assert.DoesNotContain("HpText \"x5\"", Screens(output)[0]);
         }
 
         [Fact]

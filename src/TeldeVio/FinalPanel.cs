@@ -29,11 +29,12 @@ namespace TeldeVio
 
         /// <summary>
         /// The back button's listener. The panel is a prefab put under the UI camera's canvas, so it
-        /// finds the settlement of that UI (kept inactive) instead of referencing it.
+        /// finds the settlement of that UI (kept inactive) instead of referencing it. A scene with no
+        /// settlement (TestButton's) has nothing to return through, so the tap does nothing there.
         /// </summary>
         public void ReturnToMainMenu()
         {
-            transform.root.GetComponentInChildren<EndlessSettlement>(true).ReturnToMainMenu();
+            transform.root.GetComponentInChildren<EndlessSettlement>(true)?.ReturnToMainMenu();
         }
 
         /// <summary>

@@ -11,7 +11,8 @@ namespace TeldeVio
     {
         public override void Handle()
         {
-            Tower tTower = Singleton<EndlessRandomTower>.instance.GetRandomTower(EFeatureTower.NULL);
+            bool flag = Singleton<EndlessUIStart>.instance.GameStartTime <= EndlessRandomTower.SKILL_TOWER_TIME;
+            Tower tTower = Singleton<EndlessRandomTower>.instance.GetRandomTower(flag ? EFeatureTower.Skill_Fire : EFeatureTower.NULL);
             // 放置塔不成功
             if (!Singleton<EndlessRandomTower>.instance.RandomPlaceTower(tTower, (int)BuffList[BuffList.Count - 1].Config.buff_effect[1] - 1, 0))
             {

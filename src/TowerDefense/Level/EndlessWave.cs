@@ -70,13 +70,14 @@ namespace TowerDefense.Level
         }
 
         /// <summary>
-        /// If the wave was started while paused, nothing has spawned yet, so the first enemy is
-        /// spawned here.
+        /// A lane that is not spawning only leaves the pause. If the wave was started while paused,
+        /// nothing has spawned yet, so the first enemy is spawned here.
         /// </summary>
         public void RestartWave()
         {
-            StartTimer(spawnTimer);
             isWavePaused = false;
+            if (LineState != EndlessWaveLineState.Spawning) return;
+            StartTimer(spawnTimer);
             if (spawnedEnemies == 0)
             {
                 SpawnCurrent();

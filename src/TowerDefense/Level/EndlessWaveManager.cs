@@ -329,18 +329,17 @@ namespace TowerDefense.Level
         /// </summary>
         public void PauseAllWave()
         {
-            foreach (var wave in waveData)
+            foreach (var wave in waves)
             {
-                waves[wave.Config.tunel - 1].PauseWave();
+                wave.PauseWave();
             }
         }
 
         public void RestartAllWave()
         {
-            foreach (var wave in waveData)
+            foreach (var wave in waves)
             {
-                if (waves[wave.Config.tunel - 1].LineState == EndlessWaveLineState.Spawning)
-                    waves [wave.Config.tunel - 1].RestartWave ();
+                wave.RestartWave ();
             }
         }
 
