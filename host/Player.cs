@@ -94,12 +94,19 @@ namespace Host
 
         /// <summary>
         /// A click on a UI object goes to the pointer-click handlers of it or its nearest parent
-        /// that has one (Button, EventTriggerListener); a click on the board is a tap.
+        /// that has one (Button, EventTriggerListener), unless its image is off or lets the pointer
+        /// through; a click on the board is a tap.
         /// </summary>
         private static void Click(object target)
         {
             if (target is GameObject go)
             {
+                Graphic graphic = go.GetComponent<Graphic>();
+                if (graphic != null && (!graphic.enabled || !graphic.raycastTarget))
+                {
+                    Console.WriteLine("[host] " + go.name + " cannot be tapped: its image is off or not a raycast target");
+                    return;
+                }
                 EventSystem.pointerOverUI = true;
                 PointerEventData data = new PointerEventData(EventSystem.current) { position = go.transform.position };
                 for (Transform t = go.transform; t != null; t = t.parent)
