@@ -489,6 +489,7 @@ namespace UnityEngine
             pendingScene = null;
             pendingOp = null;
             LoadSceneNow(name);
+            RunStarts();
             op?.Complete();
         }
 

@@ -12,7 +12,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Runs one frame of the given unscaled length: pending scene load, Start, Update, Invokes, coroutines, LateUpdate,
-        /// OnGUI, end-of-frame coroutines, due destroys, a scene load asked for in the frame; then clears key-down/up flags.
+        /// OnGUI, end-of-frame coroutines, due destroys, a scene load asked for in the frame (its Starts run at once, before
+        /// any input); then clears key-down/up flags.
         /// </summary>
         public static void Step(float deltaTime) { Engine.Step(deltaTime); }
 
