@@ -16,8 +16,9 @@ namespace Host
 {
     /// <summary>
     /// Runs the frames (30 a second) and the commands: wait SECONDS, click TARGET, drag FROM TO,
-    /// key NAME, screen, quit. A target is a UI object's path (or the end of it), "cell X,Y" (a
-    /// grid cell) or "lane N" (the middle of lane 1..5); a path with spaces is written in quotes.
+    /// press TARGET, move TARGET, release, key NAME, screen, quit. A target is a UI object's path
+    /// (or the end of it), "cell X,Y" (a grid cell) or "lane N" (the middle of lane 1..5); a path
+    /// with spaces is written in quotes.
     /// </summary>
     internal static class Player
     {
@@ -73,6 +74,15 @@ namespace Host
                 case "drag":
                     object from = Target(words, ref at);
                     Drag(from, Target(words, ref at));
+                    break;
+                case "press":
+                    Press(Point(Target(words, ref at)));
+                    break;
+                case "move":
+                    Move(Point(Target(words, ref at)));
+                    break;
+                case "release":
+                    Release();
                     break;
                 case "key":
                     KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);
@@ -135,24 +145,13 @@ namespace Host
         /// </summary>
         private static void Drag(object from, object to)
         {
-            if (from == null || to == null)
-            {
-                return;
-            }
             Vector2 start = Point(from);
             Vector2 end = Point(to);
             if (from is Vector2)
             {
-                StandIn.SetMousePosition(start);
-                StandIn.MouseButtonDown(0);
-                Step();
-                for (int i = 1; i <= DragFrames; i++)
-                {
-                    StandIn.SetMousePosition(Vector2.Lerp(start, end, (float)i / DragFrames));
-                    Step();
-                }
-                StandIn.MouseButtonUp(0);
-                Step();
+                Press(start);
+                Move(end);
+                Release();
                 return;
             }
             GameObject dragged = (GameObject)from;
@@ -178,6 +177,33 @@ namespace Host
             }
             Step();
             EventSystem.pointerOverUI = false;
+        }
+
+        /// <summary>
+        /// A board drag held over commands: the pointer goes down at a point, moves to another over
+        /// a few frames, lets go.
+        /// </summary>
+        private static void Press(Vector2 point)
+        {
+            StandIn.SetMousePosition(point);
+            StandIn.MouseButtonDown(0);
+            Step();
+        }
+
+        private static void Move(Vector2 end)
+        {
+            Vector2 start = Input.mousePosition;
+            for (int i = 1; i <= DragFrames; i++)
+            {
+                StandIn.SetMousePosition(Vector2.Lerp(start, end, (float)i / DragFrames));
+                Step();
+            }
+        }
+
+        private static void Release()
+        {
+            StandIn.MouseButtonUp(0);
+            Step();
         }
 
         /// <summary>
@@ -284,14 +310,13 @@ namespace Host
 
         /// <summary>
         /// The target starting at words[at]: a screen point for "cell X,Y" and "lane N", else the
-        /// active UI object with that path (or ending with it).
+        /// active UI object with that path (or ending with it); a missing one stops the command.
         /// </summary>
         private static object Target(List<string> words, ref int at)
         {
             if (at >= words.Count)
             {
-                Console.WriteLine("[host] missing target");
-                return null;
+                throw new ArgumentException("missing target");
             }
             string word = words[at++];
             if ((word == "cell" || word == "lane") && at < words.Count)
@@ -325,7 +350,7 @@ namespace Host
             }
             if (found == null)
             {
-                Console.WriteLine("[host] no active object " + word);
+                throw new ArgumentException("no active object " + word);
             }
             return found;
         }
