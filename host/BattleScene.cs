@@ -103,7 +103,7 @@ namespace Host
                 Kit.Box(line, Layers.WaveLine, new Vector3(Cell * 0.8f, 1f, LaneStartZ - LaneEndZ));
                 WaveLineSelEffect select = line.AddComponent<WaveLineSelEffect>();
                 select.waveLineId = lane - 1;
-                select.selectEffect = Kit.Particles(line.transform, "Select");
+                select.selectEffect = Kit.Particles(line.transform, "Select", loop: true);
                 lineEffects.WaveLineEffectList.Add(Kit.Particles(line.transform, "Burn"));
 
                 PlayerHomeBase home = Kit.Add<PlayerHomeBase>(null, "HomeBases/HomeBase" + lane);
@@ -217,7 +217,7 @@ namespace Host
                 Kit.Add<Image>(button, "Image");
                 Kit.Add<TextMeshProUGUI>(button, "Image/EnergyText");
                 Kit.Add<Text>(button, "Level/Text").text = "Lv.1";
-                Kit.Particles(button, "Effect_UI_JiNengTuBiao/03 (7)");
+                Kit.Particles(button, "Effect_UI_JiNengTuBiao/03 (7)", loop: true);
             }
             Kit.Add<TextMeshProUGUI>(panel, "Energy/EnergyShow/EnergyText");
 
@@ -285,7 +285,7 @@ namespace Host
                 select.IconList.Add(card);
             }
             select.SelectBtn = Kit.Button(select.transform, "SelectBtn");
-            select.EffectPrefabObject = Prefabs.Effect(null, "SelectEffect");
+            select.EffectPrefabObject = Prefabs.Effect(null, "SelectEffect", true);
 
             start.darkGroundImg = Kit.Add<Image>(canvas, "DarkGround").gameObject;
             start.uiStartMssk = Kit.Add<Image>(canvas, "UIStartMask");

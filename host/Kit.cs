@@ -67,13 +67,14 @@ namespace Host
         }
 
         /// <summary>
-        /// A particle system lasting duration seconds.
+        /// A particle system lasting duration seconds, or looping until stopped.
         /// </summary>
-        public static ParticleSystem Particles(Transform parent, string path, float duration = 1f)
+        public static ParticleSystem Particles(Transform parent, string path, float duration = 1f, bool loop = false)
         {
             ParticleSystem ps = Add<ParticleSystem>(parent, path);
             ParticleSystem.MainModule main = ps.main;
             main.duration = duration;
+            main.loop = loop;
             return ps;
         }
 

@@ -55,9 +55,9 @@ namespace Host
             foreach (string path in new[] { "UI/Effect_Elf_Huo_DengChang_101", "UI/Effect_Elf_Shui_DengChang_105", "UI/Effect_Elf_Mu_DengChang_109",
                 "UI/Endless/Tunel/EndlessFaZhen11", "UI/Endless/Tunel/EndlessFaZhen22", "UI/Endless/Tunel/EndlessFaZhen33" })
             {
-                Effect(path);
+                Effect(path, null, path.Contains("FaZhen"));
             }
-            Effect("Prefabs/Endless/AgentDeathEffect", null, typeof(Poolable), typeof(SelfDestroyTimer));
+            Effect("Prefabs/Endless/AgentDeathEffect", null, false, typeof(Poolable), typeof(SelfDestroyTimer));
 
             for (int resource = 101; resource <= 103; resource++)
             {
@@ -69,7 +69,7 @@ namespace Host
             Agent<BubbleBombAgent>("Prefabs/Endless/BubbleBomb", "BubbleBomb", 4f);
             Agent<WoodPileAgent>("Prefabs/Endless/WoodPile", "WoodPile", 0f);
 
-            hitEffect = Effect(null, "HitEffect", typeof(SelfDestroyTimer));
+            hitEffect = Effect(null, "HitEffect", false, typeof(SelfDestroyTimer));
             Towers.Add(Tower("GrowUpTower", EFeatureTower.NULL, 101, 10101, 1f));
             Towers.Add(Tower("CopyCatTower", EFeatureTower.NULL, 105, 20101, 0f));
             Towers.Add(Tower("BlinkTower", EFeatureTower.NULL, 109, 30101, 0.5f));
@@ -120,14 +120,14 @@ namespace Host
         }
 
         /// <summary>
-        /// An effect: its ParticleSystem on child 0, as the code plays it.
+        /// An effect: its ParticleSystem on child 0, as the code plays it (looping when the code ends it).
         /// </summary>
-        public static GameObject Effect(string path, string name = null, params System.Type[] extra)
+        public static GameObject Effect(string path, string name = null, bool loop = false, params System.Type[] extra)
         {
             return StandIn.Prefab(path, go =>
             {
                 go.name = name ?? go.name;
-                Kit.Particles(go.transform, "Particle System");
+                Kit.Particles(go.transform, "Particle System", loop: loop);
                 foreach (System.Type type in extra)
                 {
                     go.AddComponent(type);
@@ -207,7 +207,7 @@ namespace Host
             card.QualityImage = Kit.Add<Image>(go.transform, "Quality");
             card.Name = Kit.Add<Text>(go.transform, "Name");
             card.Effect = Kit.Add<Text>(go.transform, "Effect");
-            card.myPS = Kit.Particles(go.transform, "PS/Particle System");
+            card.myPS = Kit.Particles(go.transform, "PS/Particle System", loop: true);
             return card;
         }
 
@@ -249,17 +249,17 @@ namespace Host
                 agent.healthBar.healthBar = Kit.Obj(agent.healthBar.transform, "Bar").transform;
                 agent.healthBar.backgroundBar = Kit.Obj(agent.healthBar.transform, "Background").transform;
                 Kit.Add<MeshRenderer>(go.transform, "Model").material = Mat;
-                agent.SlowDownParticle = Kit.Particles(go.transform, "SlowDown");
-                agent.FrostParticle = Kit.Particles(go.transform, "Frost");
-                agent.PoisonParticle = Kit.Particles(go.transform, "Poison");
+                agent.SlowDownParticle = Kit.Particles(go.transform, "SlowDown", loop: true);
+                agent.FrostParticle = Kit.Particles(go.transform, "Frost", loop: true);
+                agent.PoisonParticle = Kit.Particles(go.transform, "Poison", loop: true);
                 agent.PoisonEndParticle = Kit.Particles(go.transform, "PoisonEnd");
                 agent.FireSkillParticle = Kit.Particles(go.transform, "FireSkill");
-                agent.WoodAimEffect = Kit.Particles(go.transform, "WoodAim");
+                agent.WoodAimEffect = Kit.Particles(go.transform, "WoodAim", loop: true);
                 agent.spawnParticle = Kit.Particles(go.transform, "Spawn");
                 if (agent is BubbleBombAgent bomb)
                 {
-                    bomb.NormalEffect = Kit.Particles(go.transform, "Normal");
-                    bomb.ExplodeEffect = Kit.Particles(go.transform, "Explode");
+                    bomb.NormalEffect = Kit.Particles(go.transform, "Normal", loop: true);
+                    bomb.ExplodeEffect = Kit.Particles(go.transform, "Explode", loop: true);
                 }
             }).GetComponent<T>();
         }

@@ -133,7 +133,7 @@ namespace Game.Tests
         [Fact]
         public void FireSkillSpendsItsCostBurnsEveryLaneAndKillsRefillTheEnergy()
         {
-            string output = HostRun.Run("wait 7\nclick Card0\nclick SelectBtn\nwait 6\nclick GMButton\nclick Energy\nclick Close\nscreen\nclick FireSkillBtn\nwait 2\nscreen");
+            string output = HostRun.Run("wait 7\nclick Card0\nclick SelectBtn\nwait 6\nclick GMButton\nclick Energy\nclick Close\nscreen\nclick FireSkillBtn\nwait 0.5\nscreen");
             string[] screens = Screens(output);
             Assert.Equal("200", Text(screens[0], "EnergyShow/EnergyText"));
             Assert.DoesNotContain("FireSkillBtn/Image <", screens[0]);

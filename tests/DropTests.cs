@@ -39,7 +39,7 @@ namespace Game.Tests
         [Fact]
         public void LevelOneDropIsTappedForGoldAndCountedInThePropsPanel()
         {
-            string output = HostRun.Run(Start + Repeat("wait 1\nscreen\nclick DropReward(Clone)\n", 60)
+            string output = HostRun.Run(Start + Repeat("wait 0.5\nscreen\nclick DropReward(Clone)\n", 120)
                 + "click PropButton\nscreen\nclick PropButton\nscreen");
             Assert.Contains("设置了掉率1", output);
             int pickup = output.IndexOf(GoldDrop);

@@ -98,7 +98,7 @@ namespace Game.Tests
         [Fact]
         public void FireSkillClearsEveryLevelAndTheRunIsWonAfterTheLast()
         {
-            string output = HostRun.Run("wait 6\n" + Pick + "wait 20\n" + Fire + "wait 6\nscreen\n"
+            string output = HostRun.Run("wait 6\n" + Pick + "wait 20\n" + Fire + "wait 2.5\nscreen\nwait 3.5\n"
                 + Pick + "wait 20\n" + Fire + "wait 6\n"
                 + Pick + "wait 18\nscreen\nwait 2\n" + Energy + Burn + "screen\n" + Burn + "wait 3\n" + Energy + Burn + Burn + "wait 2\nscreen\n"
                 + "wait 17\n" + Fire + "wait 6\n"

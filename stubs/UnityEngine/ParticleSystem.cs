@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.ParticleSystem, its MainModule and ParticleSystemStopBehavior: play state and duration, nothing emitted.
+// Stand-in for Unity's UnityEngine.ParticleSystem, its MainModule and ParticleSystemStopBehavior: play state, duration and loop, nothing emitted.
 namespace UnityEngine
 {
     /// <summary>
@@ -10,8 +10,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A particle effect that draws nothing: it is playing from Play until Stop (a looping system, as
-    /// Unity's default); main.duration is one cycle's length in seconds.
+    /// A particle effect that draws nothing: it is playing from Play until Stop, or until main.duration
+    /// (seconds of game time) is over when main.loop is off; it loops by default, as in Unity.
     /// </summary>
     public sealed class ParticleSystem : Component
     {
@@ -32,10 +32,18 @@ namespace UnityEngine
                 get { return system.cycle; }
                 set { system.cycle = value; }
             }
+
+            public bool loop
+            {
+                get { return system.looping; }
+                set { system.looping = value; }
+            }
         }
 
         private float cycle = 5f;
+        private bool looping = true;
         private bool playing;
+        private float playedAt;
 
         public MainModule main
         {
@@ -44,12 +52,13 @@ namespace UnityEngine
 
         public bool isPlaying
         {
-            get { return playing; }
+            get { return playing && (looping || Time.time < playedAt + cycle); }
         }
 
         public void Play()
         {
             playing = true;
+            playedAt = Time.time;
         }
 
         public void Stop()
