@@ -94,24 +94,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ShieldWallShieldsMonsters()
-        {
-            Assert.Matches("--- shield wall: [0-9.]+ HP, 5 s ---", string.Concat(Towers.Value));
-        }
-
-        [Fact]
         public void BubbleBombsFloatDownAndTakeHits()
         {
             string log = string.Concat(Towers.Value);
             Assert.Contains("泡泡炸弹释放", log);
             Assert.Matches("BubbleBombAgent Id: [0-9]+, AttackCount: 1 ", log);
             Assert.DoesNotContain("AttackCount: 4", log);
-        }
-
-        [Fact]
-        public void WoodPileStandsUntilDestroyed()
-        {
-            Assert.Matches("--- wood pile [0-9]+ destroyed ---", Fire.Value);
         }
 
         [Fact]
@@ -266,6 +254,24 @@ namespace Game.Tests
                     skill.Clear();
                 }
             }
+        }
+
+        [Fact]
+        public void WoodPileStandsUntilDestroyed()
+        {
+            Board();
+            int removed = 0;
+            EventCenter.Ins.Add<int>(TeldeVio.EventType.EndlessWoodPileAgentRemoved, id => removed = id);
+            WoodPileAgent pile = Poolable.TryGetPoolable(Resources.Load<GameObject>("Prefabs/Endless/WoodPile")).GetComponent<WoodPileAgent>();
+            pile.Initialize();
+            pile.SetAgentData(100f);
+            AgentInsManager.instance.addAgent(pile);
+            Wait(1f);
+            Hit(pile, 60f);
+            Assert.Contains(pile, AgentInsManager.instance.GetWaveLineList()[0].listAgent);
+            Hit(pile, 60f);
+            Assert.DoesNotContain(pile, AgentInsManager.instance.GetWaveLineList()[0].listAgent);
+            Assert.Equal(pile.Id, removed);
         }
 
         /// <summary>

@@ -88,7 +88,6 @@ namespace Core.Health
         /// </summary>
         public void AddShieldWall(float hp, float effectiveTime)
         {
-            Debug.Log($"--- shield wall: {hp} HP, {effectiveTime} s ---");
             IsExistShieldWall = true;
             ShieldWallCurrentHealth = hp;
             ShieldWallEffectiveTime = effectiveTime;

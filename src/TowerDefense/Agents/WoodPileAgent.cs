@@ -34,7 +34,6 @@ namespace TowerDefense.Agents
             {
                 return;
             }
-            UnityEngine.Debug.Log($"--- wood pile {Id} destroyed ---");
             EventCenter.Ins.BroadCast<int>(TeldeVio.EventType.EndlessWoodPileAgentRemoved, Id);
             base.PlayDeath();
         }
