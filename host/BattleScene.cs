@@ -44,7 +44,6 @@ namespace Host
             Camera sceneCamera = Kit.Add<Camera>(null, "SceneCamera3D");
             sceneCamera.orthographicSize = 70f;
             sceneCamera.transform.position = new Vector3(2f * Cell, 100f, 60f);
-            sceneCamera.gameObject.tag = "MainCamera";
             Kit.Add<Camera>(null, "BackCamera").transform.position = sceneCamera.transform.position;
             sceneCamera.gameObject.AddComponent<ViewPortAdj>();
             sceneCamera.gameObject.AddComponent<PostProcessorConfigurationSelector>().highQualityProfile = Resources.Load<PostProcessingProfile>("HighQualityProfile");

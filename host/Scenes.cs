@@ -43,7 +43,7 @@ namespace Host
         private static GameObject Canvas()
         {
             Kit.Add<EventSystem>(null, "EventSystem");
-            Kit.Add<Camera>(null, "Main Camera").gameObject.tag = "MainCamera";
+            Kit.Add<Camera>(null, "Main Camera");
             return Kit.Obj(null, "Canvas", true);
         }
 

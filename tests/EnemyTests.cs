@@ -119,7 +119,7 @@ namespace Game.Tests
             Wait(Frame);
             Transform bar = monster.healthBar.transform;
             Transform camera = GameObject.Find("SceneCamera3D").transform;
-            Assert.True(Vector3.Angle(camera.rotation * Vector3.forward, bar.rotation * Vector3.forward) < 0.1f);
+            Assert.True((camera.rotation * Vector3.forward - bar.rotation * Vector3.forward).magnitude < 0.002f);
             Assert.Equal(new Vector3(0f, 0.07f, 0.04f), bar.localPosition);
             Assert.Equal(0.75f, monster.healthBar.healthBar.localScale.x, 3);
         }

@@ -192,7 +192,7 @@ namespace Game.Tests
 
         private static Vector2 Cell(int x, int y)
         {
-            return Camera.main.WorldToScreenPoint(EndlessLevelManager.instance.SelfPlacementArea.GridToWorld(new IntVector2(x, y), new IntVector2(1, 1)));
+            return GameObject.Find("SceneCamera3D").GetComponent<Camera>().WorldToScreenPoint(EndlessLevelManager.instance.SelfPlacementArea.GridToWorld(new IntVector2(x, y), new IntVector2(1, 1)));
         }
 
         [Fact]

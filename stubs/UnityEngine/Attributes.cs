@@ -15,12 +15,6 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>Hides a field in the inspector.</summary>
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute
-    {
-    }
-
     /// <summary>A heading above fields in the inspector.</summary>
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : PropertyAttribute
@@ -37,15 +31,6 @@ namespace UnityEngine
         public readonly string tooltip;
 
         public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
-    }
-
-    /// <summary>Limits a number field in the inspector.</summary>
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : PropertyAttribute
-    {
-        public readonly float min, max;
-
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
     }
 
     /// <summary>AddComponent adds the named component types first when the object lacks them.</summary>

@@ -10,26 +10,6 @@ namespace UnityEngine
     {
         public float orthographicSize { get; set; } = 5f;
 
-        /// <summary>The first active, enabled camera tagged "MainCamera".</summary>
-        public static Camera main
-        {
-            get
-            {
-                foreach (GameObject go in Engine.SceneObjects())
-                {
-                    if (go.tag == "MainCamera" && go.activeInHierarchy)
-                    {
-                        Camera c = go.GetComponent<Camera>();
-                        if (c != null && c.enabled)
-                        {
-                            return c;
-                        }
-                    }
-                }
-                return null;
-            }
-        }
-
         private float UnitsPerPixel { get { return 2f * orthographicSize / Screen.height; } }
 
         public Ray ScreenPointToRay(Vector3 pos)

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: yield instructions for coroutines (WaitForSeconds & co., Coroutine, AsyncOperation).
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -14,7 +13,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal readonly System.Collections.Generic.Stack<IEnumerator> stack = new System.Collections.Generic.Stack<IEnumerator>();
-        internal bool done, endOfFrame;
+        internal bool done;
         internal object waitFor;
         internal int resumeFrame;
         internal double resumeTime;
@@ -30,31 +29,20 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    /// <summary>Resumes at the end of the frame.</summary>
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
     /// <summary>
     /// Work that finishes later (a scene load, a web request); a coroutine that yields it resumes once isDone.
-    /// Subclasses (e.g. UnityWebRequestAsyncOperation) set isDone/progress and call Complete().
+    /// Subclasses (e.g. UnityWebRequestAsyncOperation) call Complete().
     /// </summary>
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; protected internal set; }
 
-        public float progress { get; protected internal set; }
-
         public bool allowSceneActivation { get; set; } = true;
 
-        public event Action<AsyncOperation> completed;
-
-        /// <summary>Marks the operation done (progress 1) and calls the completed handlers.</summary>
+        /// <summary>Marks the operation done.</summary>
         protected internal void Complete()
         {
             isDone = true;
-            progress = 1f;
-            completed?.Invoke(this);
         }
     }
 }

@@ -16,12 +16,11 @@ namespace UnityEngine
         private static readonly List<InvokeCall> invokes = new List<InvokeCall>();
         private static readonly List<KeyValuePair<Object, double>> destroys = new List<KeyValuePair<Object, double>>();
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
-        internal static readonly List<string> sceneNames = new List<string>();
         internal static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
         internal static bool assetMode, deferWake;
-        internal static Scene activeScene = new Scene { name = "", buildIndex = -1 };
+        internal static Scene activeScene = new Scene { name = "" };
         private const double Epsilon = 1e-5; // frame deltas like 1/30 add up with rounding: 30 of them count as 1 s
-        private static double time, unscaledTime;
+        private static double time;
         private static string pendingScene;
         private static AsyncOperation pendingOp;
 
@@ -299,18 +298,17 @@ namespace UnityEngine
                     continue;
                 }
                 co.waitFor = y;
-                co.endOfFrame = y is WaitForEndOfFrame;
-                co.resumeFrame = Time.frameCount + (co.endOfFrame ? 0 : 1);
+                co.resumeFrame = Time.frameCount + 1;
                 co.resumeTime = y is WaitForSeconds w ? time + w.seconds : 0;
                 return;
             }
         }
 
-        private static void RunCoroutines(bool endOfFrame)
+        private static void RunCoroutines()
         {
             foreach (Coroutine co in coroutines.ToArray())
             {
-                if (co.done || co.endOfFrame != endOfFrame || Time.frameCount < co.resumeFrame)
+                if (co.done || Time.frameCount < co.resumeFrame)
                 {
                     continue;
                 }
@@ -342,9 +340,9 @@ namespace UnityEngine
             invokes.Add(new InvokeCall { target = mb, name = name, at = time + delay, repeat = repeat });
         }
 
-        internal static void CancelInvoke(MonoBehaviour mb, string name)
+        internal static void CancelInvoke(MonoBehaviour mb)
         {
-            invokes.RemoveAll(i => i.target == (object)mb && (name == null || i.name == name));
+            invokes.RemoveAll(i => i.target == (object)mb);
         }
 
         private static void RunInvokes()
@@ -459,7 +457,7 @@ namespace UnityEngine
                     Call(mb, "OnDestroy");
                 }
                 StopCoroutines(mb);
-                CancelInvoke(mb, null);
+                CancelInvoke(mb);
                 behaviours.Remove(mb);
             }
             c.destroyed = true;
@@ -481,7 +479,6 @@ namespace UnityEngine
             }
             if (pendingOp != null && !pendingOp.allowSceneActivation)
             {
-                pendingOp.progress = 0.9f;
                 return;
             }
             string name = pendingScene;
@@ -501,7 +498,7 @@ namespace UnityEngine
                     DestroyNow(g);
                 }
             }
-            activeScene = new Scene { name = name, buildIndex = sceneNames.IndexOf(name) };
+            activeScene = new Scene { name = name };
             if (sceneBuilders.TryGetValue(name, out Action build))
             {
                 var old = new HashSet<GameObject>(objects);
@@ -534,14 +531,12 @@ namespace UnityEngine
             Time.unscaledDeltaTime = delta;
             Time.deltaTime = delta * Time.timeScale;
             time += Time.deltaTime;
-            unscaledTime += delta;
             Time.time = (float)time;
-            Time.unscaledTime = (float)unscaledTime;
             Time.frameCount++;
             RunStarts();
             Each("Update");
             RunInvokes();
-            RunCoroutines(false);
+            RunCoroutines();
             try
             {
                 FrameUpdate?.Invoke();
@@ -552,7 +547,6 @@ namespace UnityEngine
             }
             Each("LateUpdate");
             Each("OnGUI");
-            RunCoroutines(true);
             RunDestroys();
             ProcessSceneRequest();
             Input.down.Clear();

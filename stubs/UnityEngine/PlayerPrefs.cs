@@ -25,7 +25,7 @@ namespace UnityEngine
                             int eq = line.IndexOf('=');
                             if (eq > 0)
                             {
-                                values[line.Substring(0, eq)] = line.Substring(eq + 1).Replace("\\n", "\n");
+                                values[line.Substring(0, eq)] = line.Substring(eq + 1);
                             }
                         }
                     }
@@ -41,10 +41,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out string s) && int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out int v) ? v : defaultValue;
         }
 
-        public static string GetString(string key) { return GetString(key, ""); }
-
-        public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out string s) ? s : defaultValue; }
-
         public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
 
         public static void DeleteAll()
@@ -58,7 +54,7 @@ namespace UnityEngine
             var lines = new List<string>();
             foreach (KeyValuePair<string, string> kv in Values)
             {
-                lines.Add(kv.Key + "=" + kv.Value.Replace("\n", "\\n"));
+                lines.Add(kv.Key + "=" + kv.Value);
             }
             File.WriteAllLines(FileName, lines);
         }

@@ -1,12 +1,10 @@
 // Stand-in for the Unity engine: UnityEngine.SceneManagement (Scene, SceneManager); scenes are builders the host registered.
 namespace UnityEngine.SceneManagement
 {
-    /// <summary>A loaded scene: its name and its index in the host's registration order (-1 when unknown).</summary>
+    /// <summary>A loaded scene: its name.</summary>
     public struct Scene
     {
         public string name { get; internal set; }
-
-        public int buildIndex { get; internal set; }
     }
 
     /// <summary>
@@ -19,7 +17,7 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) { Engine.RequestScene(sceneName, null); }
 
-        /// <summary>Reaches progress 0.9 and waits there while allowSceneActivation is false; then loads and is done.</summary>
+        /// <summary>Waits while allowSceneActivation is false; then loads and is done.</summary>
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             var op = new AsyncOperation();

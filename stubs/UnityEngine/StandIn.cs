@@ -12,17 +12,13 @@ namespace UnityEngine
 
         /// <summary>
         /// Runs one frame of the given unscaled length: pending scene load, Start, Update, Invokes, coroutines, LateUpdate,
-        /// OnGUI, end-of-frame coroutines, due destroys, a scene load asked for in the frame; then clears key-down/up flags.
+        /// OnGUI, due destroys, a scene load asked for in the frame; then clears key-down/up flags.
         /// </summary>
         public static void Step(float deltaTime) { Engine.Step(deltaTime); }
 
-        /// <summary>Registers the builder of a scene; build indexes follow the order of registration.</summary>
+        /// <summary>Registers the builder of a scene.</summary>
         public static void RegisterScene(string name, Action build)
         {
-            if (!Engine.sceneNames.Contains(name))
-            {
-                Engine.sceneNames.Add(name);
-            }
             Engine.sceneBuilders[name] = build;
         }
 
