@@ -35,7 +35,7 @@ namespace DG.Tweening
         /// <summary>
         /// Kills every tween without completing it or calling its callbacks.
         /// </summary>
-        public static void Clear(bool destroy = false)
+        public static void Clear()
         {
             foreach (Tween t in playing)
             {

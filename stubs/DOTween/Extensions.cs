@@ -71,12 +71,12 @@ namespace DG.Tweening
             return DOTween.KillTarget(target, complete);
         }
 
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
             return Vector(target, () => target.position, v => target.position = v, endValue, duration);
         }
 
-        public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOMoveX(this Transform target, float endValue, float duration)
         {
             return Float(target, () => target.position.x, v =>
             {
@@ -86,7 +86,7 @@ namespace DG.Tweening
             }, endValue, duration);
         }
 
-        public static Tweener DOMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOMoveZ(this Transform target, float endValue, float duration)
         {
             return Float(target, () => target.position.z, v =>
             {
@@ -120,7 +120,7 @@ namespace DG.Tweening
         /// Shakes the camera's local position in its x/y plane: vibrato jolts a second, each strength
         /// units away (shrinking to nothing with fadeOut), then puts it back where it was.
         /// </summary>
-        public static Tweener DOShakePosition(this Camera target, float duration, float strength = 3, int vibrato = 10, float randomness = 90, bool fadeOut = true)
+        public static Tweener DOShakePosition(this Camera target, float duration, float strength, int vibrato, float randomness, bool fadeOut)
         {
             Transform t = target.transform;
             Vector3 home = Vector3.zero;
@@ -154,7 +154,7 @@ namespace DG.Tweening
     /// </summary>
     public static class DOTweenModuleUI
     {
-        public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration)
         {
             return ShortcutExtensions.Float(target, () => target.anchoredPosition.y,
                 v => target.anchoredPosition = new Vector2(target.anchoredPosition.x, v), endValue, duration);

@@ -81,16 +81,13 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                if (GetComponent(req.type) == null)
                 {
-                    if (r != null && GetComponent(r) == null)
-                    {
-                        AddComponent(r);
-                    }
+                    AddComponent(req.type);
                 }
             }
             var c = (Component)Activator.CreateInstance(type, true);
-            Cloner.FillDefaults(c, 0);
+            Cloner.FillDefaults(c);
             Attach(c);
             if (c is MonoBehaviour mb && activeInHierarchy)
             {

@@ -20,8 +20,6 @@ namespace UnityEngine
         public float yMax { get { return y + height; } }
 
         public bool Contains(Vector2 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
-
-        public override string ToString() { return "(x:" + x + ", y:" + y + ", width:" + width + ", height:" + height + ")"; }
     }
 
     /// <summary>An axis-aligned box.</summary>
@@ -78,8 +76,6 @@ namespace UnityEngine
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
 
         public Vector3 GetPoint(float distance) { return origin + direction * distance; }
-
-        public override string ToString() { return "Origin: " + origin + ", Dir: " + direction; }
     }
 
     /// <summary>What a raycast hit: the point, the collider, its transform, the distance.</summary>

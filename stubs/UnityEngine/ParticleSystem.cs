@@ -6,7 +6,7 @@ namespace UnityEngine
     /// </summary>
     public enum ParticleSystemStopBehavior
     {
-        StopEmittingAndClear = 0
+        StopEmittingAndClear
     }
 
     /// <summary>

@@ -11,18 +11,17 @@ namespace UnityEngine.AI
     }
 
     /// <summary>
-    /// A navigation agent with Unity's defaults; no path is ever searched, so the path is complete and
-    /// nothing remains.
+    /// A navigation agent; no path is ever searched, so the path is complete and nothing remains.
     /// </summary>
     public sealed class NavMeshAgent : Behaviour
     {
-        public float speed { get; set; } = 3.5f;
+        public float speed { get; set; }
 
         public float stoppingDistance { get; set; }
 
         public bool isStopped { get; set; }
 
-        public int areaMask { get; set; } = -1;
+        public int areaMask { get; set; }
 
         public Vector3 velocity { get; set; }
 
