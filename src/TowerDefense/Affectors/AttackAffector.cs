@@ -87,10 +87,6 @@ namespace TowerDefense.Affectors
             {
                 m_Launcher = GetComponent<Launcher>();
             }
-            if (tower == null || m_Launcher == null || projectile == null || projectilePoints == null || projectilePoints.Length == 0)
-            {
-                return;
-            }
             CollectTargets(tower, Mathf.Max(1, maxAttack));
             if (m_Targets.Count == 0)
             {
@@ -221,10 +217,6 @@ namespace TowerDefense.Affectors
                 ? AgentInsManager.instance.getOppoWaveLineList()
                 : AgentInsManager.instance.GetWaveLineList();
             int lane = tower.gridPosition.x;
-            if (lanes == null || lane < 0 || lane >= lanes.Length)
-            {
-                return;
-            }
             // Sorts the lane's list, nearest to the goal first.
             lanes[lane].getMinDisAgent();
             List<Agent> agents = lanes[lane].listAgent;

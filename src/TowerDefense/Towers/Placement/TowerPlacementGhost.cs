@@ -106,10 +106,6 @@ namespace TowerDefense.Towers.Placement
                 return;
             }
             skilllevelinfo info = JsonDataCenter.GetSkillLevelInfo(attributeId, level + 1);
-            if (info == null || info.atcmod == null || info.atcmod.Count < 2)
-            {
-                return;
-            }
             float diameter = info.atcmod[1] * 2f;
             attackArea.transform.localScale = new Vector3(diameter, attackArea.transform.localScale.y, diameter);
             attackArea.SetActive(true);
