@@ -44,13 +44,6 @@ namespace Game.Tests
             string.Concat(Enumerable.Range(0, 5).Select(x => $"drag cell {x},0 cell {x},2\ndrag cell {x},1 cell {x},3\n")) +
             "wait 20\nscreen\n" + Repeat("click Card0\nclick SelectBtn\nwait 10\nscreen\n", 25)).Split("> screen"));
 
-        /// <summary>
-        /// No towers; the fire skill (GM energy) as the wood pile stands and level 1's three monsters
-        /// near the base (the pile may stand on their tunnel).
-        /// </summary>
-        private static readonly Lazy<string> Fire = new Lazy<string>(() => HostRun.Run(Pick +
-            "wait 28\nclick GMButton\nclick Energy\nclick Close\nclick FireSkillBtn\nwait 1"));
-
         private bool board;
 
         // ---- the jobs, from the host's start ----
@@ -67,10 +60,17 @@ namespace Game.Tests
         [Fact]
         public void LostHeartsEndTheGame()
         {
+            string output = string.Join("> screen", NoTowers.Value);
+            string play = output.Substring(output.IndexOf("获得buff"));
             string end = NoTowers.Value[9];
             Assert.Contains("HpText \"x0\"", end);
+            Assert.Contains("HPInfo \"HP：0/", end);
             Assert.Contains("FavoritePanel(Clone)", end);
             Assert.Contains("Haptic: HeavyImpact", NoTowers.Value[8]);
+            Assert.Equal(5, Regex.Matches(play, "Haptic: HeavyImpact").Count);
+            Assert.Contains("开始第 2 关", play);
+            Assert.DoesNotContain("you are winner", output);
+            Assert.DoesNotContain("Exception", output);
         }
 
         [Fact]
@@ -91,22 +91,6 @@ namespace Game.Tests
             string log = string.Concat(NoTowers.Value.Take(9));
             Assert.Contains("泡泡炸弹 技能准备完成", log);
             Assert.Contains("泡泡炸弹释放", log);
-        }
-
-        [Fact]
-        public void BubbleBombsFloatDownAndTakeHits()
-        {
-            string log = string.Concat(Towers.Value);
-            Assert.Contains("泡泡炸弹释放", log);
-            Assert.Matches("BubbleBombAgent Id: [0-9]+, AttackCount: 1 ", log);
-            Assert.DoesNotContain("AttackCount: 4", log);
-        }
-
-        [Fact]
-        public void LaneListsServeTowersAndSkills()
-        {
-            Assert.Contains(Towers.Value, part => Regex.IsMatch(part, "Score/DoubleHit/Text \"[1-9][0-9]+\""));
-            Assert.Matches("一次性击杀个数：[34] ", Fire.Value);
         }
 
         [Fact]
@@ -276,11 +260,15 @@ namespace Game.Tests
 
         /// <summary>
         /// Dead at the third hit (effect[0]) or at once by the fire skill; stunned it waits, then
-        /// floats on (effect[1] 35/s) and takes 3 hearts 0.65 s after reaching the base.
+        /// floats on (effect[1] 35/s) and takes 3 hearts 0.65 s after reaching the base. In the run
+        /// with towers, their shots count.
         /// </summary>
         [Fact]
         public void BubbleBombCountsItsHits()
         {
+            string log = string.Concat(Towers.Value);
+            Assert.Matches("BubbleBombAgent Id: [0-9]+, AttackCount: 1 ", log);
+            Assert.DoesNotContain("AttackCount: 4", log);
             Board();
             int hearts = 0;
             EventCenter.Ins.Add<int>(EventDefine.DecreaseHome, count => hearts += count);

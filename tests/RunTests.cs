@@ -76,21 +76,6 @@ namespace Game.Tests
             Assert.Contains("BuffSelect/SelectBtn", screens[2]);
         }
 
-        [Fact]
-        public void MonstersThatGetThroughTakeTheHeartsAndLoseTheRun()
-        {
-            string output = HostRun.Run("wait 6\n" + Pick + "wait 42\n" + Pick + "wait 40\nscreen");
-            string screen = Screens(output)[0];
-            string play = output.Substring(output.IndexOf("获得buff"));
-            Assert.Equal(5, Regex.Matches(play, "Haptic: HeavyImpact").Count);
-            Assert.Contains("开始第 2 关", play);
-            Assert.Contains("HpText \"x0\"", screen);
-            Assert.Contains("HPInfo \"HP：0/", screen);
-            Assert.Contains("FavoritePanel(Clone)", screen);
-            Assert.DoesNotContain("you are winner", output);
-            Assert.DoesNotContain("Exception", output);
-        }
-
         /// <summary>
         /// The fire skill clears each round; level 3 and 4 have two rounds each. The run is won
         /// only after the fourth (last) level.

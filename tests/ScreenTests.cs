@@ -77,16 +77,22 @@ namespace Game.Tests
             Assert.DoesNotContain("GUI \"FPS：", screens[2]);
         }
 
+        /// <summary>
+        /// Restarted after the countdown, the battle has its 300 gold again and counts the points
+        /// of the monsters the fire skill kills once (the dead scene's listeners are gone).
+        /// </summary>
         [Fact]
         public void SceneLoaderRestartsTheBattleAndQuits()
         {
-            string output = HostRun.Run("wait 1\nclick GMButton\nclick GMPanel/Gold\nscreen\nclick GMPanel/Restart\nwait 1\nscreen\n"
-                + "click GMButton\nclick GMPanel/Quit\nscreen");
+            string output = HostRun.Run("wait 7\nclick GMButton\nclick GMPanel/Gold\nscreen\nclick GMPanel/Restart\nwait 8\nscreen\n"
+                + "click Card0\nclick SelectBtn\nwait 28\nclick GMButton\nclick GMPanel/Energy\nclick GMPanel/Close\n"
+                + "click FireSkillBtn\nwait 1\nscreen\nclick GMButton\nclick GMPanel/Quit\nscreen");
             string[] screens = Screens(output);
             Assert.Contains("GoldText \"1300\"", screens[0]);
             Assert.Contains("GoldText \"300\"", screens[1]);
+            Assert.Contains("ScoreText \"0000130\"", screens[2]);
             Assert.Contains("Application.Quit", output);
-            Assert.Equal(2, screens.Length);
+            Assert.Equal(3, screens.Length);
         }
 
         [Fact]
@@ -290,29 +296,6 @@ namespace Game.Tests
                 GameConfig.IsNewbie = newbie;
                 Directory.SetCurrentDirectory(directory);
             }
-        }
-
-        /// <summary>
-        /// Restarted by SceneLoader after the countdown, the battle counts a monster's energy once
-        /// when its own countdown is over: the dead scene's listeners are gone.
-        /// </summary>
-        [Fact]
-        public void RestartedBattleAnswersEachEventOnce()
-        {
-            InBattle(() =>
-            {
-                for (int frame = 0; frame < 60; frame++)
-                {
-                    StandIn.Step(0.1f);
-                }
-                GameObject.Find("UICamera/BottomCanvas/Panel/GM/GMPanel").GetComponent<TowerDefense.UI.SceneLoader>().RestartCurrentScene();
-                for (int frame = 0; frame < 60; frame++)
-                {
-                    StandIn.Step(0.1f);
-                }
-                EventCenter.Ins.BroadCast<int>(TeldeVio.EventType.ENERGY_CHANGE, 7);
-                Assert.Equal(7, GameConfig.EnergyCount);
-            });
         }
 
         /// <summary>
