@@ -46,7 +46,7 @@ namespace Game.Tests
         [Fact]
         public void ThreeCardsAreOfferedAndTheConfirmedOneStartsTheLevel()
         {
-            string output = HostRun.Run("wait 7\nscreen\nclick Card1\nscreen\nclick SelectBtn\nwait 3\nscreen\nwait 60");
+            string output = HostRun.Run("wait 7\nscreen\n" + Defence + "click Card1\nscreen\nclick SelectBtn\nwait 3\nscreen\nwait 60");
             string[] screens = Screens(output);
             string[] names = Enumerable.Range(0, 3).Select(i => Text(screens[0], "BuffSelect/Card" + i + "/Name")).ToArray();
             Assert.Equal(3, names.Where(name => name != "").Distinct().Count());

@@ -16,7 +16,7 @@ namespace Game.Tests
     /// </summary>
     public class DropTests
     {
-        private const string Start = "wait 8\nclick Card0\nclick SelectBtn\n";
+        private const string Start = "wait 8\n" + Defence + "click Card0\nclick SelectBtn\n";
         private const string GoldDrop = "获得掉落：Gold id 0 ×10";
 
         /// <summary>
@@ -36,29 +36,36 @@ namespace Game.Tests
             return File.ReadAllText(Path.Combine(HostRun.Dir, "PlayerPrefs.txt"));
         }
 
+        /// <summary>
+        /// The drop is tapped once the last kill's gold effect is over, so the effect after the tap is
+        /// the drop's.
+        /// </summary>
         [Fact]
         public void LevelOneDropIsTappedForGoldAndCountedInThePropsPanel()
         {
-            string output = HostRun.Run(Start + Repeat("wait 0.5\nscreen\nclick DropReward(Clone)\n", 120)
-                + "click PropButton\nscreen\nclick PropButton\nscreen");
-            Assert.Contains("设置了掉率1", output);
-            int pickup = output.IndexOf(GoldDrop);
-            Assert.True(pickup > 0, output);
-            Assert.EndsWith("> click DropReward(Clone)\n", output.Substring(0, pickup));
-            string[] before = Screens(output.Substring(0, pickup));
-            string shown = before[before.Length - 1];
-            Assert.Contains("Drops/DropReward(Clone)/Icon <UI/Props/1>", shown);
-            Assert.DoesNotContain("Effect_UI_JinBi_HuoDe", shown);
-            int gold = int.Parse(Regex.Match(shown, "GoldText \"(\\d+)\"").Groups[1].Value);
+            using (Battle battle = new Battle(2))
+            {
+                string shown = battle.Run(Defence + "screen");
+                for (int i = 0; i < 60 && !shown.Contains("DropReward(Clone)/Icon"); i++)
+                {
+                    shown = battle.Run("wait 0.5\nscreen");
+                }
+                shown = battle.Run("wait 1.5\nscreen");
+                Assert.Contains("设置了掉率1", battle.Log);
+                Assert.Contains("Drops/DropReward(Clone)/Icon <UI/Props/1>", shown);
+                Assert.DoesNotContain("Effect_UI_JinBi_HuoDe", shown);
+                int gold = int.Parse(Regex.Match(shown, "GoldText \"(\\d+)\"").Groups[1].Value);
 
-            string[] after = Screens(output.Substring(pickup));
-            Assert.Contains("GoldText \"" + (gold + 10) + "\"", after[1]);
-            Assert.Contains("effect UICamera/BottomCanvas/Panel/Currency/CurrencyImage/Effect_UI_JinBi_HuoDe", after[1]);
-            Assert.DoesNotContain("DropReward(Clone)/Icon", after[1]);
-            string open = after[after.Length - 2];
-            Assert.Contains("RewardInfo/Primary \"初级宝箱×0\"", open);
-            Assert.Contains("RewardInfo/Gold \"钻石×10\"", open);
-            Assert.DoesNotContain("RewardInfo", after[after.Length - 1]);
+                string after = battle.Run("click DropReward(Clone)\nwait 0.5\nscreen");
+                Assert.Contains(GoldDrop, after);
+                Assert.Contains("GoldText \"" + (gold + 10) + "\"", after);
+                Assert.Contains("effect UICamera/BottomCanvas/Panel/Currency/CurrencyImage/Effect_UI_JinBi_HuoDe", after);
+                Assert.DoesNotContain("DropReward(Clone)/Icon", after);
+                string open = battle.Run("click PropButton\nscreen");
+                Assert.Contains("RewardInfo/Primary \"初级宝箱×0\"", open);
+                Assert.Contains("RewardInfo/Gold \"钻石×10\"", open);
+                Assert.DoesNotContain("RewardInfo", battle.Run("click PropButton\nscreen"));
+            }
         }
 
         [Fact]

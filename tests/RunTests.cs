@@ -57,28 +57,29 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Level 1: one lane of three monsters, all out 9 s after the pick and at the base from
-        /// about 28 s. With no tower the round (and the level) ends only when they are gone.
+        /// Level 1: one lane of three monsters, all out 9 s after the pick. The gems on the lane kill
+        /// them one by one (10 energy each); the round (and the level) ends only when the last is gone.
         /// </summary>
         [Fact]
         public void RoundEndsOnlyOnceItsLastMonsterIsGone()
         {
-            string output = HostRun.Run("wait 6\n" + Pick + "wait 3\nscreen\nwait 17\nscreen\nwait 22\nscreen");
-            string[] screens = Screens(output);
+            string[] screens = Screens(HostRun.Run("wait 6\n" + Defence + Pick + "wait 3\nscreen\n" + Repeat("wait 0.5\nscreen\n", 40)));
             Assert.Contains("Lanes/Lane3/Tunel/EndlessFaZhen11(Clone)", screens[0]);
             Assert.DoesNotContain("Lane1/Tunel/EndlessFaZhen", screens[0]);
-            Assert.Contains("WaveNum \"x1\"", screens[1]);
-            Assert.Contains("HpText \"x5\"", screens[1]);
-            Assert.DoesNotContain("通过第1关", output.Substring(0, output.IndexOf(screens[1])));
-            Assert.Contains("通过第1关，+100分", screens[1] + screens[2]);
-            Assert.Contains("HpText \"x2\"", screens[2]);
-            Assert.Contains("WaveNum \"x0\"", screens[2]);
-            Assert.Contains("BuffSelect/SelectBtn", screens[2]);
+            int passed = Array.FindIndex(screens, screen => screen.Contains("通过第1关，+100分"));
+            Assert.True(passed > 0);
+            Assert.Contains(screens.Take(passed + 1), screen => Regex.IsMatch(screen, "EnergyShow/EnergyText \"[12]0\""));
+            Assert.Contains("WaveNum \"x1\"", screens[passed]);
+            Assert.Contains("EnergyShow/EnergyText \"30\"", screens[passed + 1]);
+            Assert.Contains("HpText \"x5\"", screens[passed + 1]);
+            Assert.Contains("WaveNum \"x0\"", screens[passed + 1]);
+            Assert.Contains(screens.Skip(passed + 1), screen => screen.Contains("BuffSelect/SelectBtn"));
         }
 
         /// <summary>
         /// The fire skill clears each round; level 3 and 4 have two rounds each. The run is won
-        /// only after the fourth (last) level.
+        /// only after the fourth (last) level. Level 3's second bubble bomb, cast after the last
+        /// burn, reaches the base and takes three hearts at once.
         /// </summary>
         [Fact]
         public void FireSkillClearsEveryLevelAndTheRunIsWonAfterTheLast()
@@ -110,7 +111,10 @@ namespace Game.Tests
             Assert.DoesNotContain(-1, at);
             Assert.Equal(at.OrderBy(i => i), at);
             Assert.Single(Regex.Matches(output, "you are winner"));
-            Assert.Contains("HpText \"x5\"", screens[4]);
+            string play = output.Substring(output.IndexOf("开始第 1 关"));
+            Assert.Single(Regex.Matches(play, "Haptic: HeavyImpact"));
+            Assert.True(play.IndexOf("Haptic: HeavyImpact") > play.IndexOf("泡泡炸弹释放"));
+            Assert.Contains("HpText \"x2\"", screens[4]);
             Assert.Contains("WaveNum \"x0\"", screens[4]);
             Assert.Contains("FavoritePanel(Clone)", screens[4]);
         }
