@@ -30,10 +30,11 @@ namespace Game.Tests
 
         /// <summary>
         /// No towers: level 1 (tunnel 3) walks to the base, the boss's first skill title blinks
-        /// about 20 s after the pick; its monsters and the bubble bomb take all five hearts.
+        /// about 20 s after the pick; its three monsters take three hearts and the level ends
+        /// before the bubble bomb arrives; level 2's monsters take the last two.
         /// </summary>
         private static readonly Lazy<string[]> NoTowers = new Lazy<string[]>(() => HostRun.Run(Pick +
-            "wait 19.5\nscreen\n" + Repeat("wait 0.5\nscreen\n", 5) + "wait 4\nscreen\nwait 5\nscreen\nwait 10\nscreen").Split("> screen"));
+            "wait 19.5\nscreen\n" + Repeat("wait 0.5\nscreen\n", 5) + "wait 4\nscreen\nwait 5\nscreen\nwait 8\nclick Card0\nclick SelectBtn\nwait 40\nscreen").Split("> screen"));
 
         /// <summary>
         /// The GM's gems on all ten attack cells, then every level (a card picked whenever offered),
@@ -67,8 +68,9 @@ namespace Game.Tests
             Assert.Contains("HPInfo \"HP：0/", end);
             Assert.Contains("FavoritePanel(Clone)", end);
             Assert.Contains("Haptic: HeavyImpact", NoTowers.Value[8]);
-            Assert.Equal(4, Regex.Matches(play, "Haptic: HeavyImpact").Count);
-            Assert.DoesNotContain("开始第 2 关", play);
+            Assert.Equal(5, Regex.Matches(play, "Haptic: HeavyImpact").Count);
+            Assert.Contains("开始第 2 关", play);
+            Assert.DoesNotContain("开始第 3 关", play);
             Assert.DoesNotContain("you are winner", output);
             Assert.DoesNotContain("Exception", output);
         }

@@ -52,7 +52,7 @@ namespace Game.Tests
 
         /// <summary>
         /// Two gems from the GM panel on lane 3, level 1's one lane: they clear level 1 before the
-        /// boss casts. With no towers its monsters and the bubble bomb take all five hearts.
+        /// boss casts. With no towers its three monsters take three of the five hearts.
         /// </summary>
         public const string Defence = "click GMButton\nclick Blink\nclick Blink\nclick Close\ndrag cell 0,0 cell 2,2\ndrag cell 1,0 cell 2,3\n";
 
