@@ -268,11 +268,14 @@ namespace Game.Tests
 
                 buffs.AddBuff(rounds);
                 buffs.AddBuff(forever);
+                buffs.AddBuff(Buff(All, new[] { 2, 3 }, 9, 0.5f));
                 buffs.UpdateBuffList(1);
                 buffs.UpdateBuffList(1);
                 Assert.Equal(new[] { rounds, forever }, buffs.GetBuffListByEffectType(EndlessBuffEffectType.AttackAdd, 10101));
+                Assert.Equal(0.5f, ((FireRateAdd)buffs.GetBuffInstanceByType(EndlessBuffEffectType.FireRateAdd)).GetFireSpeedAdd(101));
                 buffs.UpdateBuffList(1);
                 Assert.Equal(new[] { forever }, buffs.GetBuffListByEffectType(EndlessBuffEffectType.AttackAdd, 10101));
+                Assert.Equal(0f, ((FireRateAdd)buffs.GetBuffInstanceByType(EndlessBuffEffectType.FireRateAdd)).GetFireSpeedAdd(101));
                 buffs.UpdateBuffList(10);
                 Assert.Equal(new[] { forever }, buffs.BuffList);
             }

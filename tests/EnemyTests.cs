@@ -95,6 +95,23 @@ namespace Game.Tests
             Assert.Contains("泡泡炸弹释放", log);
         }
 
+        /// <summary>
+        /// A layer drained to zero and switched before its 0.2 s drain ends: the new layer stays full.
+        /// </summary>
+        [Fact]
+        public void BossBarLayerSwitchedWhileDrainingStartsFull()
+        {
+            using (Battle battle = new Battle())
+            {
+                EndlessBossHPManager hp = EndlessBossHPManager.instance;
+                hp.SetCurrentHP(0);
+                battle.Run("wait 0.1");
+                hp.SwitchHP();
+                battle.Run("wait 0.3");
+                Assert.Equal(1f, hp.HPImage2.fillAmount);
+            }
+        }
+
         [Fact]
         public void HealthBarsFollowTheirMonsterAndFaceTheCamera()
         {

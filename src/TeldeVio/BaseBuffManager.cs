@@ -129,7 +129,9 @@ namespace TeldeVio
         public void RemoveBuff(EndlessBuffConfig buff)
         {
             BuffList.Remove(buff);
-            GetBuffInstanceByType((EndlessBuffEffectType)(int)buff.Config.buff_effect[0])?.LoseEffect();
+            EndlessBuff instance = GetBuffInstanceByType((EndlessBuffEffectType)(int)buff.Config.buff_effect[0]);
+            instance?.BuffList.Remove(buff);
+            instance?.LoseEffect();
         }
         // 更新buff列表
         public void UpdateBuffList(int waves = 1)

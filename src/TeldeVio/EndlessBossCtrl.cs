@@ -44,6 +44,12 @@ namespace TeldeVio
             EventCenter.Ins.Add<int>(EventDefine.ReleaseBossSkillView, Glint);
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            EventCenter.Ins.Remove<int>(EventDefine.ReleaseBossSkillView, Glint);
+        }
+
         // Update is called once per frame
         void Update()
         {

@@ -95,8 +95,8 @@ namespace TeldeVio
             HPInfoText.text = $"HP：{Mathf.Floor(CurrentHP)}/{Mathf.Floor(TotalHP)}";
 
             // Only the front image drains, over 0.2 s; the back image keeps showing the next
-            // layer.
-            DOTween.To(() => HPImage2.fillAmount, v => HPImage2.fillAmount = v, target, 0.2f);
+            // layer. SwitchHP kills the drain, so it never runs on the swapped-in image.
+            progressSequence = DOTween.Sequence().Append(DOTween.To(() => HPImage2.fillAmount, v => HPImage2.fillAmount = v, target, 0.2f));
         }
 
         /// <summary>
@@ -116,6 +116,7 @@ namespace TeldeVio
         /// </summary>
         public void SwitchHP(bool end = false)
         {
+            progressSequence?.Kill();
             // 重置生命值
             HPImage2.fillAmount = 0;
             // 下一张背景图

@@ -52,6 +52,14 @@ namespace TeldeVio
             canvasGroup =  DoubleHit.GetComponent<CanvasGroup>();
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            EventCenter.Ins.Remove<int>(38, AgentDead);
+            EventCenter.Ins.Remove(39, OnHit);
+            EventCenter.Ins.Remove<int>((int)EventEnum.OneTimeKill, OnTimeKill);
+        }
+
 
         private void OnTimeKill(int count)
         {

@@ -32,13 +32,13 @@ namespace TeldeVio
 
         /// <summary>
         /// A full charge, floor(ChargeTime) = 10, is shown as empty. Any running bar tween is
-        /// killed and the value is set instantly.
+        /// completed and the value is set instantly.
         /// </summary>
         public void SetCtrlProgress(int progress)
         {
             if (progress == (int)Mathf.Floor(ChargeTime))
                 progress = 0;
-            ProgressImg.rectTransform.DOKill();
+            ProgressImg.rectTransform.DOKill(true);
             SetProgress(progress, false);
         }
 
