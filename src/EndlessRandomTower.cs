@@ -137,14 +137,14 @@ public class EndlessRandomTower : Core.Utilities.Singleton<EndlessRandomTower>
     private int GetRandomIndex(List<int> list, int totalWeight)
     {
         // Walks the cumulative weights until they reach the draw. With weights {10, 20} and total
-        // 30, draws 0 to 10 give index 0 and draws 11 to 29 give index 1.
+        // 30, draws 0 to 9 give index 0 and draws 10 to 29 give index 1.
         int randomIndex = mRandom.Next(0, totalWeight);
         int index = -1;
         int tempWeight = 0;
         for (int i = 0; i < list.Count; i++)
         {
             tempWeight += list[i];
-            if (tempWeight >= randomIndex)
+            if (tempWeight > randomIndex)
             {
                 index = i;
                 break;

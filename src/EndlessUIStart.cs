@@ -555,8 +555,8 @@ public class EndlessUIStart : Singleton<EndlessUIStart>
 
     private void SkillLevelUpBuff()
     {
-        // The skill level is capped at 5. Costs are reloaded for the new level, but the energy
-        // effect is not re-evaluated here.
+        // The skill level is capped at 5. Costs are reloaded for the new level, shown on the
+        // buttons, and EnergyUp(0) re-evaluates the ready effect against the new cost.
         if (GameConfig.SkillLevel < 5)
         {
             GameConfig.SkillLevel += 1;
@@ -565,6 +565,9 @@ public class EndlessUIStart : Singleton<EndlessUIStart>
             Debug.Log(string.Format("技能最高5级,当前技能等级：{0}  fireSkillCost:{1}  ", GameConfig.SkillLevel,fireSkillCost));
             fireSkillLevelText.text = "Lv." + GameConfig.SkillLevel;
             bombSkillLevelText.text = "Lv." + GameConfig.SkillLevel;
+            transform.Find("Panel/Energy/FireSkillBtn/Image/EnergyText").GetComponent<TMPro.TextMeshProUGUI>().text = fireSkillCost.ToString();
+            transform.Find("Panel/Energy/BombSkillBtn/Image/EnergyText").GetComponent<TMPro.TextMeshProUGUI>().text = bombSkillCost.ToString();
+            EnergyUp(0);
         }
     }
 

@@ -20,7 +20,7 @@ public class EnemyMove : FsmBase
     public override void OnEnter()
     {
         // The material is assigned only when different, so repeat entries leave it alone.
-        if (m_renderer.material != mat)
+        if (m_renderer.sharedMaterial != mat)
         {
             m_renderer.material = mat;
         }
@@ -58,7 +58,7 @@ public class EnemyAttack : FsmBase
         // The count resets on entry so every entry waits the full interval before the first
         // callback.
         timeCount = 0;
-        if (m_renderer.material != mat)
+        if (m_renderer.sharedMaterial != mat)
         {
             m_renderer.material = mat;
         }
@@ -105,7 +105,7 @@ public class EnemyGetHit : FsmBase
     public override void OnEnter()
     {
         timeCount = 0;
-        if (m_renderer.material != mat)
+        if (m_renderer.sharedMaterial != mat)
         {
             m_renderer.material = mat;
         }
@@ -150,7 +150,7 @@ public class EnemyDie : FsmBase
     public override void OnEnter()
     {
         timeCount = 0;
-        if (m_renderer.material != mat)
+        if (m_renderer.sharedMaterial != mat)
         {
             m_renderer.material = mat;
         }

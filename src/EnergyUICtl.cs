@@ -33,12 +33,12 @@ public class EnergyUICtl : MonoBehaviour
     public void SetCtlProcess(int pro)
     {
         // Progress runs from 0 to 10. A full value of 10 wraps to an empty bar, set instantly
-        // after any running tween is killed.
+        // after any running tween is completed, so a repeated value still leaves the bar at it.
         if (pro == 10)
         {
             pro = 0;
         }
-        energyScaleMask.rectTransform.DOKill();
+        energyScaleMask.rectTransform.DOKill(true);
         SetEnergyProgress(pro, false);
     }
 

@@ -584,7 +584,7 @@ public class GuideCtrl : MonoBehaviour
     void Finish()
     {
         Debug.Log("新手指导已经完成了");
-        GA_SDK_Manager.Ins.GuideStep(13);
+        GA_SDK_Manager.Ins.GuideStep(15);
         // Tower opening and buying stay locked from Init and Step8 until this point.
         TeldeVio.GameConfig.CanOpenNewTower = true;
         TeldeVio.GameConfig.CanBuyNewTower = true;

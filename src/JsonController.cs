@@ -94,7 +94,7 @@ public class JsonController
         {
             string tablename = paths[i];
             string path = root + tablename;
-            UnityWebRequest www = UnityWebRequest.Get(path);
+            using UnityWebRequest www = UnityWebRequest.Get(path);
             yield return www.SendWebRequest();
 
             if (www.isHttpError || www.isNetworkError)

@@ -226,7 +226,7 @@ public class RandomTower : Core.Utilities.Singleton<RandomTower>
         for (int i = 0; i < list.Count; i++)
         {
             tempWeight += list[i];
-            if (tempWeight >= randomIndex)
+            if (tempWeight > randomIndex)
             {
                 index = i;
                 break;

@@ -79,8 +79,12 @@ public class SceneTowerLvl : UnityEngine.MonoBehaviour
 
     public void OnLvlUp()
     {
-        // The level and the static map change before the purchase is attempted. A failed purchase
-        // keeps the raised level but leaves upgradeCash unchanged and raises no event.
+        // The purchase comes first: a failed one leaves the level, the static map and upgradeCash
+        // unchanged and raises no event.
+        if (!Core.Utilities.Singleton<LevelManager>.instance.currency.TryPurchase(upgradeCash))
+        {
+            return;
+        }
         currentLvl++;
         lvTextNew.text = "Lv:" + currentLvl.ToString();
 
@@ -92,11 +96,6 @@ public class SceneTowerLvl : UnityEngine.MonoBehaviour
         else
         {
             dicTmp.Add(towerData.towerName, currentLvl);
-        }
-
-        if (!Core.Utilities.Singleton<LevelManager>.instance.currency.TryPurchase(upgradeCash))
-        {
-            return;
         }
         // Each successful upgrade raises the cost by 100: 100, then 200, then 300.
         upgradeCash += 100;

@@ -15,8 +15,8 @@ public struct SocketState
     }
 }
 /// <summary>
-/// Test client. The first connectTcp call connects to local port 9081; later calls send a text
-/// message and an 8-byte message.
+/// Test client. A connectTcp call with no client connects to local port 9081, again after a failed
+/// connect or a closed connection; later calls send a text message and an 8-byte message.
 /// </summary>
 public class TestTcpSocket : Core.Utilities.Singleton<TestTcpSocket>
 {
@@ -114,6 +114,11 @@ public class TestTcpSocket : Core.Utilities.Singleton<TestTcpSocket>
         catch (SocketException ex)
         {
             Debug.Log("连接之后，出问题了:" + ex.ToString());
+            client.Close();
+            if (bClient)
+            {
+                this.client = null;
+            }
         }
     }
 
@@ -134,14 +139,16 @@ public class TestTcpSocket : Core.Utilities.Singleton<TestTcpSocket>
             bClient = cl == client;
             NetworkStream ns = ss.socketStream;
             byteRead = ns.EndRead(asr);
-            // A zero-byte read means the remote side closed. Only a replaced client is closed
-            // here.
+            // A zero-byte read means the remote side closed. The connection is closed, and if it is
+            // the current one the fields are cleared, so the next connectTcp connects again.
             if (byteRead < 1)
             {
-                if (!bClient)
+                ns.Close();
+                cl.Close();
+                if (bClient)
                 {
-                    ns.Close();
-                    cl.Close();
+                    client = null;
+                    socketStream = null;
                 }
                 return;
             }
@@ -154,10 +161,12 @@ public class TestTcpSocket : Core.Utilities.Singleton<TestTcpSocket>
         catch (Exception ex)
         {
             Debug.Log("出现了异常：" + ex.ToString());
-            if (!bClient)
+            ss.socketStream.Close();
+            cl.Close();
+            if (bClient)
             {
-                socketStream.Close();
-                cl.Close();
+                client = null;
+                socketStream = null;
             }
         }
     }
@@ -209,11 +218,12 @@ public class TestTcpSocket : Core.Utilities.Singleton<TestTcpSocket>
         try
         {
             ns = (NetworkStream)r.AsyncState;
-            socketStream.EndWrite(r);
+            ns.EndWrite(r);
             Debug.Log("发送消息到服务器成功.");
         }
         catch (Exception e)
         {
+            Debug.Log("发送消息出错:" + e.ToString());
             if (e is System.IO.IOException)
             {
                 NetworkStream myns = ns;

@@ -180,7 +180,15 @@ namespace Game.Tests
                 Assert.Contains("Level/Text \"Lv.2\"", output);
                 Assert.Contains("释放了火技能2", output);
                 Assert.Equal("80", Text(output, "EnergyShow/EnergyText"));
-                for (int i = 0; i < 4; i++)
+                Assert.Equal("120", Text(output, "FireSkillBtn/Image/EnergyText"));
+                EventCenter.Ins.BroadCast((int)EventCenterEnum.能量, 50);
+                Assert.Contains("FireSkillBtn/Effect_UI_JiNengTuBiao", battle.Run("screen"));
+                // Level 3 costs 140: the 130 held no longer pays, so the ready effect stops.
+                EndlessBuffManager.instance.AddBuff(new EndlessBuffConfig(Row(10)));
+                string raised = battle.Run("screen");
+                Assert.Equal("140", Text(raised, "FireSkillBtn/Image/EnergyText"));
+                Assert.DoesNotContain("FireSkillBtn/Effect_UI_JiNengTuBiao", raised);
+                for (int i = 0; i < 3; i++)
                 {
                     EndlessBuffManager.instance.AddBuff(new EndlessBuffConfig(Row(10)));
                 }

@@ -131,10 +131,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TcpSocketConnectsOnTheFirstCallThenSendsAndLogsReplies()
+        public void TcpSocketConnectsWhenItHasNoConnectionThenSendsAndLogsReplies()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 9081);
-            listener.Start();
             TextWriter console = Console.Out;
             StringWriter log = new StringWriter();
             TextWriter synced = TextWriter.Synchronized(log);
@@ -149,10 +148,18 @@ namespace Game.Tests
             try
             {
                 TestTcpSocket socket = go.AddComponent<TestTcpSocket>();
+                Console.SetOut(synced);
+                // No server yet: the connect fails, and the next call connects again.
                 socket.connectTcp();
                 Stopwatch watch = Stopwatch.StartNew();
+                while (!logged().Contains("连接之后，出问题了") && watch.ElapsedMilliseconds < 5000)
+                {
+                    Thread.Sleep(20);
+                }
+                listener.Start();
                 while (!listener.Pending() && watch.ElapsedMilliseconds < 5000)
                 {
+                    socket.connectTcp();
                     Thread.Sleep(20);
                 }
                 Assert.True(listener.Pending());
@@ -160,7 +167,6 @@ namespace Game.Tests
                 {
                     NetworkStream stream = server.GetStream();
                     stream.ReadTimeout = 10000;
-                    Console.SetOut(synced);
                     while (!stream.DataAvailable && watch.ElapsedMilliseconds < 10000)
                     {
                         socket.connectTcp();
@@ -181,6 +187,19 @@ namespace Game.Tests
                     }
                     Assert.Contains("客户端收到消息:ok", logged());
                 }
+                // The server closed the connection: once the client has read the close, a later call
+                // connects again.
+                while (logged().Split("Read Message is Called.").Length < 3 && watch.ElapsedMilliseconds < 25000)
+                {
+                    Thread.Sleep(50);
+                }
+                Thread.Sleep(200);
+                while (!listener.Pending() && watch.ElapsedMilliseconds < 25000)
+                {
+                    socket.connectTcp();
+                    Thread.Sleep(50);
+                }
+                Assert.True(listener.Pending());
             }
             finally
             {
