@@ -53,7 +53,7 @@ namespace Host
             Guide();
             Panels();
             foreach (string path in new[] { "UI/Effect_Elf_Huo_DengChang_101", "UI/Effect_Elf_Shui_DengChang_105", "UI/Effect_Elf_Mu_DengChang_109",
-                "UI/Endless/Tunel/EndlessFaZhen11", "UI/Endless/Tunel/EndlessFaZhen22", "UI/Endless/Tunel/EndlessFaZhen33" })
+                "UI/Endless/Tunel/EndlessFaZhen1", "UI/Endless/Tunel/EndlessFaZhen2", "UI/Endless/Tunel/EndlessFaZhen3" })
             {
                 Effect(path, null, path.Contains("FaZhen"));
             }

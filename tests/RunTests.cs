@@ -64,7 +64,7 @@ namespace Game.Tests
         public void RoundEndsOnlyOnceItsLastMonsterIsGone()
         {
             string[] screens = Screens(HostRun.Run("wait 6\n" + Defence + Pick + "wait 3\nscreen\n" + Repeat("wait 0.5\nscreen\n", 40)));
-            Assert.Contains("Lanes/Lane3/Tunel/EndlessFaZhen11(Clone)", screens[0]);
+            Assert.Contains("Lanes/Lane3/Tunel/EndlessFaZhen1(Clone)", screens[0]);
             Assert.DoesNotContain("Lane1/Tunel/EndlessFaZhen", screens[0]);
             int passed = Array.FindIndex(screens, screen => screen.Contains("通过第1关，+100分"));
             Assert.True(passed > 0);

@@ -328,8 +328,8 @@ namespace TowerDefense.Agents
             }
             
             // Each level manager's count is lowered here, matching the increment in Initialize.
-            // The steps below return every status to its spawn default before the object goes back
-            // to the pool, which is the last step.
+            // The steps below return every status but the death flag (Initialize clears it) to its
+            // spawn default before the object goes back to the pool, which is the last step.
             AgentInsManager.instance.removeAgent(this);
             if (EnemyData != null)
             {
@@ -366,7 +366,6 @@ namespace TowerDefense.Agents
             timeToPoisonHurt = 0;
             isFrost = false;
             bShieldBreak = false;
-            bInDeathAct = false;
             
             ChangeState(AgentActionState.Move);
             configuration.ClearShieldWall();
@@ -413,6 +412,7 @@ namespace TowerDefense.Agents
         public virtual void Initialize()
         {
             Id = GameUtils.GetId();
+            bInDeathAct = false;
             
             ResetPositionData();
             LazyLoad();
@@ -696,8 +696,9 @@ namespace TowerDefense.Agents
                 
             if (reached)
             {
-                // On arrival the clamped position is not written, so the next segment starts from
-                // the current transform position.
+                // On arrival the clamped position is written, so the next segment starts from the
+                // node.
+                m_NavMeshAgent.transform.position = pos;
                 MoveToNextNode(m_NextNode);
             }
             else
@@ -787,9 +788,9 @@ namespace TowerDefense.Agents
                 return;
             }
             
-            // Each frame the movement target is set to the node after initNode, replacing the one
-            // chosen in MoveToNode.
-            m_Destination = initNode.GetNextNode();
+            // Each frame the movement target is the next node, so it follows ChangeNextNode when a
+            // lane's base switches.
+            m_Destination = m_NextNode;
 
             updateAgentPos(Time.deltaTime);
             
@@ -922,8 +923,8 @@ namespace TowerDefense.Agents
 
         public override void PlayDeath()
         {
-            // This guard stops a second call from paying the reward twice. Remove clears the flag
-            // at the end, so a pooled agent can die again.
+            // This guard stops a second call from paying the reward twice. Initialize clears the
+            // flag, so a pooled agent can die again.
             if (bInDeathAct)
                 return;
             

@@ -65,6 +65,12 @@ namespace TowerDefense.Level
             EventCenter.Ins.Add<int> (EventID.SPAWN_FINISH, WaveLineFinish);
         }
 
+        void OnDestroy()
+        {
+            EventCenter.Ins.Remove<float> (EventID.COLLISION_HIT_BASE, OnHit);
+            EventCenter.Ins.Remove<int> (EventID.SPAWN_FINISH, WaveLineFinish);
+        }
+
         void OnHit(float value)
         {
             // Each base hit takes its value off the boss HP.
@@ -169,7 +175,7 @@ namespace TowerDefense.Level
                 // Tunel 素材显示
                 TunelList[num - 1].material = Resources.Load<Material>($"{tunelMaterialPath}{faZhenID}");
                 // 加载法阵预设显示
-                GameObject faZhen = GameObject.Instantiate(Resources.Load<GameObject>($"{faZhenPath}{faZhenID}{faZhenID}"));
+                GameObject faZhen = GameObject.Instantiate(Resources.Load<GameObject>($"{faZhenPath}{faZhenID}"));
                 faZhen.transform.SetParent(TunelList[num - 1].gameObject.transform);
                 faZhen.transform.localPosition = new Vector3(0, 1, 0);
                 faZhen.transform.localScale = new Vector3(2, 2, 2);
@@ -179,10 +185,10 @@ namespace TowerDefense.Level
 
                 ParticleSystem ps = faZhen.transform.GetChild(0).GetComponent<ParticleSystem>();
                 ps.Play();
-                // Overwritten on each pass, so the timer below waits three times the last portal's
-                // particle duration; a 2 s duration gives 6 s.
-                maxTime = ps.main.duration * 3f;
-                Destroy(faZhen, maxTime);
+                // Each portal lasts three times its particle duration (2 s gives 6 s); the timer
+                // below waits for the longest.
+                maxTime = Mathf.Max(maxTime, ps.main.duration * 3f);
+                Destroy(faZhen, ps.main.duration * 3f);
             }
 
             // 法阵播放完成后开始出怪
@@ -243,9 +249,7 @@ namespace TowerDefense.Level
             // 刷新Boss的掉落属性
             EndlessLevelManager.instance.DropRate = EndlessPortData.GetDropRate(this.Level, CurrentWaveIndex);
             var reward = EndlessPortData.GetDropReward(this.Level, CurrentWaveIndex);
-            if (reward != null) {
-                EndlessLevelManager.instance.DropCoin = reward != null ? reward.count :0;
-            }
+            EndlessLevelManager.instance.DropCoin = reward != null ? reward.count :0;
         }
 
         void InitWaveData()

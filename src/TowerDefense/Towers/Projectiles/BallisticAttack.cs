@@ -66,7 +66,7 @@ namespace TowerDefense.Towers.Projectiles
 
         private bool IsCrit()
         {
-            var buff = EndlessBuffManager.instance.GetBuffInstanceByType(EndlessBuffEffectType.CritProbabilityAdd) as CritProbabilityAdd;
+            var buff = EndlessBuffManager.instanceExists ? EndlessBuffManager.instance.GetBuffInstanceByType(EndlessBuffEffectType.CritProbabilityAdd) as CritProbabilityAdd : null;
             if (buff == null)
             {
                 return false;
@@ -189,7 +189,7 @@ namespace TowerDefense.Towers.Projectiles
             switch (towerAttType)
             {
                 case 2:
-                    var slowDown = EndlessBuffManager.instance.GetBuffInstanceByType(EndlessBuffEffectType.SlowDown) as SlowDown;
+                    var slowDown = EndlessBuffManager.instanceExists ? EndlessBuffManager.instance.GetBuffInstanceByType(EndlessBuffEffectType.SlowDown) as SlowDown : null;
 
                     // The base slow is 0.15, plus any SlowDown buff for the tower's attribute.
                     enemy.addSpeedSlowRate(0.15f + (slowDown != null ? slowDown.GetSlowDownAdd(TowerPtr.attributeId) : 0));

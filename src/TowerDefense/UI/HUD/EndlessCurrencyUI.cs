@@ -41,6 +41,7 @@ namespace TowerDefense.UI.HUD
             {
                 currency.currencyChanged -= UpdateDisplay;
             }
+            EventCenter.Ins.Remove((int)TeldeVio.EventType.playGetGoldNum, PlayGetGoldPS);
         }
 
         protected void UpdateDisplay()

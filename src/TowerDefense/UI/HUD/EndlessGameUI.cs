@@ -1780,8 +1780,9 @@ namespace TowerDefense.UI.HUD
                 return;
 
             Tower tower = towerHit.collider.GetComponent<Tower>();
-            if (tower != null)
-                SelectTower(tower);
+            if (tower == null)
+                return;
+            SelectTower(tower);
             // The offset is recorded after the drag has started, and MoveGhost applies it from the
             // next move. A tower drawn at (500, 300) touched at (480, 320) gives an offset of (20,
             // -20), so a later touch at (600, 400) is treated as (620, 380).
