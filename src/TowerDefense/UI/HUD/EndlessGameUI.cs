@@ -106,7 +106,7 @@ namespace TowerDefense.UI.HUD
         public MeshRenderer temporaryMat;//用于临时换塔材质
 
         private Tower checkTowerPlaceTower;
-        private Tower bInAttackModeTower;
+        private Tower litTargetTower;
         private TowerPlacementGridEndless dragTowerPlacement;
         private WaveLineSelEffect currentEffect;
 
@@ -196,11 +196,11 @@ namespace TowerDefense.UI.HUD
                     break;
                 }
             }
-            int old = m_listTower.Count;
+            int oldCount = m_listTower.Count;
             m_listTower.Remove(t);
             // Re-enabling is tried only when the count drops from exactly MAX_TOWERNUM.
             // enableRandomTowerBtn still refuses while the next price is unaffordable.
-            if (old == MAX_TOWERNUM)
+            if (oldCount == MAX_TOWERNUM)
                 enableRandomTowerBtn();
         }
 
@@ -215,7 +215,6 @@ namespace TowerDefense.UI.HUD
         //查找相同的塔
         public Tower findSameLvlTower(Tower t)
         {
-            Tower ret = null;
             foreach (Tower to in m_listTower)
             {
                 //查找 同一个实例，等级相同，名字相同的 塔
@@ -223,7 +222,7 @@ namespace TowerDefense.UI.HUD
                     return to;
             }
             // null when no other tower shares t's name and level.
-            return ret;
+            return null;
         }
 
 
@@ -660,35 +659,35 @@ namespace TowerDefense.UI.HUD
                         // merge target.
                         if (!towerToMove.bInAttackMode)
                         {
-                            if (bInAttackModeTower == null)
+                            if (litTargetTower == null)
                             {
-                                // bInAttackModeTower is the single tower currently lit with
+                                // litTargetTower is the single tower currently lit with
                                 // SetCanPlace(true). When the target changes, the old one is
                                 // switched off first, so at most one is lit.
-                                bInAttackModeTower = checkTowerPlaceTower;
-                                bInAttackModeTower.currentTowerLevel.SetCanPlace(true);
+                                litTargetTower = checkTowerPlaceTower;
+                                litTargetTower.currentTowerLevel.SetCanPlace(true);
                             }
-                            else if (bInAttackModeTower != checkTowerPlaceTower)
+                            else if (litTargetTower != checkTowerPlaceTower)
                             {
-                                bInAttackModeTower.currentTowerLevel.SetCanPlace(false);
-                                bInAttackModeTower = checkTowerPlaceTower;
-                                bInAttackModeTower.currentTowerLevel.SetCanPlace(true);
+                                litTargetTower.currentTowerLevel.SetCanPlace(false);
+                                litTargetTower = checkTowerPlaceTower;
+                                litTargetTower.currentTowerLevel.SetCanPlace(true);
                             }
                         }
 
                     }
                     else if (m_CurrentTower.controller.towerFeature == EFeatureTower.Skill_Fire || m_CurrentTower.controller.towerFeature == EFeatureTower.Skill_Bomb)
                     {
-                        if (bInAttackModeTower == null)
+                        if (litTargetTower == null)
                         {
-                            bInAttackModeTower = checkTowerPlaceTower;
-                            bInAttackModeTower.currentTowerLevel.SetCanPlace(true);
+                            litTargetTower = checkTowerPlaceTower;
+                            litTargetTower.currentTowerLevel.SetCanPlace(true);
                         }
-                        else if (bInAttackModeTower != checkTowerPlaceTower)
+                        else if (litTargetTower != checkTowerPlaceTower)
                         {
-                            bInAttackModeTower.currentTowerLevel.SetCanPlace(false);
-                            bInAttackModeTower = checkTowerPlaceTower;
-                            bInAttackModeTower.currentTowerLevel.SetCanPlace(true);
+                            litTargetTower.currentTowerLevel.SetCanPlace(false);
+                            litTargetTower = checkTowerPlaceTower;
+                            litTargetTower.currentTowerLevel.SetCanPlace(true);
                         }
                     }
                 }
@@ -731,10 +730,10 @@ namespace TowerDefense.UI.HUD
         {
             dragTowerPlacement.CloseCanPlace();
 
-            if (bInAttackModeTower != null)
+            if (litTargetTower != null)
             {
-                bInAttackModeTower.currentTowerLevel.SetCanPlace(false);
-                bInAttackModeTower = null;
+                litTargetTower.currentTowerLevel.SetCanPlace(false);
+                litTargetTower = null;
             }
         }
 
@@ -948,20 +947,20 @@ namespace TowerDefense.UI.HUD
             TowerPlacementGhost newTowerGhost = Instantiate(newTower.towerGhostPrefab);
             newTowerGhost.Initialize(newTower);
 
-            Tower curGhostTow = Instantiate(newTowerGhost.controller);
-            curGhostTow.PlayWaveLineFlash = playEffect;
-            curGhostTow.Initialize(m_CurrentArea, pos);
+            Tower placedTower = Instantiate(newTowerGhost.controller);
+            placedTower.PlayWaveLineFlash = playEffect;
+            placedTower.Initialize(m_CurrentArea, pos);
             // SetLevel receives level minus one, so callers pass the wanted level plus one. Level
             // 1 gives SetLevel(0).
-            curGhostTow.SetLevel(level - 1);
+            placedTower.SetLevel(level - 1);
 
             if (playEffect)
-                PlayUpgradeEffect(curGhostTow);
+                PlayUpgradeEffect(placedTower);
 
-            addTower(curGhostTow);
+            addTower(placedTower);
 
             Destroy(newTowerGhost.gameObject);
-            return curGhostTow;
+            return placedTower;
         }
         //放下特殊塔
         protected bool SkillPlayEndDrag(PointerInfo pointer)
@@ -995,12 +994,12 @@ namespace TowerDefense.UI.HUD
 
                 if (wrappedPointer.overWaveLine)
                 {
-                    WaveLineSelEffect currentEffect = wrappedPointer.wavelineHit.Value.collider.GetComponent<WaveLineSelEffect>();
-                    if (currentEffect)
+                    WaveLineSelEffect lineEffect = wrappedPointer.wavelineHit.Value.collider.GetComponent<WaveLineSelEffect>();
+                    if (lineEffect)
                     {
                         //释放技能特效
-                        EndlessWaveLineManager.instance.PlayWaveLineEffect(currentEffect.waveLineId);
-                        AgentInsManager.instance.ExecWavelineAttack(currentEffect.waveLineId, attriId, lvl);
+                        EndlessWaveLineManager.instance.PlayWaveLineEffect(lineEffect.waveLineId);
+                        AgentInsManager.instance.ExecWavelineAttack(lineEffect.waveLineId, attriId, lvl);
                         // Only fire casts are counted in EndlessPortUseSkillTowerCount.
                         GameConfig.EndlessPortUseSkillTowerCount++;
                         return true;
@@ -1138,14 +1137,14 @@ namespace TowerDefense.UI.HUD
         //出售相同的塔
         public bool deleteSameLvlTower(Tower tower)
         {
-            Tower sTower = findSameLvlTower(tower);
-            if (sTower == null)
+            Tower sameTower = findSameLvlTower(tower);
+            if (sameTower == null)
                 return false;
 
             //记录原选择塔
             Tower oldSelTower = currentSelectedTower;
 
-            currentSelectedTower = sTower;
+            currentSelectedTower = sameTower;
             SellSelectedTower();
             // SellSelectedTower ends with DeselectTower, so selectionChanged listeners receive
             // null even though the earlier selection is restored here.
@@ -1195,12 +1194,12 @@ namespace TowerDefense.UI.HUD
             {
                 return false;
             }
-            string towerNameToDislay = currentSelectedTower.towerName;    //添加自定义组塔保留塔
+            string towerNameToKeep = currentSelectedTower.towerName;    //添加自定义组塔保留塔
             // For a plain tower with CreateRandomTower on, the empty name lets randomTower pick
             // the type. Otherwise the same type is kept.
             if (currentSelectedTower.towerFeature == EFeatureTower.NULL
                 && GameConfig.CreateRandomTower)
-                towerNameToDislay = "";
+                towerNameToKeep = "";
 
             // Merging a level 2 tower produces a level 3 tower at the same cell.
             int destLvl = currentSelectedTower.currentLevel + 1;
@@ -1208,7 +1207,7 @@ namespace TowerDefense.UI.HUD
             int oldGridIdx_Y = currentSelectedTower.gridPosition.y;
             currentSelectedTower.Sell();
             delTower(currentSelectedTower);
-            EndlessRandomTower.instance.randomTower(oldGridIdx_X, oldGridIdx_Y, destLvl, towerNameToDislay);
+            EndlessRandomTower.instance.randomTower(oldGridIdx_X, oldGridIdx_Y, destLvl, towerNameToKeep);
 
             DeselectTower();
             return true;
@@ -1525,12 +1524,12 @@ namespace TowerDefense.UI.HUD
             {
                 // Ten seconds after placement the GrowUp tower is replaced. The timer id maps back
                 // to the tower, so delTower can drop the timer if the tower leaves first.
-                Timer tt = new Timer(10, () =>
+                Timer growTimer = new Timer(10, () =>
                 {
                     growUpTower(ctower);
                 });
-                listTowerTimer.Add(tt);
-                towerTimeDic.Add(tt.timerID, ctower);
+                listTowerTimer.Add(growTimer);
+                towerTimeDic.Add(growTimer.timerID, ctower);
             }
         }
 
@@ -1587,7 +1586,7 @@ namespace TowerDefense.UI.HUD
             // shows as "-12", and a critical double hit of 37.6 shows "Dble!Crt!-37".
             if (Mathf.FloorToInt(val) == 0)
                 return;
-            Vector3 vv = m_Camera.WorldToScreenPoint(wpos);
+            Vector3 screenPos = m_Camera.WorldToScreenPoint(wpos);
 
             TextMoveDoTween tmd;
             // Crit takes precedence over poison when both are set.
@@ -1609,7 +1608,7 @@ namespace TowerDefense.UI.HUD
                     txt += "Crt!";
                 txt += "-";
                 txt += ((long)val).ToString();
-                tmd.moveBloodText(vv.x, vv.y, txt, crit);
+                tmd.moveBloodText(screenPos.x, screenPos.y, txt, crit);
             }
         }
 
@@ -1637,9 +1636,9 @@ namespace TowerDefense.UI.HUD
             bool opponent = oldTower.opponentSide;
 
             // currentLevel 2 gives 3; currentLevel 3 or more gives 4.
-            int nl = oldTower.currentLevel + 1;   //现有等级
-            if (nl > 4)
-                nl = 4;
+            int newLevel = oldTower.currentLevel + 1;   //现有等级
+            if (newLevel > 4)
+                newLevel = 4;
 
             // The old tower leaves the list, along with its GrowUp timer, before the replacement
             // is added. The count and MinLevel therefore never include both.
@@ -1658,7 +1657,7 @@ namespace TowerDefense.UI.HUD
 
             Tower displaceTower = Instantiate(newTower);
             displaceTower.opponentSide = opponent;
-            displaceTower.Initialize(m_CurrentArea, pos, nl);
+            displaceTower.Initialize(m_CurrentArea, pos, newLevel);
             
             addTower(displaceTower);
         }
@@ -1678,7 +1677,7 @@ namespace TowerDefense.UI.HUD
             }
 
             //是否传入等级参数
-            bool bTowerLevel = false;
+            bool cellGiven = false;
 
             //如果没有传入塔位参数
             if (posx < 0 && posy < 0)
@@ -1698,7 +1697,7 @@ namespace TowerDefense.UI.HUD
             {
                 m_GridPosition.x = posx;
                 m_GridPosition.y = posy;
-                bTowerLevel = true;
+                cellGiven = true;
             }
 
             if (tow.towerGhostPrefab == null)
@@ -1709,7 +1708,7 @@ namespace TowerDefense.UI.HUD
             //根据传入参数.设置购买价格.
             //传入参数-1代表使用默认(随机)价格.
             int forceBuyCost = TowerPrice.instance.currentTowerPrice;
-            if (bTowerLevel)
+            if (cellGiven)
                 forceBuyCost = 0;
             if (forceCost != -1)
                 forceBuyCost = forceCost;
@@ -1730,7 +1729,7 @@ namespace TowerDefense.UI.HUD
                 GameConfig.EndlessBuyTowerCount++;
 
                 //将拖动的原塔去除
-                if (bTowerLevel)
+                if (cellGiven)
                 {
                     if (towerToMove != null)
                     {
@@ -1861,7 +1860,7 @@ namespace TowerDefense.UI.HUD
             // The first index is the wave line and the second counts destroyed rows on that line.
             // The array is sized here, so changing AttackRowNumbers after Awake does not resize
             // it.
-            TowerDestroyArr = new bool[5, AttackRowNumbers];
+            TowerDestroyArr = new bool[TotalWaveLines, AttackRowNumbers];
         }
 
         protected override void OnDestroy()
@@ -2178,8 +2177,8 @@ namespace TowerDefense.UI.HUD
             //所有光塔左右的优先攻击塔+10%
             int rockLine = 2;
             // 20 / 3 in integer division is 6, so columns 0 to 5 of row 2 are scanned.
-            int TotalTowerNum = MAX_TOWERNUM/3;
-            for (int i = 0; i < TotalTowerNum; i++)
+            int columnCount = MAX_TOWERNUM/3;
+            for (int i = 0; i < columnCount; i++)
             {
                 Tower t = FindTowerWithGridIdx(i, rockLine);    //找塔
                 // Every bonus is reset each frame, so a tower no longer beside a LightTower loses
@@ -2187,7 +2186,7 @@ namespace TowerDefense.UI.HUD
                 if (t)
                     t.attackRise = 0f; //光塔增益的rockRise的格式
             }
-            for (int i = 0; i < TotalTowerNum; i++)
+            for (int i = 0; i < columnCount; i++)
             {
                 Tower lt = FindTowerWithGridIdx(i, rockLine);
                 if (lt == null)
@@ -2205,7 +2204,7 @@ namespace TowerDefense.UI.HUD
                 }
                 //右边塔
                 newidx = i + 1;
-                if (newidx < TotalTowerNum)
+                if (newidx < columnCount)
                 {
                     Tower righttower = FindTowerWithGridIdx(newidx, rockLine);
                     if (righttower)
