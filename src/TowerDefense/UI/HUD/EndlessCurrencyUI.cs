@@ -46,8 +46,7 @@ namespace TowerDefense.UI.HUD
 
         protected void UpdateDisplay()
         {
-            var curre = currency.currentCurrency;
-            DisplayText.text = curre.ToString();
+            DisplayText.text = currency.currentCurrency.ToString();
         }
 
         public void PlayGetGoldPS()

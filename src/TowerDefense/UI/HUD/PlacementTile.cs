@@ -70,9 +70,9 @@ public class PlacementTile : MonoBehaviour
 		private Vector3 woodScale = new Vector3(0.8f,1.12f,1.0f);
 		private Vector3 waterScale = new Vector3(1.55f, 1.35f, 1.0f);
 
-		private Vector3 fireOffectp = new Vector3(-0.05f, 0.0f, 0.15f);
-		private Vector3 woodOffectp = new Vector3(0.0f, 0.0f, 0.3f);
-		private Vector3 waterOffectp = new Vector3(0.0f, 0.0f, 0.47f);
+		private Vector3 fireOffset = new Vector3(-0.05f, 0.0f, 0.15f);
+		private Vector3 woodOffset = new Vector3(0.0f, 0.0f, 0.3f);
+		private Vector3 waterOffset = new Vector3(0.0f, 0.0f, 0.47f);
 
 		public void SetTowerVirtualshadow(string towerName)
 		{
@@ -91,7 +91,7 @@ public class PlacementTile : MonoBehaviour
 				// Scale and offset are local to the tile and differ per tower, so the ghost lines
 				// up with each model.
 				towerVSRenderer.transform.localScale = fireScale;
-				towerVSRenderer.transform.localPosition = fireOffectp;
+				towerVSRenderer.transform.localPosition = fireOffset;
 			}
 			else if (towerName.StartsWith("BlinkTower"))
 			{
@@ -102,7 +102,7 @@ public class PlacementTile : MonoBehaviour
 
 				towerVSMat.SetTexture(shaderPropertyName, wood);
 				towerVSRenderer.transform.localScale = woodScale;
-				towerVSRenderer.transform.localPosition = woodOffectp;
+				towerVSRenderer.transform.localPosition = woodOffset;
 			}
 			else if (towerName.StartsWith("CopyCatTower"))
 			{
@@ -112,7 +112,7 @@ public class PlacementTile : MonoBehaviour
 				}
 				towerVSMat.SetTexture(shaderPropertyName, water);
 				towerVSRenderer.transform.localScale = waterScale;
-				towerVSRenderer.transform.localPosition = waterOffectp;
+				towerVSRenderer.transform.localPosition = waterOffset;
 			}
 		}
 
