@@ -167,12 +167,12 @@ namespace TowerDefense.Level
         }
 
         /// <summary>
-        /// Sets the balance to curnum by adding the difference. A current balance of 120 and curnum
+        /// Sets the balance to newBalance by adding the difference. A current balance of 120 and newBalance
         /// 50 adds -70.
         /// </summary>
-        public void ResetCurrency(int curnum)
+        public void ResetCurrency(int newBalance)
         {
-            int diff = curnum - Currency.currentCurrency;
+            int diff = newBalance - Currency.currentCurrency;
             Currency.AddCurrency(diff);
         }
 
@@ -189,12 +189,12 @@ namespace TowerDefense.Level
 
         public float GetAllHomeBasesHealth()
         {
-            float pfHealth = 0;
-            foreach (PlayerHomeBase pfHome in playerHomeBases)
+            float totalHealth = 0;
+            foreach (PlayerHomeBase homeBase in playerHomeBases)
             {
-                pfHealth += pfHome.configuration.currentHealth;
+                totalHealth += homeBase.configuration.currentHealth;
             }
-            return pfHealth;
+            return totalHealth;
         }
 
 
@@ -324,7 +324,7 @@ namespace TowerDefense.Level
 
         /// <summary>
         /// The score uses CurrentLevel before UpdateLevel increments it. In newbie mode the first
-        /// two completions pause the game and broadcast 6 or 13. After the first, it returns
+        /// two completions pause the game and broadcast KillDone or ShowWarningTips. After the first, it returns
         /// without further handling.
         /// </summary>
         protected virtual void AllWaveCompleted()
@@ -342,14 +342,14 @@ namespace TowerDefense.Level
                 {
                     this.isFirstLevelCompleted = true;
                     EndlessUIStart.instance.Pause();
-                    EventCenter.Ins.BroadCast(6);
+                    EventCenter.Ins.BroadCast((int)GuideEventId.KillDone);
                     return;
                 }
                 if (!this.isSecondLevelCompleted)
                 {
                     this.isSecondLevelCompleted = true;
                     EndlessUIStart.instance.Pause();
-                    EventCenter.Ins.BroadCast(13);
+                    EventCenter.Ins.BroadCast((int)GuideEventId.ShowWarningTips);
                 }
             }
         }
@@ -444,7 +444,7 @@ namespace TowerDefense.Level
             isBuffSelectCompleted = false;
             EndlessBuffConfig endlessBuffConfig = EndlessBuffData.GetBuffByIndex(index);
             TeldeVio.EndlessBuffManager.instance.AddBuff(endlessBuffConfig);
-            EventCenter.Ins.BroadCast(41);
+            EventCenter.Ins.BroadCast(EventType.EndlessRefreshBuffPreview);
         }
 
 
@@ -561,7 +561,7 @@ namespace TowerDefense.Level
                 this.isStopSecondWaveCompleted = true;
                 this.PauseWave();
             }
-            EventCenter.Ins.BroadCast(12);
+            EventCenter.Ins.BroadCast((int)GuideEventId.DragStep);
         }
         #endregion
 
