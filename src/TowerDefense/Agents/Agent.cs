@@ -152,7 +152,7 @@ namespace TowerDefense.Agents
 
         public Animator ActionAnimator;
 
-        private string paramName = "AgentActionState";
+        private string actionStateParam = "AgentActionState";
         protected AnimationClip[] clips;
 
         protected bool bInDeathAct = false; //是否开始播放死亡动画
@@ -437,8 +437,7 @@ namespace TowerDefense.Agents
             mDefaultScale = transform.localScale;
             Sequence seq = DOTween.Sequence();
             float scale = 0.3f;
-            Vector3 beginScale = new Vector3(mDefaultScale.x * scale, mDefaultScale.y * scale, mDefaultScale.z * scale);
-            transform.localScale = beginScale;
+            transform.localScale = new Vector3(mDefaultScale.x * scale, mDefaultScale.y * scale, mDefaultScale.z * scale);
             Tweener scaleTween = transform.DOScale(mDefaultScale, 0.3f);
 
             seq.Append(scaleTween);
@@ -768,7 +767,7 @@ namespace TowerDefense.Agents
             
             ActionState = state;
             if (ActionAnimator != null){
-                ActionAnimator.SetInteger(paramName, (int)state);
+                ActionAnimator.SetInteger(actionStateParam, (int)state);
             }
         }
         

@@ -30,8 +30,8 @@ public class EndlessBuffManager : Core.Utilities.Singleton<EndlessBuffManager>
 			{
 				// A tower is drawn from the skill pool only while the game start time is within
 				// EndlessRandomTower.SKILL_TOWER_TIME.
-				bool flag = Core.Utilities.Singleton<EndlessUIStart>.instance.GameStartTime <= EndlessRandomTower.SKILL_TOWER_TIME;
-				Towers.Tower randomTower = Core.Utilities.Singleton<EndlessRandomTower>.instance.GetRandomTower(flag ? EFeatureTower.Skill_Fire : EFeatureTower.NULL);
+				bool withinSkillTowerTime = Core.Utilities.Singleton<EndlessUIStart>.instance.GameStartTime <= EndlessRandomTower.SKILL_TOWER_TIME;
+				Towers.Tower randomTower = Core.Utilities.Singleton<EndlessRandomTower>.instance.GetRandomTower(withinSkillTowerTime ? EFeatureTower.Skill_Fire : EFeatureTower.NULL);
 				// buff_effect[1] is passed less one, so a config value of 3 passes 2; if placement
 				// fails, buff_effect[2] is granted as gold instead.
 				if (!Core.Utilities.Singleton<EndlessRandomTower>.instance.RandomPlaceTower(randomTower, (int)buff.Config.buff_effect[1] - 1, 0, -1, -1))
@@ -78,27 +78,27 @@ public class EndlessBuffManager : Core.Utilities.Singleton<EndlessBuffManager>
 	{
 		List<EndlessBuffConfig> list = new List<EndlessBuffConfig>();
 		// Element matching uses id divided by 10000, rounded down, so id 20305 gives 2.
-		int num = (int)Mathf.Floor((float)id / 10000f);
+		int element = (int)Mathf.Floor(id / 10000f);
 		for (int i = 0; i < BuffList.Count; i++)
 		{
 			if (BuffList[i].EffectType != type)
 			{
 				continue;
 			}
-			bool flag = false;
+			bool matches = false;
 			switch (BuffList[i].UseTarget)
 			{
 			case EndlessBuffUseTarget.All:
-				flag = true;
+				matches = true;
 				break;
 			case EndlessBuffUseTarget.Element:
-				flag = num == BuffList[i].Config.target_type[1];
+				matches = element == BuffList[i].Config.target_type[1];
 				break;
 			case EndlessBuffUseTarget.Designated:
-				flag = id == BuffList[i].Config.target_type[1];
+				matches = id == BuffList[i].Config.target_type[1];
 				break;
 			}
-			if (flag)
+			if (matches)
 			{
 				list.Add(BuffList[i]);
 			}

@@ -162,8 +162,8 @@ namespace TowerDefense.Level
             float speed = waveData.Config.b_speed * enemyData.speed_rate;
             int coin = waveData.Config.b_coin * enemyData.coin_rate;
 
-            Agent agentLeft = AgentConfigurationList[index].agentPrefab;
-            Agent agentInsLeft = Core.Utilities.Poolable.TryGetPoolable<Core.Utilities.Poolable>(agentLeft.gameObject).GetComponent<Agent>();
+            Agent prefabLeft = AgentConfigurationList[index].agentPrefab;
+            Agent agentInsLeft = Core.Utilities.Poolable.TryGetPoolable<Core.Utilities.Poolable>(prefabLeft.gameObject).GetComponent<Agent>();
             agentInsLeft.EnemyData = enemyData;
             agentInsLeft.transform.position = StartingNode.transform.position;
             Vector3 posLeft = agentInsLeft.transform.position;
@@ -178,8 +178,8 @@ namespace TowerDefense.Level
             agentInsLeft.healthBar.SetHealthLevel(1);
             AgentInsManager.instance.addAgent(agentInsLeft);
 
-            Agent agentRight = AgentConfigurationList[index].agentPrefab;
-            Agent agentInsRight = Core.Utilities.Poolable.TryGetPoolable<Core.Utilities.Poolable>(agentRight.gameObject).GetComponent<Agent>();
+            Agent prefabRight = AgentConfigurationList[index].agentPrefab;
+            Agent agentInsRight = Core.Utilities.Poolable.TryGetPoolable<Core.Utilities.Poolable>(prefabRight.gameObject).GetComponent<Agent>();
             agentInsRight.EnemyData = enemyData;
             agentInsRight.transform.position = StartingNode.transform.position;
             Vector3 posRight = agentInsRight.transform.position;

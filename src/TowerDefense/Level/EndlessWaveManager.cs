@@ -74,8 +74,7 @@ namespace TowerDefense.Level
         void OnHit(float value)
         {
             // Each base hit takes its value off the boss HP.
-            var value2 = EndlessBossHPManager.instance.CurrentHP - value;
-            EndlessBossHPManager.instance.SetCurrentHP(value2);
+            EndlessBossHPManager.instance.SetCurrentHP(EndlessBossHPManager.instance.CurrentHP - value);
         }
 
         #endregion
@@ -115,9 +114,9 @@ namespace TowerDefense.Level
             RefreshBoss();
 
             if (!GameConfig.IsNewbie) {
-                var endless_boss  = TeldeVio.EndlessBossData.GetDataById(waveData[0].Config.resource);
-                if (endless_boss != null)
-                    EndlessBossSkillManager.instance.Init(endless_boss.skill);
+                var bossData  = TeldeVio.EndlessBossData.GetDataById(waveData[0].Config.resource);
+                if (bossData != null)
+                    EndlessBossSkillManager.instance.Init(bossData.skill);
             }
         }
 
@@ -169,19 +168,19 @@ namespace TowerDefense.Level
             float maxTime = 0;
             for (int i = 0; i < waveData.Count; i++)
             {
-                int num = waveData[i].Config.tunel; // 第几条隧道
+                int tunelNumber = waveData[i].Config.tunel; // 第几条隧道
                 int faZhenID = waveData[i].Config.tunel_bg; // 法阵Id
 
                 // Tunel 素材显示
-                TunelList[num - 1].material = Resources.Load<Material>($"{tunelMaterialPath}{faZhenID}");
+                TunelList[tunelNumber - 1].material = Resources.Load<Material>($"{tunelMaterialPath}{faZhenID}");
                 // 加载法阵预设显示
                 GameObject faZhen = GameObject.Instantiate(Resources.Load<GameObject>($"{faZhenPath}{faZhenID}"));
-                faZhen.transform.SetParent(TunelList[num - 1].gameObject.transform);
+                faZhen.transform.SetParent(TunelList[tunelNumber - 1].gameObject.transform);
                 faZhen.transform.localPosition = new Vector3(0, 1, 0);
                 faZhen.transform.localScale = new Vector3(2, 2, 2);
 
                 // 显示隧道
-                TunelList[num - 1].gameObject.SetActive(true);
+                TunelList[tunelNumber - 1].gameObject.SetActive(true);
 
                 ParticleSystem ps = faZhen.transform.GetChild(0).GetComponent<ParticleSystem>();
                 ps.Play();
@@ -368,9 +367,9 @@ namespace TowerDefense.Level
             // The round ends only when every line is done and no agent is left alive on any line.
             if (CompletedWaveLine >= TotalWaveLines ) 
             {
-                foreach (var item in AgentInsManager.instance.GetWaveLineList())
+                foreach (var waveLine in AgentInsManager.instance.GetWaveLineList())
                 {
-                    if(item.getAgentInsNum() != 0) 
+                    if(waveLine.getAgentInsNum() != 0) 
                     {
                         return;
                     }
