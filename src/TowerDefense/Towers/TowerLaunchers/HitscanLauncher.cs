@@ -66,8 +66,7 @@ namespace TowerDefense.Towers.TowerLaunchers
                 }
             }
             // The launcher must sit under a parent object, which may carry the TowerLevel.
-            GameObject go = transform.parent.gameObject;
-            TowerLevel towerLevel = go.GetComponent<TowerLevel>();
+            TowerLevel towerLevel = transform.parent.GetComponent<TowerLevel>();
             // Cleared first so a pooled attack does not keep the rise from its last use when this
             // tower has no TowerLevel.
             hitscanAttack.attackRise = 0f;
@@ -83,16 +82,16 @@ namespace TowerDefense.Towers.TowerLaunchers
             // instance, the second reuses system 1, and every later shot reuses system 2.
             if (idx == 0)
             {
-                GameObject hitParticleObj = GameObject.Instantiate(fireParticleObj, firingPoint.position, Quaternion.identity);
-                hitParticleObj.transform.LookAt(enemy.position);
-                ParticleSystem hitParticle = hitParticleObj.GetComponent<ParticleSystem>();
-                if (hitParticle == null)
+                GameObject fireEffectObj = GameObject.Instantiate(fireParticleObj, firingPoint.position, Quaternion.identity);
+                fireEffectObj.transform.LookAt(enemy.position);
+                ParticleSystem fireEffect = fireEffectObj.GetComponent<ParticleSystem>();
+                if (fireEffect == null)
                 {
                     // Falls back to the first child; the prefab must have one if its root has no
                     // ParticleSystem.
-                    hitParticle = hitParticleObj.transform.GetChild(0).GetComponent<ParticleSystem>();
+                    fireEffect = fireEffectObj.transform.GetChild(0).GetComponent<ParticleSystem>();
                 }
-                hitParticle?.Play();
+                fireEffect?.Play();
             }
             else if (idx == 1)
             {

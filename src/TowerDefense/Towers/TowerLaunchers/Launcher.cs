@@ -37,9 +37,9 @@ namespace TowerDefense.Towers.TowerLaunchers
                 {
                     // Upgrade fields live on the template, so they are copied onto every pooled
                     // copy before it fires.
-                    var other = attack.GetComponent<Damager>();
-                    damager.inSceneUpGradeDamage = other.inSceneUpGradeDamage;
-                    damager.doubleHit = other.doubleHit;
+                    var template = attack.GetComponent<Damager>();
+                    damager.inSceneUpGradeDamage = template.inSceneUpGradeDamage;
+                    damager.doubleHit = template.doubleHit;
                 }
                 // i is passed as idx, which HitscanLauncher uses to choose the effect.
                 this.Launch(target,poolable.gameObject, firingPoint, i);
@@ -58,13 +58,13 @@ namespace TowerDefense.Towers.TowerLaunchers
             if (damager)
             {
                 damager.IsEnhancedBullet = attack.GetComponent<Damager>().IsEnhancedBullet;
-                var temp = attack.GetComponent<Damager>();
-                damager.inSceneUpGradeDamage = temp.inSceneUpGradeDamage;
-                damager.doubleHit = temp.doubleHit;
-                damager.damageMulti = temp.damageMulti;
+                var template = attack.GetComponent<Damager>();
+                damager.inSceneUpGradeDamage = template.inSceneUpGradeDamage;
+                damager.doubleHit = template.doubleHit;
+                damager.damageMulti = template.damageMulti;
                 // The multiplier is consumed: the template returns to 1, so it applies to this one
                 // shot only.
-                temp.damageMulti = 1;
+                template.damageMulti = 1;
             }
             this.Launch(enemy, poolable.gameObject, firingPoints[0], 0);
         }
@@ -85,8 +85,7 @@ namespace TowerDefense.Towers.TowerLaunchers
         {
             // The integer overload excludes the upper bound, so any index is valid; an empty array
             // cannot be used.
-            int rand = Random.Range(0, launchPoints.Length);
-            return launchPoints[rand];
+            return launchPoints[Random.Range(0, launchPoints.Length)];
         }
     }
 }
