@@ -13,9 +13,9 @@ namespace TowerDefense.Towers.Placement
 		/// </summary>
 		public int x, y;
 
-		public BuyButtonGroup(Transform t, int x, int y)
+		public BuyButtonGroup(Transform button, int x, int y)
 		{
-			this.button = t;
+			this.button = button;
 			this.x = x;
 			this.y = y;
 		}

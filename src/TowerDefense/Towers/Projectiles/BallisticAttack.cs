@@ -45,11 +45,11 @@ namespace TowerDefense.Towers.Projectiles
             }
         }
 
-        private void HandleWoodPile(Targetable enemy,int id)
+        private void HandleWoodPile(Targetable enemy,int attributeId)
         {
             float finalDamage = damager.finalDamage;
             // Only attribute id 10101 scales damage by the pile's FireHurtRate.
-            if(id == 10101)
+            if(attributeId == 10101)
             {
                 var wood = enemy as WoodPileAgent;
                 finalDamage *= wood.FireHurtRate;
@@ -169,23 +169,23 @@ namespace TowerDefense.Towers.Projectiles
             {
                 return 0;
             }
-            float tempPercent = 0; float tempExtra = 0;
+            float percentSum = 0; float extraSum = 0;
             for (int i = 0; i < buffList.Count; ++i)
             {
                 // buff_effect[1] is a percent and [2] a flat amount, summed over all buffs. E.g.
                 // two buffs of 10% and 5% plus 3 each on 200 damage add 36.
-                tempPercent += buffList[i].Config.buff_effect[1];
-                tempExtra += buffList[i].Config.buff_effect[2];
+                percentSum += buffList[i].Config.buff_effect[1];
+                extraSum += buffList[i].Config.buff_effect[2];
             }
 
-            return finalDamage * (tempPercent / 100) + tempExtra;
+            return finalDamage * (percentSum / 100) + extraSum;
         }
 
-        protected void ProcessTowerAttributeAttack(Targetable enemy,float damage,int attid)
+        protected void ProcessTowerAttributeAttack(Targetable enemy,float damage,int attributeId)
         {
             // Uses the digits above the last four, e.g. 20301 gives 2 (slow) and 5xxxx gives 5
             // (shield break); other values do nothing.
-            int towerAttType = (int)Math.Floor(attid / 10000f);
+            int towerAttType = (int)Math.Floor(attributeId / 10000f);
             switch (towerAttType)
             {
                 case 2:
