@@ -14,11 +14,11 @@ namespace TeldeVio
     {
         private List<int> skillIdList;
         /// <summary>
-        /// skillList owns every skill. waitList holds skills that are still cooling down. cdList
+        /// skillList owns every skill. waitList holds skills that are still cooling down. readyList
         /// holds skills that are ready to release. Each skill is in exactly one of the last two.
         /// </summary>
         private List<EndlessBossSkill> skillList;
-        private List<EndlessBossSkill> cdList;
+        private List<EndlessBossSkill> readyList;
         private List<EndlessBossSkill> waitList;
 
         private EndlessBossSkillState skillState;
@@ -39,7 +39,7 @@ namespace TeldeVio
         private void Start()
         {
             skillList = new List<EndlessBossSkill>();
-            cdList = new List<EndlessBossSkill>();
+            readyList = new List<EndlessBossSkill>();
             waitList = new List<EndlessBossSkill>();
         }
 
@@ -63,7 +63,7 @@ namespace TeldeVio
             {
                 if (waitList[i].IsCDCompleted)
                 {
-                    AddSkill(waitList[i]);
+                    MoveToReadyList(waitList[i]);
                 }
             }
 
@@ -95,7 +95,7 @@ namespace TeldeVio
                     {
                         // The skill goes back to waitList before release. ReleaseSkill then clears
                         // IsCDCompleted so it is not promoted again until its cooldown ends.
-                        RemoveSkill(currentSkill);
+                        MoveToWaitList(currentSkill);
                         currentSkill.ReleaseSkill();
                         currentSkill = null;
                     }
@@ -112,21 +112,21 @@ namespace TeldeVio
         }
 
         /// <summary>
-        /// Only the first ready skill whose condition holds is started. Others stay in cdList for a
+        /// Only the first ready skill whose condition holds is started. Others stay in readyList for a
         /// later Wait.
         /// </summary>
         private void HandleWait(float deltaTime)
         {
             // 遍历可施放的技能列表，待悬浮字播放完成后，施放技能
-            for (int i = 0; i < cdList.Count; i++)
+            for (int i = 0; i < readyList.Count; i++)
             {
-                if (cdList[i].IsConditionOK)
+                if (readyList[i].IsConditionOK)
                 {
-                    currentSkill = cdList[i];
+                    currentSkill = readyList[i];
                     // One-shot handler. It is subscribed before the broadcast in case the title
                     // completes at once.
                     EventCenter.Ins.Add(EventType.EndlessGlintTitelCompleted, OnGlintTitleCompleted);
-                    EventCenter.Ins.BroadCast<int>(EventType.EndlessFloatWord, (int)(cdList[i].SkillType));
+                    EventCenter.Ins.BroadCast<int>(EventType.EndlessFloatWord, (int)readyList[i].SkillType);
                     isFloatWordCompleted = false;
                     ChangeState(EndlessBossSkillState.FloatWord);
                     break;
@@ -167,7 +167,7 @@ namespace TeldeVio
 
             for (int i = 0; i < idList.Count; i ++)
             {
-                EndlessBossSkill skill = GetSkillInstanceByType(idList[i]);
+                EndlessBossSkill skill = GetSkillInstanceById(idList[i]);
                 if (skill != null)
                 {
                     skillList.Add(skill);
@@ -194,7 +194,7 @@ namespace TeldeVio
             }
 
             skillList.Clear();
-            cdList.Clear();
+            readyList.Clear();
             waitList.Clear();
             isPaused = true;
             ChangeState(EndlessBossSkillState.Init);
@@ -212,7 +212,7 @@ namespace TeldeVio
             {
                 return;
             }
-            cdList.Clear();
+            readyList.Clear();
             waitList.Clear();
 
             for (int i = 0; i < skillList.Count; i ++)
@@ -258,7 +258,7 @@ namespace TeldeVio
 
         #region Private Methods
 
-        private EndlessBossSkill GetSkillInstanceByType(int skillId)
+        private EndlessBossSkill GetSkillInstanceById(int skillId)
         {
             boss_skill skillData = EndlessBossSkillData.GetDataById(skillId);
 
@@ -283,15 +283,15 @@ namespace TeldeVio
         /// <summary>
         /// Moves a skill from cooling down to ready.
         /// </summary>
-        private void AddSkill(EndlessBossSkill skill)
+        private void MoveToReadyList(EndlessBossSkill skill)
         {
             waitList.Remove(skill);
-            cdList.Add(skill);
+            readyList.Add(skill);
         }
 
-        private void RemoveSkill(EndlessBossSkill skill)
+        private void MoveToWaitList(EndlessBossSkill skill)
         {
-            cdList.Remove(skill);
+            readyList.Remove(skill);
             waitList.Add(skill);
         }
 
