@@ -108,7 +108,7 @@ namespace TeldeVio
             BuffList.Add(buff);
 
             // buff_effect[0] holds the effect type that selects the handler instance.
-            EndlessBuff instance = GetBuffInstanceByType((EndlessBuffEffectType)(int)buff.Config.buff_effect[0]);
+            EndlessBuff instance = GetBuffInstanceByType(buff.EffectType);
             if (instance != null)
             {
                 instance.BuffList.Add(buff);
@@ -129,16 +129,16 @@ namespace TeldeVio
         public void RemoveBuff(EndlessBuffConfig buff)
         {
             BuffList.Remove(buff);
-            EndlessBuff instance = GetBuffInstanceByType((EndlessBuffEffectType)(int)buff.Config.buff_effect[0]);
+            EndlessBuff instance = GetBuffInstanceByType(buff.EffectType);
             instance?.BuffList.Remove(buff);
             instance?.LoseEffect();
         }
         // 更新buff列表
         public void UpdateBuffList(int waves = 1)
         {
-            // i caches the count and is refreshed after each removal. j-- revisits the slot the
+            // count caches the list size and is refreshed after each removal. j-- revisits the slot the
             // next buff shifted into, so none is skipped.
-            for (int i = BuffList.Count, j = 0; j < i; j++)
+            for (int count = BuffList.Count, j = 0; j < count; j++)
             {
                 // 过滤掉有效波数生命周期的buff
                 if (BuffList[j].LifeCycleType == EndlessBuffLifeCycleType.LimitedWave)
@@ -148,7 +148,7 @@ namespace TeldeVio
                     if (BuffList[j].TackEffectWaves >= BuffList[j].TotalEffectWaves)
                     {
                         RemoveBuff(BuffList[j]);
-                        i = BuffList.Count;
+                        count = BuffList.Count;
                         j--;
                     }
                 }

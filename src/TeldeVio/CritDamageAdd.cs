@@ -11,16 +11,16 @@ namespace TeldeVio
         /// </summary>
         public float GetCritDamageRate(int gemId)
         {
-            float tCritDamage = 0;
+            float critDamage = 0;
 
             for (int i = 0; i < BuffList.Count; i++)
             {
                 if (IsEffective(BuffList[i], gemId))
                 {
-                    tCritDamage += BuffList[i].Config.buff_effect[1];
+                    critDamage += BuffList[i].Config.buff_effect[1];
                 }
             }
-            return tCritDamage;
+            return critDamage;
         }
     }
 }

@@ -11,16 +11,16 @@ namespace TeldeVio
         /// </summary>
         public float GetCrit(int gemId, int basePercent)
         {
-            float tCrit = basePercent / 100f;
+            float crit = basePercent / 100f;
 
             for (int i = 0; i < BuffList.Count; i++)
             {
                 if (IsEffective(BuffList[i], gemId))
                 {
-                    tCrit += BuffList[i].Config.buff_effect[1];
+                    crit += BuffList[i].Config.buff_effect[1];
                 }
             }
-            return tCrit;
+            return crit;
         }
     }
 }

@@ -14,22 +14,22 @@ namespace TeldeVio
         /// </summary>
         public float GetDecreaseCD(int gemId, float fireDuration)
         {
-            float tDecreaseCD = fireDuration;
+            float decreasedCD = fireDuration;
 
             for (int i = 0; i < BuffList.Count; i++)
             {
                 // 满足减少攻击cd的buff效果
                 if (IsEffective(BuffList[i], gemId))
                 {
-                    tDecreaseCD -= BuffList[i].Config.buff_effect[1];
-                    if(tDecreaseCD <= BuffList[i].Config.buff_effect[2])
+                    decreasedCD -= BuffList[i].Config.buff_effect[1];
+                    if(decreasedCD <= BuffList[i].Config.buff_effect[2])
                     {
-                        tDecreaseCD = BuffList[i].Config.buff_effect[2];
+                        decreasedCD = BuffList[i].Config.buff_effect[2];
                         break;
                     }
                 }
             }
-            return tDecreaseCD;
+            return decreasedCD;
         }
     }
 }
