@@ -22,16 +22,16 @@ namespace TeldeVio
             base.ReleaseSkill();
 
             // 目标轨道
-            var target = GetTunelList();
+            var tunelList = GetTunelList();
 
             // 为所有满足条件的对手施展魔法护盾
-            if (target.Count > 0)
+            if (tunelList.Count > 0)
             {
                 // 寻找满足条件的目标
-                for (int i = 0; i < target.Count; i++)
+                for (int i = 0; i < tunelList.Count; i++)
                 {
                     // A null list means no agents are on that tunel.
-                    var agents = Singleton<AgentInsManager>.instance.GetAgentsByTunel(target[i]);
+                    var agents = Singleton<AgentInsManager>.instance.GetAgentsByTunel(tunelList[i]);
                     if (agents != null)
                     {
                         for (int j = 0; j < agents.Count; j++)

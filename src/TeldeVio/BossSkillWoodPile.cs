@@ -38,20 +38,20 @@ namespace TeldeVio
         protected void SpawnOnTunel()
         {
             // Tunnels are numbered 1 to 5 here. Each tunnel in the list gets exactly one pile.
-            var list = GetTunelList();
+            var tunelList = GetTunelList();
             GameObject prefab = Resources.Load<GameObject>(prefabPath);
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < tunelList.Count; i++)
             {
                 GameObject go = Poolable.TryGetPoolable(prefab);
                 WoodPileAgent agent = go.GetComponent<WoodPileAgent>();
                 agent.Id = GameUtils.GetId();
-                agent.waveLineID = list[i] - 1;
+                agent.waveLineID = tunelList[i] - 1;
                 agent.AgentType = SpawnAgentType.WoodPile;
                 agent.opponentAgent = false;
                 // effect[1] sets the pile's fire damage rate and effect[0] scales its HP.
                 // target[1] chooses which tunnel position type is used.
                 agent.FireHurtRate = SkillData.effect[1];
-                Vector3 pos = Singleton<EndlessLevelManager>.instance.GetTunelWorldPosition(list[i], (EndlessBossSkillTunelType)SkillData.target[1]);
+                Vector3 pos = Singleton<EndlessLevelManager>.instance.GetTunelWorldPosition(tunelList[i], (EndlessBossSkillTunelType)SkillData.target[1]);
                 go.transform.position = pos;
 
                 // Initialize runs before SetAgentData so that the HP set below is not overwritten.
@@ -59,7 +59,7 @@ namespace TeldeVio
 
                 // Pile HP is the current wave's enemy HP for this tunnel times effect[0]. For
                 // example, 2000 × 0.5 gives a pile with 1000 HP.
-                float hp = EndlessPortData.GetWaveEnemiesHP(Singleton<EndlessLevelManager>.instance.CurrentLevel, Singleton<EndlessLevelManager>.instance. WaveManager.CurrentWaveIndex, list[i]) * SkillData.effect[0];
+                float hp = EndlessPortData.GetWaveEnemiesHP(Singleton<EndlessLevelManager>.instance.CurrentLevel, Singleton<EndlessLevelManager>.instance. WaveManager.CurrentWaveIndex, tunelList[i]) * SkillData.effect[0];
                 agent.SetAgentData(hp);
 
                 Singleton<AgentInsManager>.instance.addAgent(agent);

@@ -39,8 +39,8 @@ namespace TeldeVio
         // Use this for initialization
         void Start()
         {
-            // Setting ColorVal to 0 also hides the title, so it starts invisible.
-            ColorVal = 0;
+            // Setting TitleAlpha to 0 also hides the title, so it starts invisible.
+            TitleAlpha = 0;
             EventCenter.Ins.Add<int>(EventDefine.ReleaseBossSkillView, Glint);
         }
 
@@ -66,19 +66,19 @@ namespace TeldeVio
             currentColor.a = 0;
             Title.color = currentColor;
             Title.gameObject.SetActive(true);
-            seq.Append(DOTween.To(() => ColorVal, v => ColorVal = v, 1f, 0.3f));
-            seq.Append(DOTween.To(() => ColorVal, v => ColorVal = v, 0f, 0.15f));
-            seq.Append(DOTween.To(() => ColorVal, v => ColorVal = v, 1f, 0.3f));
-            seq.Append(DOTween.To(() => ColorVal, v => ColorVal = v, 0f, 0.15f));
-            seq.Append(DOTween.To(() => ColorVal, v => ColorVal = v, 1f, 0.3f));
-            seq.Append(DOTween.To(() => ColorVal, v => ColorVal = v, 0f, 0.15f));
+            seq.Append(DOTween.To(() => TitleAlpha, v => TitleAlpha = v, 1f, 0.3f));
+            seq.Append(DOTween.To(() => TitleAlpha, v => TitleAlpha = v, 0f, 0.15f));
+            seq.Append(DOTween.To(() => TitleAlpha, v => TitleAlpha = v, 1f, 0.3f));
+            seq.Append(DOTween.To(() => TitleAlpha, v => TitleAlpha = v, 0f, 0.15f));
+            seq.Append(DOTween.To(() => TitleAlpha, v => TitleAlpha = v, 1f, 0.3f));
+            seq.Append(DOTween.To(() => TitleAlpha, v => TitleAlpha = v, 0f, 0.15f));
             seq.AppendCallback(() =>
             {
                 EventCenter.Ins.BroadCast(EventDefine.CompleteBossSkillTitleGlint);
             });
         }
 
-        float ColorVal
+        float TitleAlpha
         {
             get
             {
@@ -87,7 +87,7 @@ namespace TeldeVio
             set
             {
                 // Alpha of exactly 0 deactivates the title, so each fade-out ends hidden.
-                Title.gameObject.SetActive(value == 0 ? false : true);
+                Title.gameObject.SetActive(value != 0);
                 Color currentColor = Title.color;
                 currentColor.a = value;
                 Title.color = currentColor;

@@ -24,7 +24,7 @@ namespace TeldeVio
         /// <summary>
         /// Number of bar colours that cycle as layers are used up.
         /// </summary>
-        int count = 7;
+        int colorCount = 7;
 
         float target;
 
@@ -108,7 +108,7 @@ namespace TeldeVio
             HPImage1.fillAmount = 1;
             HPImage2.fillAmount = 1;
             // Keeps index in 0 to 6.
-            index = index % count;
+            index = index % colorCount;
         }
 
         /// <summary>
@@ -120,7 +120,7 @@ namespace TeldeVio
             // 重置生命值
             HPImage2.fillAmount = 0;
             // 下一张背景图
-            index = ++index % count;
+            index = ++index % colorCount;
             // 层级反转
             ChangeHPImageIndex();
             // 重置进度
@@ -196,7 +196,7 @@ namespace TeldeVio
             {
                 HPImage2.sprite = GetSprite(index);
                 // The back image previews the next colour, e.g. index 6 pairs with 0.
-                HPImage1.sprite = GetSprite((index + 1) % count);
+                HPImage1.sprite = GetSprite((index + 1) % colorCount);
             }
         }
 

@@ -56,7 +56,7 @@ namespace TeldeVio
             string fullPath = "";
             // The scale is read before SetNativeSize so that the target size keeps the current
             // scale.
-            Vector3 size = Icon.rectTransform.localScale;
+            Vector3 scale = Icon.rectTransform.localScale;
             // id 0 shows a box icon, named by reward type only, such as "UI/Props/3". Other ids
             // also carry the id, such as "UI/Props/3_7", and are shown 1.5 times larger.
             if (DropData.Reward.id == 0)
@@ -67,7 +67,7 @@ namespace TeldeVio
             else
             {
                 fullPath = string.Format("{0}{1}_{2}", path, (int)DropData.Reward.type, DropData.Reward.id);
-                size *= 1.5f;
+                scale *= 1.5f;
                 isBox = false;
             }
 
@@ -75,9 +75,9 @@ namespace TeldeVio
             Icon.SetNativeSize();
 
             // Pops in from half of the target size to the full size over half a second.
-            Icon.rectTransform.localScale = size * 0.5f;
+            Icon.rectTransform.localScale = scale * 0.5f;
 
-            Icon.rectTransform.DOScale(size, 0.5f);
+            Icon.rectTransform.DOScale(scale, 0.5f);
         }
 
         public void PlayParticle()
