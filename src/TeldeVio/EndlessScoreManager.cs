@@ -46,22 +46,22 @@ namespace TeldeVio
         {
             Init();
 
-            EventCenter.Ins.Add<int>(38, AgentDead);
+            EventCenter.Ins.Add<int>(EventType.AGENT_DIE, AgentDead);
             EventCenter.Ins.Add(39, OnHit);
-            EventCenter.Ins.Add<int>((int)EventEnum.OneTimeKill, OnTimeKill);
+            EventCenter.Ins.Add<int>((int)EventEnum.OneTimeKill, OnOneTimeKill);
             canvasGroup =  DoubleHit.GetComponent<CanvasGroup>();
         }
 
         protected override void OnDestroy()
         {
             base.OnDestroy();
-            EventCenter.Ins.Remove<int>(38, AgentDead);
+            EventCenter.Ins.Remove<int>(EventType.AGENT_DIE, AgentDead);
             EventCenter.Ins.Remove(39, OnHit);
-            EventCenter.Ins.Remove<int>((int)EventEnum.OneTimeKill, OnTimeKill);
+            EventCenter.Ins.Remove<int>((int)EventEnum.OneTimeKill, OnOneTimeKill);
         }
 
 
-        private void OnTimeKill(int count)
+        private void OnOneTimeKill(int count)
         {
             Debug.Log($"--------------------- 一次性击杀个数：{count} ---------------------");
             // Only the highest matching tier pays. For example, 12 kills give 500, not
@@ -169,10 +169,10 @@ namespace TeldeVio
         {
             // The badge sprite comes from the tier threshold (10, 8 or 5), not the actual count.
             // The copy is destroyed after 2.05 s. A "Panel" object must exist in the scene.
-            var obj = GameObject.Instantiate(OneTimeKillObj);
-            obj.transform.SetParent(GameObject.Find("Panel").transform, false);
-            obj.sprite = Resources.Load<Sprite>($"UI/DoubleHit/hit_{count}");
-            GameObject.Destroy(obj.gameObject, 2.05f);
+            var badge = GameObject.Instantiate(OneTimeKillObj);
+            badge.transform.SetParent(GameObject.Find("Panel").transform, false);
+            badge.sprite = Resources.Load<Sprite>($"UI/DoubleHit/hit_{count}");
+            GameObject.Destroy(badge.gameObject, 2.05f);
         }
 
         void FloatDoubleHitReward(int score)

@@ -50,7 +50,7 @@ namespace TeldeVio
         public const int SkillRelease = 36;
         /// <summary>Old tutorial: time stops for the skill.</summary>
         public const int UseDezhu = 37;
-        /// <summary>&lt;int points&gt; a monster died (= the literal 38).</summary>
+        /// <summary>&lt;int points&gt; a monster died.</summary>
         public const int AGENT_DIE = 38;
         /// <summary>Old tutorial: the skill is over.</summary>
         public const int StopUseDezhu = 40;
