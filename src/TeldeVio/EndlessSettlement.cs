@@ -81,8 +81,8 @@ namespace TeldeVio
             if (effectObj == null)
             {
                 effectObj = GameObject.Instantiate(EffectPrefabObject);
-                var gl = GameObject.Find("ParticleSystemObject");
-                effectObj.transform.SetParent(gl.transform, false);
+                var particleRoot = GameObject.Find("ParticleSystemObject");
+                effectObj.transform.SetParent(particleRoot.transform, false);
                 effectObj.transform.localPosition = new Vector3(0, -51.6f, 36.6f);
                 effectObj.transform.localScale = new Vector3(6, 6, 6);
             }

@@ -12,7 +12,7 @@ namespace TeldeVio
     {
         public GameObject ItemPrefab;
         public GameObject Grid;
-        private GridLayoutGroup myGroup;
+        private GridLayoutGroup gridGroup;
         private RectTransform myRect;
         private RectTransform gridRect;
 
@@ -22,7 +22,7 @@ namespace TeldeVio
 
         private void Awake()
         {
-            myGroup = Grid.GetComponent<GridLayoutGroup>();
+            gridGroup = Grid.GetComponent<GridLayoutGroup>();
             gridRect = Grid.GetComponent<RectTransform>();
             myRect = GetComponent<RectTransform>();
         }
@@ -73,7 +73,7 @@ namespace TeldeVio
             obj.transform.SetParent(Grid.transform, false);
             // Scrolls up only when the grid is taller than the viewport and the new child starts a
             // row. For example, with 4 columns the 5th child gives 5 % 4 == 1.
-            if (gridRect.sizeDelta.y > myRect.sizeDelta.y && Grid.transform.childCount % myGroup.constraintCount == 1)
+            if (gridRect.sizeDelta.y > myRect.sizeDelta.y && Grid.transform.childCount % gridGroup.constraintCount == 1)
             {
                 gridRect.DOAnchorPosY(gridRect.sizeDelta.y - myRect.sizeDelta.y + (obj.transform as RectTransform).sizeDelta.y, 0.2f);
             }

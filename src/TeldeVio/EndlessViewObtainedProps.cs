@@ -65,7 +65,7 @@ namespace TeldeVio
         {
             // Counts are rebuilt from the full drop list each time, so repeated refreshes never
             // double count.
-            int[] tmpArr = new int[4];
+            int[] counts = new int[4];
             var dropList = Singleton<EndlessDropManager>.instance.GetAllObtainedDrop();
             for (int i = 0; i < dropList.Count; i++)
             {
@@ -74,17 +74,17 @@ namespace TeldeVio
                     // 金币
                     case CURRENCY.Gold:
                         // CURRENCY.Gold rewards are counted into slot 3 and shown as diamonds.
-                        tmpArr[3] += dropList[i].Reward.count;
+                        counts[3] += dropList[i].Reward.count;
                         break;
                     // 战领奖励
                     case CURRENCY.Box:
                         // Box reward ids must be 1 to 3; they map to chest slots 0 to 2.
-                        tmpArr[dropList[i].Reward.id - 1] += dropList[i].Reward.count;
+                        counts[dropList[i].Reward.id - 1] += dropList[i].Reward.count;
                         break;
                 }
             }
             // 更新数据
-            countArr = tmpArr;
+            countArr = counts;
         }
 
         public void OnObtainDrop(EndlessDrop data)

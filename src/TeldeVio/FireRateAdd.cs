@@ -16,20 +16,20 @@ namespace TeldeVio
         /// </summary>
         public float GetFireSpeedAdd(int gemId)
         {
-            float tFireSpeedAdd = 0;
+            float fireSpeedAdd = 0;
 
             for (int i = 0; i < BuffList.Count; i++)
             {
                 // 满足充能速度的buff效果
                 if (IsEffective(BuffList[i], gemId))
                 {
-                    if (BuffList[i].Config.buff_effect[1] > tFireSpeedAdd)
+                    if (BuffList[i].Config.buff_effect[1] > fireSpeedAdd)
                     {
-                        tFireSpeedAdd = BuffList[i].Config.buff_effect[1];
+                        fireSpeedAdd = BuffList[i].Config.buff_effect[1];
                     }          
                 }
             }
-            return tFireSpeedAdd;
+            return fireSpeedAdd;
         }
     }
 }

@@ -67,17 +67,17 @@ namespace TeldeVio
 
             // Iterates a copy, so changes to the lane list during damage don't affect which agents
             // get visited.
-            var newAgents = new List<Agent>();
+            var remainingAgents = new List<Agent>();
             for (int i = 0; i < agents.Count; i++)
             {
-                newAgents.Add(agents[i]);
+                remainingAgents.Add(agents[i]);
             }
 
             int killCount = 0;
-            while (newAgents.Count > 0)
+            while (remainingAgents.Count > 0)
             {
-                Agent agent = newAgents[0];
-                newAgents.Remove(newAgents[0]);
+                Agent agent = remainingAgents[0];
+                remainingAgents.Remove(remainingAgents[0]);
                 // Dead agents are skipped. Only NormalMoveNoBomb agents are slowed and damaged.
                 // BubbleBomb agents only trigger a broadcast, and other types are untouched.
                 if (!agent.isDead)

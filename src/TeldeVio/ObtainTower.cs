@@ -11,10 +11,10 @@ namespace TeldeVio
     {
         public override void Handle()
         {
-            bool flag = Singleton<EndlessUIStart>.instance.GameStartTime <= EndlessRandomTower.SKILL_TOWER_TIME;
-            Tower tTower = Singleton<EndlessRandomTower>.instance.GetRandomTower(flag ? EFeatureTower.Skill_Fire : EFeatureTower.NULL);
+            bool withinSkillTowerTime = Singleton<EndlessUIStart>.instance.GameStartTime <= EndlessRandomTower.SKILL_TOWER_TIME;
+            Tower tower = Singleton<EndlessRandomTower>.instance.GetRandomTower(withinSkillTowerTime ? EFeatureTower.Skill_Fire : EFeatureTower.NULL);
             // 放置塔不成功
-            if (!Singleton<EndlessRandomTower>.instance.RandomPlaceTower(tTower, (int)BuffList[BuffList.Count - 1].Config.buff_effect[1] - 1, 0))
+            if (!Singleton<EndlessRandomTower>.instance.RandomPlaceTower(tower, (int)BuffList[BuffList.Count - 1].Config.buff_effect[1] - 1, 0))
             {
                 // 添加钻石  buff_effect[2] 放置失败加钻石数
                 Singleton<EndlessLevelManager>.instance.Currency.AddCurrency((int)BuffList[BuffList.Count - 1].Config.buff_effect[2]);

@@ -16,7 +16,7 @@ namespace TeldeVio
         /// </summary>
         public float GetSlowDownAdd(int gemId)
         {
-            float tSlowDownAdd = 0;
+            float slowDownAdd = 0;
 
             for (int i = 0; i < BuffList.Count; i++)
             {
@@ -24,11 +24,11 @@ namespace TeldeVio
                 if (IsEffective(BuffList[i], gemId))
                 {
                     // 减速求和
-                    tSlowDownAdd += BuffList[i].Config.buff_effect[1];
+                    slowDownAdd += BuffList[i].Config.buff_effect[1];
                 }
 
             }
-            return tSlowDownAdd;
+            return slowDownAdd;
         }
     }
 }
