@@ -287,23 +287,23 @@ public class AgentInsManager : Singleton<AgentInsManager>
         }
 
         // Sentinel distance: a candidate only counts if its distanceToDest is below this value.
-        float fMin = 100000000f;
-        int tmpIdx = -1;
+        float minDistance = 100000000f;
+        int nearestIdx = -1;
         for ( int i = 0; i < agentTmpArr.Length; i++ )
         {
             if ( agentTmpArr[i] != null )
             {
-                if ( agentTmpArr[i].distanceToDest < fMin )
+                if ( agentTmpArr[i].distanceToDest < minDistance )
                 {
-                    tmpIdx = i;
-                    fMin = agentTmpArr[i].distanceToDest;
+                    nearestIdx = i;
+                    minDistance = agentTmpArr[i].distanceToDest;
                 }
             }
         }
 
         // When every candidate is poisoned or absent, the search is repeated with poisoned agents
         // allowed. Only when that also finds nothing is null returned.
-        if ( tmpIdx < 0 )
+        if ( nearestIdx < 0 )
         {
             if ( noPoison )
             {
@@ -315,7 +315,7 @@ public class AgentInsManager : Singleton<AgentInsManager>
             }
         }
 
-        return agentTmpArr[tmpIdx];
+        return agentTmpArr[nearestIdx];
     }
 
     //Agents in attack range
@@ -655,7 +655,7 @@ public class AgentInsManager : Singleton<AgentInsManager>
         {
             return;
         }
-        float radision = skinfo.atcmod[1];
+        float radius = skinfo.atcmod[1];
         int normalMonsterDeadCount = 0;
         for ( int i = 0; i < waveLineList.Length; i++ )
         {
@@ -666,7 +666,7 @@ public class AgentInsManager : Singleton<AgentInsManager>
                 Vector3 agpos = ag.transform.position;
                 agpos.y = 0;
                 float dis = Vector3.Distance(agpos, pos);
-                if (radision < dis)
+                if (radius < dis)
                 {
                     continue;
                 }
@@ -689,18 +689,18 @@ public class AgentInsManager : Singleton<AgentInsManager>
                 // Damage is the flat part plus a percentage of max health, rounded down. For
                 // example, skilleffect[2]=50, skilleffect[1]=10 and maxHealth=1234 give 50 +
                 // 123.4, which is 173.
-                float fhealth = skinfo.skilleffect[2];
-                fhealth += skinfo.skilleffect[1] / 100f * ag.configuration.maxHealth;
-                fhealth = (float)Math.Floor(fhealth);
-                ag.TakeDamage(fhealth, agpos, null);
+                float damage = skinfo.skilleffect[2];
+                damage += skinfo.skilleffect[1] / 100f * ag.configuration.maxHealth;
+                damage = (float)Math.Floor(damage);
+                ag.TakeDamage(damage, agpos, null);
                 if ( !ag.opponentAgent )
                 {
                     if ( GameUI.instanceExists )
                     {
-                        GameUI.instance.generateBloodText( agpos, fhealth );
+                        GameUI.instance.generateBloodText( agpos, damage );
                     } else if ( EndlessGameUI.instanceExists )
                     {
-                        EndlessGameUI.instance.generateBloodText( agpos, fhealth );
+                        EndlessGameUI.instance.generateBloodText( agpos, damage );
                     }
                 }
 
@@ -770,18 +770,18 @@ public class AgentInsManager : Singleton<AgentInsManager>
 
                 Vector3 agpos = ag.transform.position;               
 
-                float fhealth = skinfo.skilleffect[2];
-                fhealth += skinfo.skilleffect[1] / 100f * ag.configuration.maxHealth;
-                fhealth = (float)Math.Floor(fhealth);
-                ag.TakeDamage(fhealth, agpos, null);
+                float damage = skinfo.skilleffect[2];
+                damage += skinfo.skilleffect[1] / 100f * ag.configuration.maxHealth;
+                damage = (float)Math.Floor(damage);
+                ag.TakeDamage(damage, agpos, null);
                 if ( !ag.opponentAgent )
                 {
                     if ( GameUI.instanceExists )
                     {
-                        GameUI.instance.generateBloodText( agpos, fhealth );
+                        GameUI.instance.generateBloodText( agpos, damage );
                     } else if ( EndlessGameUI.instanceExists )
                     {
-                        EndlessGameUI.instance.generateBloodText( agpos, fhealth );
+                        EndlessGameUI.instance.generateBloodText( agpos, damage );
                     }
                 }
 
@@ -818,7 +818,7 @@ public class AgentInsManager : Singleton<AgentInsManager>
             for (int i = 0; i < oppoAgentWaveLineArray.Length; ++i)
             {
                 waveline_ins = oppoAgentWaveLineArray[i];
-                CalculateWavelineAttack(skinfo, waveline_ins, sid, slevel);
+                ApplyWavelineAttack(skinfo, waveline_ins, sid, slevel);
             }
         }
         else
@@ -826,12 +826,12 @@ public class AgentInsManager : Singleton<AgentInsManager>
             for (int i = 0; i < agentWaveLineArray.Length; ++i)
             {
                 waveline_ins = agentWaveLineArray[i];
-                CalculateWavelineAttack(skinfo, waveline_ins, sid, slevel);
+                ApplyWavelineAttack(skinfo, waveline_ins, sid, slevel);
             }
         }
     }
 
-    private void CalculateWavelineAttack(skilllevelinfo slinfo, WaveLineAgentInsMgr wavelineIns, int sid, int slevel)
+    private void ApplyWavelineAttack(skilllevelinfo slinfo, WaveLineAgentInsMgr wavelineIns, int sid, int slevel)
     {
         if(wavelineIns == null)
         {
@@ -854,19 +854,19 @@ public class AgentInsManager : Singleton<AgentInsManager>
             {
                 Vector3 agpos = ag.transform.position;               
 
-                float fhealth = slinfo.skilleffect[2];
-                fhealth += slinfo.skilleffect[1] / 100f * ag.configuration.maxHealth;
-                fhealth = (float)Math.Floor(fhealth);
-                ag.TakeDamage(fhealth, agpos, null);
+                float damage = slinfo.skilleffect[2];
+                damage += slinfo.skilleffect[1] / 100f * ag.configuration.maxHealth;
+                damage = (float)Math.Floor(damage);
+                ag.TakeDamage(damage, agpos, null);
                 if (!ag.opponentAgent)
                 {
                     if (GameUI.instanceExists)
                     {
-                        GameUI.instance.generateBloodText(agpos, fhealth);
+                        GameUI.instance.generateBloodText(agpos, damage);
                     }
                     else if (EndlessGameUI.instanceExists)
                     {
-                        EndlessGameUI.instance.generateBloodText(agpos, fhealth);
+                        EndlessGameUI.instance.generateBloodText(agpos, damage);
                     }
                 }
 
@@ -910,7 +910,7 @@ public class AgentInsManager : Singleton<AgentInsManager>
         for(int i = 0; i < 5; i ++)
         {
             List<Agent> agentList = waveList[i].listAgent;
-            bool bFind = false;
+            bool woodTowerFound = false;
             Tower tower = null;
             if(agentList.Count != 0)
             {
@@ -922,12 +922,12 @@ public class AgentInsManager : Singleton<AgentInsManager>
                     tower = EndlessGameUI.instance.FindTowerWithGridIdx(i, j);
                     if(tower != null && tower.gameObject.activeInHierarchy && tower.attributeId == 109 && tower.IsWoodCharge)
                     {
-                        bFind = true;
+                        woodTowerFound = true;
                         break;
                     }
                 }
 
-                if(!bFind)
+                if(!woodTowerFound)
                 {
                     for(int j = 0; j < agentList.Count; ++ j)
                     {
@@ -1047,7 +1047,6 @@ public class AgentInsManager : Singleton<AgentInsManager>
             if(ag.AgentType == SpawnAgentType.MonsterAgent)
             {
                 int oldLiveId = ag.liveID;
-                Damager damager = ag.GetComponent<Damager>();
                 ag.TakeDamage( chainAttackHurt, ag.position, alignment );
                 // A damage number is shown only if liveID is the same after TakeDamage. It is also
                 // shown only for the player's side.
