@@ -37,11 +37,11 @@ public class GuidePanel : MonoBehaviour
     /// <summary>
     /// 星星
     /// </summary>
-    private GameObject particle_1;
+    private GameObject smallStarFx;
     /// <summary>
     /// 大星星
     /// </summary>
-    private GameObject particle_2;
+    private GameObject bigStarFx;
     /// <summary>
     /// 提示框
     /// </summary>
@@ -190,45 +190,45 @@ public class GuidePanel : MonoBehaviour
             Debug.LogError("遮罩生成失败了");
         }
         image_Rim_Rect = transform.Find("Image_Rim").GetComponent<RectTransform>();
-        particle_1 = image_Rim_Rect.transform.Find("Particle System Small").gameObject;
-        particle_2 = image_Rim_Rect.transform.Find("Particle System Big").gameObject;
+        smallStarFx = image_Rim_Rect.transform.Find("Particle System Small").gameObject;
+        bigStarFx = image_Rim_Rect.transform.Find("Particle System Big").gameObject;
 
         // Scale factor for the guide targets: (8/120) divided by the canvas scale. A canvas scale
         // of 8/120 leaves positions as they are. Half that scale doubles them.
         float unitRatio = 8.0f / 120.0f;
         float scale = canvasRect.localScale.x;
-        float unitRatio2 = unitRatio / scale;
+        float targetScale = unitRatio / scale;
 
 
         image_Tip_Rect = transform.Find("Image_Tip").GetComponent<RectTransform>();
         text_Tip = image_Tip_Rect.transform.Find("Text").GetComponent<Text>();
         image_SkillRim = transform.Find("Image_SkillRim").GetComponent<Image>();
-        image_SkillRim.GetComponent<RectTransform>().anchoredPosition *= unitRatio2;
+        image_SkillRim.GetComponent<RectTransform>().anchoredPosition *= targetScale;
         SetRimActive(false);
         image_SkillRim.gameObject.SetActive(false);
         fire1 = transform.Find("Image_Fire1").GetComponent<ImageFire1>();
-        fire1.GetComponent<RectTransform>().anchoredPosition *= unitRatio2;
+        fire1.GetComponent<RectTransform>().anchoredPosition *= targetScale;
         fire1PS1 = fire1.transform.Find("Huo/Particle System").GetComponent<ParticleSystem>();
         fire1PS2 = fire1.transform.Find("Huo_02/Particle System").GetComponent<ParticleSystem>();
         fire2 = transform.Find("Image_Fire2").GetComponent<ImageFire2>();
-        fire2.GetComponent<RectTransform>().anchoredPosition *= unitRatio2;
+        fire2.GetComponent<RectTransform>().anchoredPosition *= targetScale;
         fire2PS1 = fire2.transform.Find("Huo/Particle System").GetComponent<ParticleSystem>();
         fire2PS2 = fire2.transform.Find("Huo_02/Particle System").GetComponent<ParticleSystem>();
         fire1.gameObject.SetActive(false);
         fire2.gameObject.SetActive(false);
         towerPos = transform.Find("Image_TowerPos").GetComponent<ImageTowerPos>();
-        towerPos.GetComponent<RectTransform>().anchoredPosition *= unitRatio2;
+        towerPos.GetComponent<RectTransform>().anchoredPosition *= targetScale;
         towerPos.enabled = false;
         towerPos2 = transform.Find("Image_TowerPos2").GetComponent<ImageTowerPos2>();
-        towerPos2.GetComponent<RectTransform>().anchoredPosition *= unitRatio2;
+        towerPos2.GetComponent<RectTransform>().anchoredPosition *= targetScale;
         towerPos2.enabled = false;
         wood1 = transform.Find("Image_Wood").GetComponent<ImageWater>();
-        wood1.GetComponent<RectTransform>().anchoredPosition *= unitRatio2;
+        wood1.GetComponent<RectTransform>().anchoredPosition *= targetScale;
         woodPS1 = wood1.transform.Find("Mu/Particle System").GetComponent<ParticleSystem>();
         woodPS2 = wood1.transform.Find("Mu_02/Particle System").GetComponent<ParticleSystem>();
         wood1.gameObject.SetActive(false);
         skill = transform.Find("Image_Skill").GetComponent<ImageSkill>();
-        skill.GetComponent<RectTransform>().anchoredPosition *= unitRatio2;
+        skill.GetComponent<RectTransform>().anchoredPosition *= targetScale;
         skill.gameObject.SetActive(false);
         dragHandImg = transform.Find("ImageHand").GetComponent<RectTransform>();
         dragHandImg.gameObject.SetActive(false);
@@ -515,7 +515,7 @@ public class GuidePanel : MonoBehaviour
         // Starts invisible. SetWarningColor then fades it in and out.
         warningImg.color = new Color(1, 1, 1, 0);
         warningImg.gameObject.SetActive(true);
-        colorCount = 0;
+        fadeCount = 0;
         SetWarningColor();
     }
 
@@ -523,14 +523,14 @@ public class GuidePanel : MonoBehaviour
     /// Counts fades. Targets go 1,0,1,0 at 1 second each: two flashes over 4 seconds. The fifth
     /// call ends the story and hides the image.
     /// </summary>
-    int colorCount = 0;
+    int fadeCount = 0;
     private void SetWarningColor()
     {
-        if (colorCount < 4)
+        if (fadeCount < 4)
         {
-            colorCount++;
-            warningImg.DOFade(colorCount % 2, 1.0f).OnComplete(SetWarningColor);
-            CommonDebugHelper.Debug(string.Format("执行了{0}次", colorCount));
+            fadeCount++;
+            warningImg.DOFade(fadeCount % 2, 1.0f).OnComplete(SetWarningColor);
+            CommonDebugHelper.Debug(string.Format("执行了{0}次", fadeCount));
         }
         else
         {
@@ -611,13 +611,13 @@ public class GuidePanel : MonoBehaviour
         // Rims wider than 200 use the large star particles and the rest use the small ones.
         if (image_Rim_Rect.sizeDelta.x > 200)
         {
-            particle_1.SetActive(false);
-            particle_2.SetActive(true);
+            smallStarFx.SetActive(false);
+            bigStarFx.SetActive(true);
         }
         else
         {
-            particle_1.SetActive(true);
-            particle_2.SetActive(false);
+            smallStarFx.SetActive(true);
+            bigStarFx.SetActive(false);
         }
         if (changeTipPos)
         {
@@ -652,13 +652,13 @@ public class GuidePanel : MonoBehaviour
 
         if (image_Rim_Rect.sizeDelta.x > 200)
         {
-            particle_1.SetActive(false);
-            particle_2.SetActive(true);
+            smallStarFx.SetActive(false);
+            bigStarFx.SetActive(true);
         }
         else
         {
-            particle_1.SetActive(true);
-            particle_2.SetActive(false);
+            smallStarFx.SetActive(true);
+            bigStarFx.SetActive(false);
         }
         // Same placement as the other overload, then shifted by offect.
         image_Tip_Rect.anchoredPosition = new Vector2(image_Rim_Rect.anchoredPosition.x, image_Rim_Rect.anchoredPosition.y + 37 + image_Rim_Rect.sizeDelta.y / 2);
