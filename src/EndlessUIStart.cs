@@ -332,18 +332,17 @@ public class EndlessUIStart : Singleton<EndlessUIStart>
     {
         //释放技能
 
-        int dataId = 99902;
-        int value = 1;
+        int skillLevel = 1;
 
         int line = 1;
        
         EndlessWaveLineManager.instance.PlayWaveLineEffect(line);
-        AgentInsManager.instance.ExecWavelineAttack(line, dataId, value);
+        AgentInsManager.instance.ExecWavelineAttack(line, fireSkillID, skillLevel);
         GameConfig.EndlessPortUseSkillTowerCount += 1;
-        StartCoroutine(Delay1());
+        StartCoroutine(BroadcastBossClickableAfterDelay());
     }
 
-    IEnumerator Delay1()
+    IEnumerator BroadcastBossClickableAfterDelay()
     {
         yield return new WaitForSeconds(1);
         EventCenter.Ins.BroadCast((int)EventCenterEnum.可以点BOSS);

@@ -551,10 +551,10 @@ public class GuideCtrl : MonoBehaviour
     {
         panel.CleanMask();
         // The switch to Step14 waits one second after the skill is released.
-        StartCoroutine(ChangeState());
+        StartCoroutine(ChangeToStep14AfterDelay());
     }
 
-    IEnumerator ChangeState()
+    IEnumerator ChangeToStep14AfterDelay()
     {
         CommonDebugHelper.Debug("释放技能结束,这里等了1秒钟");
         yield return new WaitForSeconds(1);
