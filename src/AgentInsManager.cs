@@ -366,15 +366,15 @@ public class AgentInsManager : Singleton<AgentInsManager>
             ags = agentInsList;
         }
 
-        int tmpCnt = MAX_ATTCNT;
-        if ( ags.Count < tmpCnt )
+        int takeCount = MAX_ATTCNT;
+        if ( ags.Count < takeCount )
         {
-            tmpCnt = ags.Count;
+            takeCount = ags.Count;
         }
         // Indices are drawn independently, so the same agent can appear more than once. Entries
         // whose opponentAgent flag does not match are dropped, so the result can be shorter than
         // 5.
-        for ( int i = 0; i < tmpCnt; i++ )
+        for ( int i = 0; i < takeCount; i++ )
         {
             int idx = mRand.Next( 0, ags.Count );
             if ( ags[idx].opponentAgent == opponent )
@@ -445,13 +445,13 @@ public class AgentInsManager : Singleton<AgentInsManager>
 
         // At most MAX_ATTCNT (5) of the top entries are taken. For example, 7 agents give 5
         // entries and 3 agents give 3. Opponent agents inside that window are skipped, not
-        // replaced, so the lists can hold fewer than tmpCnt.
-        int tmpCnt = MAX_ATTCNT;
-        if(agentInsList.Count < tmpCnt)
+        // replaced, so the lists can hold fewer than takeCount.
+        int takeCount = MAX_ATTCNT;
+        if(agentInsList.Count < takeCount)
         {
-            tmpCnt = agentInsList.Count;
+            takeCount = agentInsList.Count;
         }
-        for(int i = 0; i < tmpCnt; i++)
+        for(int i = 0; i < takeCount; i++)
         {
             if(!agentInsList[i].opponentAgent)
             {
@@ -472,7 +472,7 @@ public class AgentInsManager : Singleton<AgentInsManager>
         //Agent min distance
         agentMinDis = agentInsList[0];
 
-        for(int i = 0; i < tmpCnt; i++)
+        for(int i = 0; i < takeCount; i++)
         {
             if(!agentInsList[i].opponentAgent)
             {
@@ -585,12 +585,12 @@ public class AgentInsManager : Singleton<AgentInsManager>
         });
 
         oppoAgentMaxHp = oppoAgentInsList[0];
-        int tmpCnt = MAX_ATTCNT;
+        int takeCount = MAX_ATTCNT;
         if ( oppoAgentInsList.Count < MAX_ATTCNT )
         {
-            tmpCnt = oppoAgentInsList.Count;
+            takeCount = oppoAgentInsList.Count;
         }
-        for(int i = 0; i < tmpCnt; i++)
+        for(int i = 0; i < takeCount; i++)
         {
             if(oppoAgentInsList[i].opponentAgent)
             {
@@ -609,7 +609,7 @@ public class AgentInsManager : Singleton<AgentInsManager>
         });
         oppoAgentMinDis = oppoAgentInsList[0];
 
-        for(int i = 0; i < tmpCnt; i++)
+        for(int i = 0; i < takeCount; i++)
         {
             if(oppoAgentInsList[i].opponentAgent)
             {
