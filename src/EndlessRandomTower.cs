@@ -138,13 +138,13 @@ public class EndlessRandomTower : Core.Utilities.Singleton<EndlessRandomTower>
     {
         // Walks the cumulative weights until they reach the draw. With weights {10, 20} and total
         // 30, draws 0 to 9 give index 0 and draws 10 to 29 give index 1.
-        int randomIndex = mRandom.Next(0, totalWeight);
+        int draw = mRandom.Next(0, totalWeight);
         int index = -1;
-        int tempWeight = 0;
+        int weightSum = 0;
         for (int i = 0; i < list.Count; i++)
         {
-            tempWeight += list[i];
-            if (tempWeight > randomIndex)
+            weightSum += list[i];
+            if (weightSum > draw)
             {
                 index = i;
                 break;
@@ -157,21 +157,21 @@ public class EndlessRandomTower : Core.Utilities.Singleton<EndlessRandomTower>
     {
         // Positions 0 to 2 are drawn for NULL and positions 3 and 4 for any other type. isRandom
         // draws from all five, so the list must hold five towers.
-        int[] towerArr = new int[] {0,1,2,3,4 };
+        int[] positions = new int[] {0,1,2,3,4 };
         if (!isRandom)
         {
             if(towerType == EFeatureTower.NULL)
             {
-                towerArr = new int[] { 0, 1, 2 };
+                positions = new int[] { 0, 1, 2 };
             }
             else
             {
-                towerArr = new int[] { 3,4 };
+                positions = new int[] { 3,4 };
             }
         }
-        int randomIdx = UnityEngine.Random.Range(0, towerArr.Length);
+        int randomIdx = UnityEngine.Random.Range(0, positions.Length);
 
-        return towerArray[towerArr[randomIdx]];
+        return towerArray[positions[randomIdx]];
         
     }
 	
@@ -194,11 +194,11 @@ public class EndlessRandomTower : Core.Utilities.Singleton<EndlessRandomTower>
     }
     public bool RandomPlaceTower(Tower tower, int level = -1, int cost = -1, int posx = -1, int posy = -1, bool isFirstAppear = false)
     {
-        EndlessGameUI reftUI = EndlessGameUI.instance;
+        EndlessGameUI gameUI = EndlessGameUI.instance;
 
-        if (reftUI.isBuilding)
+        if (gameUI.isBuilding)
         {
-            reftUI.CancelGhostPlacement();
+            gameUI.CancelGhostPlacement();
         }
 
 
@@ -217,7 +217,7 @@ public class EndlessRandomTower : Core.Utilities.Singleton<EndlessRandomTower>
                 level = 0;
         }
 
-        return reftUI.RandomPlaceTower(tower, posx, posy, level, cost, false, isFirstAppear);
+        return gameUI.RandomPlaceTower(tower, posx, posy, level, cost, false, isFirstAppear);
     }
 
 
@@ -230,13 +230,13 @@ public class EndlessRandomTower : Core.Utilities.Singleton<EndlessRandomTower>
             idx = mRandom.Next(0, maxTower);
             // Allows up to 20 redraws. After that it takes the next rotation index without
             // checking its feature, so a feature tower can still be placed.
-            int revTimes = 20;
+            int redrawsLeft = 20;
             while (towerArray[idx].towerFeature != EFeatureTower.NULL)
             {
                 idx = mRandom.Next(0, maxTower);
-                revTimes--;
+                redrawsLeft--;
 
-                if (revTimes <= 0)
+                if (redrawsLeft <= 0)
                 {
                     idx = rTowerIdx;
                     rTowerIdx++;

@@ -22,17 +22,17 @@ public class FsmManager
         }
     }
 
-    public void ChangeState(sbyte stateNuber)
+    public void ChangeState(sbyte stateNumber)
     {
         // The number wraps into range, e.g. 5 with 4 states enters state 1.
-        stateNuber = (sbyte)(stateNuber % allState.Length);
+        stateNumber = (sbyte)(stateNumber % allState.Length);
         // -1 means no state has been entered yet. Re-entering the current state still runs OnLeave
         // then OnEnter.
         if (curIndex != -1)
         {
             allState[curIndex].OnLeave();
         }
-        curIndex = stateNuber;
+        curIndex = stateNumber;
         allState[curIndex].OnEnter();
     }
 

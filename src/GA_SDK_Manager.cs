@@ -10,7 +10,7 @@ public class GA_SDK_Manager : MonoBehaviour
     /// <summary>
     /// PlayerPrefs keys. Renaming one loses the saved value, and that progress reads back as 0.
     /// </summary>
-    string firstStart= "GemBattleFirstStart";
+    string firstStartKey= "GemBattleFirstStart";
     string statisticsStr="GemBattleStatistics";
     string guideStepStr="GemBattleGuideStep";
     string maxLevelStr="GemBattleMaxLevelStr";
@@ -38,7 +38,7 @@ public class GA_SDK_Manager : MonoBehaviour
     {
         _Ins = this;
         // A missing key reads as 0, so a first start means the flag was never written.
-        isFirstStart =  PlayerPrefs.GetInt(firstStart) == 0;
+        isFirstStart =  PlayerPrefs.GetInt(firstStartKey) == 0;
         statisticsStep = PlayerPrefs.GetInt(statisticsStr);
         guideStep = PlayerPrefs.GetInt(guideStepStr);
         maxLevel = PlayerPrefs.GetInt(maxLevelStr);
@@ -54,7 +54,7 @@ public class GA_SDK_Manager : MonoBehaviour
         // This clears every PlayerPrefs key of the app, not only these five; the fields then
         // reload as first start true with counters at 0.
         PlayerPrefs.DeleteAll();
-        isFirstStart = PlayerPrefs.GetInt(firstStart) == 0;
+        isFirstStart = PlayerPrefs.GetInt(firstStartKey) == 0;
         statisticsStep = PlayerPrefs.GetInt(statisticsStr);
         guideStep = PlayerPrefs.GetInt(guideStepStr);
         maxLevel = PlayerPrefs.GetInt(maxLevelStr);
@@ -104,7 +104,7 @@ public class GA_SDK_Manager : MonoBehaviour
             };
             OnEvent("注册人数统计",myDic);
             isFirstStart = false;
-            PlayerPrefs.SetInt(firstStart,1);
+            PlayerPrefs.SetInt(firstStartKey,1);
         }
       
     }
@@ -120,33 +120,33 @@ public class GA_SDK_Manager : MonoBehaviour
         if (step > statisticsStep)
         {
             // A step outside 1 to 6 is still sent and stored, under an empty key.
-            string tempStr ="";
+            string stepName ="";
             switch (step)
             {
                 case 1:
-                    tempStr = "成功加载登陆界面的人数";
+                    stepName = "成功加载登陆界面的人数";
                     break;
                 case 2:
-                    tempStr = "点击登陆按钮的人数";
+                    stepName = "点击登陆按钮的人数";
                     break;
                 case 3:
-                    tempStr = "成功生成注册信息的人数";
+                    stepName = "成功生成注册信息的人数";
                     break;
                 case 4:
-                    tempStr = "成功加载游戏战斗界面的人数";
+                    stepName = "成功加载游戏战斗界面的人数";
                     break;
                 case 5:
-                    tempStr = "成功进入到新手引导step_1的人数";
+                    stepName = "成功进入到新手引导step_1的人数";
                     break;
                 case 6:
-                    tempStr = "成功完成step_1的人数";
+                    stepName = "成功完成step_1的人数";
                     break;
             }
             var dh = new System.Collections.Generic.Dictionary<string, object>
             {
-                {tempStr,1 },
+                {stepName,1 },
             };
-            Debug.LogError("漏斗流统计:"+ tempStr);
+            Debug.LogError("漏斗流统计:"+ stepName);
             OnEvent("漏斗流统计", dh);
             statisticsStep = step;
             PlayerPrefs.SetInt(statisticsStr, step);
@@ -252,12 +252,12 @@ public class GA_SDK_Manager : MonoBehaviour
     {
         // A record needs a higher level, or the same level with a higher wave. With 3-5 stored,
         // 4-1 and 3-6 record, but 3-5 and 2-9 do not.
-        bool flag = false;
+        bool isNewRecord = false;
         if (level >= maxLevel)
         {
             if (level > maxLevel)
             {
-                flag = true;
+                isNewRecord = true;
             }
             else
             {
@@ -266,13 +266,13 @@ public class GA_SDK_Manager : MonoBehaviour
                 {
                     if (wave > maxWave)
                     {
-                        flag = true;
+                        isNewRecord = true;
                     }
                 }
             }
         }
 
-        if (flag)
+        if (isNewRecord)
         {
             Debug.LogError(string.Format("玩家最高打到第{0}关{1}波",level,wave));
             var dh = new System.Collections.Generic.Dictionary<string, object>

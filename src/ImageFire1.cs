@@ -14,7 +14,7 @@ public class ImageFire1 : MonoBehaviour, IPointerEnterHandler,IPointerExitHandle
     private bool canDrag;
     private RectTransform rectTransform;
     private GameObject target;
-    private Image tmpImage;
+    private Image image;
     private Vector2 pos;
     private bool isDraging = false;
     private Vector3 dragPos;
@@ -51,7 +51,7 @@ public class ImageFire1 : MonoBehaviour, IPointerEnterHandler,IPointerExitHandle
         level1 = transform.Find("Image_1").gameObject;
         level2 = transform.Find("Image_2").gameObject;
         level2.SetActive(false);
-        tmpImage = GetComponent<Image>();
+        image = GetComponent<Image>();
         rectTransform = GetComponent<RectTransform>();
         // Start point for the drag hand. A failed drop snaps back here.
         pos = rectTransform.anchoredPosition;
@@ -101,7 +101,7 @@ public class ImageFire1 : MonoBehaviour, IPointerEnterHandler,IPointerExitHandle
         isDraging = true;
         // Raycasts go off while dragging so the slot beneath gets the enter and exit events. They
         // come back on a failed drop.
-        tmpImage.raycastTarget = false;
+        image.raycastTarget = false;
     }
 
     public void OnEndDrag(PointerEventData eventData)
@@ -118,13 +118,13 @@ public class ImageFire1 : MonoBehaviour, IPointerEnterHandler,IPointerExitHandle
             Debug.Log("生成一个2级的火焰塔");
             EventCenter.Ins.BroadCast(TeldeVio.Event.guidePanel_step3CanDrag);
             gameObject.SetActive(false);
-            target.GetComponent<Image>().sprite = tmpImage.sprite;
+            target.GetComponent<Image>().sprite = image.sprite;
 
         }
         else
         {
             rectTransform.anchoredPosition = pos;
-            tmpImage.raycastTarget = true;
+            image.raycastTarget = true;
         }
     }
 }

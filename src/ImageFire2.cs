@@ -14,7 +14,7 @@ public class ImageFire2 : MonoBehaviour, IDragHandler, IEventSystemHandler, IBeg
     private Vector3 dragPos;
 
     private ImageFire1 imageFire1;
-    private Image tmpImage;
+    private Image image;
     private Vector2 pos;
 
     private RectTransform rectTransform;
@@ -26,7 +26,7 @@ public class ImageFire2 : MonoBehaviour, IDragHandler, IEventSystemHandler, IBeg
         isDraging = true;
         // With raycasts off, the slot under the pointer receives enter and exit events while this
         // image covers it.
-        tmpImage.raycastTarget = false;
+        image.raycastTarget = false;
 
         GuideCtrl.Ins.BeginDrag();
     }
@@ -52,7 +52,7 @@ public class ImageFire2 : MonoBehaviour, IDragHandler, IEventSystemHandler, IBeg
         else
         {
             rectTransform.anchoredPosition = pos;
-            tmpImage.raycastTarget = true;
+            image.raycastTarget = true;
         }
 
         GuideCtrl.Ins.EndDrag();
@@ -62,7 +62,7 @@ public class ImageFire2 : MonoBehaviour, IDragHandler, IEventSystemHandler, IBeg
 
     private void Awake()
     {
-        tmpImage = GetComponent<Image>();
+        image = GetComponent<Image>();
 
         rectTransform = GetComponent<RectTransform>();
         // This start position is captured once in Awake and restored after every missed drop.

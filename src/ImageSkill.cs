@@ -13,7 +13,7 @@ public class ImageSkill : MonoBehaviour, IDragHandler, IEventSystemHandler, IBeg
     private Vector3 dragPos;
 
     private GameObject skillRim;
-    private Image tmpImage;
+    private Image image;
     private Vector2 pos;
 
     private RectTransform rectTransform;
@@ -25,7 +25,7 @@ public class ImageSkill : MonoBehaviour, IDragHandler, IEventSystemHandler, IBeg
         isDraging = true;
         // Hits pass through to the rim underneath while dragging, so its OnPointerEnter can set
         // the target.
-        tmpImage.raycastTarget = false;
+        image.raycastTarget = false;
 
         GuideCtrl.Ins.BeginDrag11_1();
     }
@@ -51,7 +51,7 @@ public class ImageSkill : MonoBehaviour, IDragHandler, IEventSystemHandler, IBeg
         else
         {
             rectTransform.anchoredPosition = pos;
-            tmpImage.raycastTarget = true;
+            image.raycastTarget = true;
         }
 
         GuideCtrl.Ins.EndDrag11_1();
@@ -61,7 +61,7 @@ public class ImageSkill : MonoBehaviour, IDragHandler, IEventSystemHandler, IBeg
 
     private void Awake()
     {
-        tmpImage = GetComponent<Image>();
+        image = GetComponent<Image>();
 
         rectTransform = GetComponent<RectTransform>();
         pos = rectTransform.anchoredPosition;

@@ -7,7 +7,7 @@ public class ImageWater : MonoBehaviour, IDragHandler, IEventSystemHandler, IBeg
 {
     private RectTransform rectTransform;
     private GameObject target;
-    private Image tmpImage;
+    private Image image;
     private Vector2 pos;
     private bool isDraging;
 
@@ -19,7 +19,7 @@ public class ImageWater : MonoBehaviour, IDragHandler, IEventSystemHandler, IBeg
     {
         rectTransform = GetComponent<RectTransform>();
         pos = rectTransform.anchoredPosition;
-        tmpImage = GetComponent<Image>();
+        image = GetComponent<Image>();
     }
 
     public void SetTarget(GameObject target)
@@ -40,7 +40,7 @@ public class ImageWater : MonoBehaviour, IDragHandler, IEventSystemHandler, IBeg
         isDraging = true;
         // Turns off hits on this image so the tower slot beneath gets the pointer enter and exit
         // events.
-        tmpImage.raycastTarget = false;
+        image.raycastTarget = false;
     }
 
     public void OnEndDrag(PointerEventData eventData)
@@ -49,16 +49,16 @@ public class ImageWater : MonoBehaviour, IDragHandler, IEventSystemHandler, IBeg
         if (target != null)
         {
             Debug.Log("生成一个1级的水元素塔");
-            // tmpImage is still readable after deactivation. The slot shows the dragged sprite
+            // image is still readable after deactivation. The slot shows the dragged sprite
             // before WaterTowerLv1 is broadcast.
             this.gameObject.SetActive(false);
-            target.GetComponent<Image>().sprite = tmpImage.sprite;
+            target.GetComponent<Image>().sprite = image.sprite;
             EventCenter.Ins.BroadCast(EventType.WaterTowerLv1);
             return;
         }
         // A missed drop snaps back to the Awake position and accepts hits again. No guide call is
         // made on this path.
         rectTransform.anchoredPosition = pos;
-        tmpImage.raycastTarget = true;
+        image.raycastTarget = true;
     }
 }

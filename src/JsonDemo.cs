@@ -114,11 +114,11 @@ public class Solder
         testV2.x = float.Parse(data["testV2"]["x"].ToString());
         testV2.y = float.Parse(data["testV2"]["y"].ToString());
         // An empty myBullet array yields an empty array, not null.
-        List<float> templist = new List<float>();
+        List<float> bullets = new List<float>();
         foreach (JsonData jd in data["myBullet"])
         {
-            templist.Add(float.Parse(jd.ToString()));
+            bullets.Add(float.Parse(jd.ToString()));
         }
-        myBullet = templist.ToArray();
+        myBullet = bullets.ToArray();
     }
 }

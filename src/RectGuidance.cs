@@ -13,22 +13,22 @@ public class RectGuidance : MonoBehaviour
     public float height;
 
     /// <summary>
-    /// A hole of x by y centred on pos, a point given in the mask's space.
+    /// A hole of holeWidth by holeHeight centred on pos, a point given in the mask's space.
     /// </summary>
-    public void InitForCamera(Image target, Vector2 pos, float x, float y)
+    public void InitForCamera(Image target, Vector2 pos, float holeWidth, float holeHeight)
     {
         this.target = target;
         center = pos;
-        width = x;
-        height = y;
+        width = holeWidth;
+        height = holeHeight;
     }
 
     /// <summary>
-    /// A hole of x by y over the target, moved by offset.
+    /// A hole of holeWidth by holeHeight over the target, moved by offset.
     /// </summary>
-    public void InitForCamera(Image target, float x, float y, Vector2 offset)
+    public void InitForCamera(Image target, float holeWidth, float holeHeight, Vector2 offset)
     {
         Vector3 local = transform.InverseTransformPoint(target.transform.position);
-        InitForCamera(target, new Vector2(local.x, local.y) + offset, x, y);
+        InitForCamera(target, new Vector2(local.x, local.y) + offset, holeWidth, holeHeight);
     }
 }

@@ -88,12 +88,12 @@ public class TestTcpSocket : Core.Utilities.Singleton<TestTcpSocket>
         TcpClient client = (TcpClient)asr.AsyncState;
         // The callback may belong to a client that has since been replaced by a later
         // ConnectServer call; such a client is closed.
-        bool bClient = client == this.client;
+        bool isCurrentClient = client == this.client;
         try
         {
             client.EndConnect(asr);
 
-            if (!bClient)
+            if (!isCurrentClient)
             {
                 client.Close();
             }
@@ -115,7 +115,7 @@ public class TestTcpSocket : Core.Utilities.Singleton<TestTcpSocket>
         {
             Debug.Log("连接之后，出问题了:" + ex.ToString());
             client.Close();
-            if (bClient)
+            if (isCurrentClient)
             {
                 this.client = null;
             }
@@ -125,7 +125,7 @@ public class TestTcpSocket : Core.Utilities.Singleton<TestTcpSocket>
     private void OnRead(IAsyncResult asr)
     {
         int byteRead = 0;
-        bool bClient = false;
+        bool isCurrentClient = false;
         Debug.Log("Read Message is Called.");
 
         SocketState ss = (SocketState)asr.AsyncState;
@@ -136,7 +136,7 @@ public class TestTcpSocket : Core.Utilities.Singleton<TestTcpSocket>
         }
         try
         {
-            bClient = cl == client;
+            isCurrentClient = cl == client;
             NetworkStream ns = ss.socketStream;
             byteRead = ns.EndRead(asr);
             // A zero-byte read means the remote side closed. The connection is closed, and if it is
@@ -145,7 +145,7 @@ public class TestTcpSocket : Core.Utilities.Singleton<TestTcpSocket>
             {
                 ns.Close();
                 cl.Close();
-                if (bClient)
+                if (isCurrentClient)
                 {
                     client = null;
                     socketStream = null;
@@ -163,7 +163,7 @@ public class TestTcpSocket : Core.Utilities.Singleton<TestTcpSocket>
             Debug.Log("出现了异常：" + ex.ToString());
             ss.socketStream.Close();
             cl.Close();
-            if (bClient)
+            if (isCurrentClient)
             {
                 client = null;
                 socketStream = null;
@@ -247,7 +247,7 @@ public class TestTcpSocket : Core.Utilities.Singleton<TestTcpSocket>
         if (!client.Connected)
             return false;
 
-        bool flag = true;
+        bool connected = true;
         Socket s = this.client.Client;
         bool blockingState = s.Blocking;
         try
@@ -255,21 +255,21 @@ public class TestTcpSocket : Core.Utilities.Singleton<TestTcpSocket>
             byte[] tmp = new byte[1];
             s.Blocking = false;
             s.Send(tmp, 0, 0);
-            flag = true;
+            connected = true;
         }
         catch (SocketException e)
         {
             // Native code 10035 still counts as connected; any other socket error counts as
             // disconnected.
             if (e.NativeErrorCode.Equals(10035))
-            	flag = true;
+            	connected = true;
             else
-                flag = false;
+                connected = false;
         }
         finally
         {
             s.Blocking = blockingState;
         }
-        return flag;
+        return connected;
     }
 }
