@@ -64,7 +64,7 @@ public class EnergyUICtl : MonoBehaviour
     public void SetEnergyProcessFloat(float fpro)
     {
         // Example: 7.6 scales the mask to 0.76 but stores progress 7.
-        energyScaleMask.rectTransform.DOScaleY((float)fpro / 10, 0);
+        energyScaleMask.rectTransform.DOScaleY(fpro / 10, 0);
         currentProgress = (int)Mathf.Floor(fpro);
     }
 

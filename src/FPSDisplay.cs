@@ -25,7 +25,7 @@ public class FPSDisplay : MonoBehaviour
         {
             // This is recomputed every time more than 0.5 s has passed. Example: 31 frames in 0.51
             // s gives 60.
-            fps = (int)((float)frameCount / rateDuration);
+            fps = (int)(frameCount / rateDuration);
             frameCount = 0;
             rateDuration = 0;
         }
@@ -68,6 +68,6 @@ public class FPSDisplay : MonoBehaviour
     float ByteToM(long byteCount)
     {
         // 1024 * 1024（1048576）バイトで割る
-        return (float)(byteCount / 1048576.0f);
+        return byteCount / 1048576.0f;
     }
 }

@@ -69,10 +69,7 @@ public class JsonController
         {
             Directory.CreateDirectory(JsonDirPath);
         }
-        // The cast wraps the JSON text in a string JsonData whose ToString returns that text, so
-        // the file holds the serialized object.
-        JsonData jd = (JsonData)JsonMapper.ToJson(o);
-        File.WriteAllText(path, jd.ToString());
+        File.WriteAllText(path, JsonMapper.ToJson(o));
     }
 
     public JsonData ReadFromFile(string path)

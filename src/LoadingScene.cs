@@ -14,7 +14,7 @@ using TMPro;
 public class LoadingScene : MonoBehaviour
 {
     public TextMeshProUGUI loadingTxt;
-    private AsyncOperation async;
+    private AsyncOperation loadOperation;
 
     protected float curTime;
     protected float totalTime;
@@ -31,9 +31,9 @@ public class LoadingScene : MonoBehaviour
 
     private IEnumerator LoadScene()
     {
-        async = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(GameConfig.NextSceneName);
+        loadOperation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(GameConfig.NextSceneName);
         //异步加载场景完成后默认会自动跳转到新场景中
-        async.allowSceneActivation = true;
+        loadOperation.allowSceneActivation = true;
 
 
         yield return null;
@@ -41,8 +41,7 @@ public class LoadingScene : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        float tm = Time.deltaTime;
-        curTime -= tm;
+        curTime -= Time.deltaTime;
         if (curTime <= 0.0f)
         {
             totalTime += 0.8f;
