@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The tables: read at start through JsonDataInit, JsonDataReader and the first commit's
+    /// The tables: read at start through JsonDataInit, JsonDataReader and
     /// JsonController, and the level rules EndlessPortData builds from them.
     /// </summary>
     public class DataTests

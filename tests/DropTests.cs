@@ -12,7 +12,7 @@ using static Game.Tests.HostRun;
 namespace Game.Tests
 {
     /// <summary>
-    /// Drops, the obtained-props panel and the settlement panels (J40, J17, J18), then their rules.
+    /// Drops, the obtained-props panel and the settlement panels, then their rules.
     /// </summary>
     public class DropTests
     {

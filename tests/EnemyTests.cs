@@ -19,7 +19,7 @@ using static Game.Tests.HostRun;
 namespace Game.Tests
 {
     /// <summary>
-    /// Enemies, hearts and the boss (issue 7). The jobs run through the host with typed commands;
+    /// Enemies, hearts and the boss. What the player sees runs through the host with typed commands;
     /// the rules they rest on run in this process on a small board: the host's prefabs, five lanes
     /// (start z 110, end z 40) and the managers that agents and boss skills call.
     /// </summary>
@@ -47,7 +47,7 @@ namespace Game.Tests
 
         private bool board;
 
-        // ---- the jobs, from the host's start ----
+        // ---- from the host's start ----
 
         [Fact]
         public void MonstersWalkTheirLaneToTheBase()

@@ -19,7 +19,7 @@ using static Game.Tests.HostRun;
 namespace Game.Tests
 {
     /// <summary>
-    /// Towers (issue 6). What the player reaches runs through the host with typed commands; the
+    /// Towers. What the player reaches runs through the host with typed commands; the
     /// feature towers, which nothing in the game hands out, and the calls without a caller run the
     /// battle scene in this process and are called as the game would call them.
     /// </summary>

@@ -8,8 +8,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The newbie guide (J53-J64), played once from a fresh working directory by the command
-    /// script below, then started again in the same directory. Each test reads its job's part of
+    /// The newbie guide, played once from a fresh working directory by the command
+    /// script below, then started again in the same directory. Each test reads its own part of
     /// that run: the steps are split at GuideCtrl's own logs "第N步开始" (step N-1 starts).
     /// </summary>
     public class TutorialTests : IClassFixture<TutorialTests.GuideRun>

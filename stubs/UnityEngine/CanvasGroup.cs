@@ -2,7 +2,7 @@
 namespace UnityEngine
 {
     /// <summary>
-    /// Holds the group's alpha and whether the Selectables under it take input (Button.Press reads it).
+    /// Holds the group's alpha and whether the Selectables under it take input (Button.OnPointerClick reads it).
     /// </summary>
     public sealed class CanvasGroup : Behaviour
     {

@@ -63,7 +63,7 @@ namespace UnityEngine
             set { this = Euler(value); }
         }
 
-        /// <summary>The rotation whose forward (+z) is the given direction and whose up is as near worldUp as can be.</summary>
+        /// <summary>The rotation whose forward (+z) is the given direction and whose up is as near upwards as can be.</summary>
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
             Vector3 f = forward.normalized, r = Vector3.Cross(upwards, f).normalized;
