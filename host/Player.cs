@@ -321,16 +321,16 @@ namespace Host
             string word = words[at++];
             if ((word == "cell" || word == "lane") && at < words.Count)
             {
-                string[] n = words[at++].Split(',');
+                string[] numbers = words[at++].Split(',');
                 Vector3 world;
                 TowerPlacementGridEndless grid = GameObject.FindGameObjectWithTag("PlaceTower").GetComponent<TowerPlacementGridEndless>();
                 if (word == "cell")
                 {
-                    world = grid.GridToWorld(new IntVector2(int.Parse(n[0]), int.Parse(n[1])), new IntVector2(1, 1));
+                    world = grid.GridToWorld(new IntVector2(int.Parse(numbers[0]), int.Parse(numbers[1])), new IntVector2(1, 1));
                 }
                 else
                 {
-                    world = BattleScene.LaneMiddle(int.Parse(n[0]));
+                    world = BattleScene.LaneMiddle(int.Parse(numbers[0]));
                 }
                 Vector3 screen = GameObject.Find("SceneCamera3D").GetComponent<Camera>().WorldToScreenPoint(world);
                 return new Vector2(screen.x, screen.y);

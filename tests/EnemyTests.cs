@@ -45,7 +45,7 @@ namespace Game.Tests
             string.Concat(Enumerable.Range(0, 5).Select(x => $"drag cell {x},0 cell {x},2\ndrag cell {x},1 cell {x},3\n")) +
             "wait 20\nscreen\n" + Repeat("click Card0\nclick SelectBtn\nwait 10\nscreen\n", 25)).Split("> screen"));
 
-        private bool board;
+        private bool boardBuilt;
 
         // ---- from the host's start ----
 
@@ -336,7 +336,7 @@ namespace Game.Tests
         /// </summary>
         private void Board()
         {
-            board = true;
+            boardBuilt = true;
             ResetEvents();
             Scenes.Register();
             StandIn.RegisterScene("EnemyBoard", () =>
@@ -412,7 +412,7 @@ namespace Game.Tests
         /// </summary>
         public void Dispose()
         {
-            if (!board)
+            if (!boardBuilt)
             {
                 return;
             }

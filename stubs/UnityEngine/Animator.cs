@@ -45,15 +45,15 @@ namespace UnityEngine
 
         private Controller controller;
 
-        private Runtime rt
+        private Runtime runtime
         {
             get { return runtimes.GetValue(this, a => new Runtime()); }
         }
 
         public float speed
         {
-            get { return rt.speed; }
-            set { rt.speed = value; }
+            get { return runtime.speed; }
+            set { runtime.speed = value; }
         }
 
         /// <summary>
@@ -85,8 +85,8 @@ namespace UnityEngine
         public void SetInteger(string name, int value)
         {
             object old;
-            bool changed = !rt.parameters.TryGetValue(name, out old) || !(old is int o) || o != value;
-            rt.parameters[name] = value;
+            bool changed = !runtime.parameters.TryGetValue(name, out old) || !(old is int o) || o != value;
+            runtime.parameters[name] = value;
             if (!changed)
             {
                 return;
@@ -96,7 +96,7 @@ namespace UnityEngine
             {
                 state = name + "=" + value;
             }
-            if (state != rt.state)
+            if (state != runtime.state)
             {
                 Enter(state, 0f);
             }
@@ -107,7 +107,7 @@ namespace UnityEngine
         /// </summary>
         public void SetBool(string name, bool value)
         {
-            rt.parameters[name] = value;
+            runtime.parameters[name] = value;
             Debug.Log("Animator " + gameObject.name + ": " + name + " = " + value);
         }
 
@@ -118,7 +118,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            Runtime r = rt;
+            Runtime r = runtime;
             return new AnimatorStateInfo(r.state == null ? 0f : r.time / Length(r.state));
         }
 
@@ -127,7 +127,7 @@ namespace UnityEngine
         /// </summary>
         public void Update(float deltaTime)
         {
-            Runtime r = rt;
+            Runtime r = runtime;
             if (r.state == null)
             {
                 return;
@@ -165,7 +165,7 @@ namespace UnityEngine
 
         private void Enter(string stateName, float time)
         {
-            Runtime r = rt;
+            Runtime r = runtime;
             r.state = stateName;
             r.time = time;
             r.entry++;
@@ -217,7 +217,7 @@ namespace UnityEngine
             }
             if (!received)
             {
-                Debug.LogError("'" + name + "' AnimationEvent '" + function + "' on state '" + rt.state + "' has no receiver!");
+                Debug.LogError("'" + name + "' AnimationEvent '" + function + "' on state '" + runtime.state + "' has no receiver!");
             }
         }
 

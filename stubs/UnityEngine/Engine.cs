@@ -291,15 +291,15 @@ namespace UnityEngine
                     co.done = co.stack.Count == 0;
                     continue;
                 }
-                object y = top.Current;
-                if (y is IEnumerator nested)
+                object yielded = top.Current;
+                if (yielded is IEnumerator nested)
                 {
                     co.stack.Push(nested);
                     continue;
                 }
-                co.waitFor = y;
+                co.waitFor = yielded;
                 co.resumeFrame = Time.frameCount + 1;
-                co.resumeTime = y is WaitForSeconds w ? time + w.seconds : 0;
+                co.resumeTime = yielded is WaitForSeconds w ? time + w.seconds : 0;
                 return;
             }
         }
