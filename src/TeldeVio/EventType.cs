@@ -14,7 +14,7 @@ namespace TeldeVio
         public const int EndlessFloatWord = 3;
         /// <summary>The skill title has flashed (= EventDefine.CompleteBossSkillTitleGlint).</summary>
         public const int EndlessGlintTitelCompleted = 4;
-        /// <summary>Tutorial: all monsters are killed (= GuideEventId.KillDone, the literal 6).</summary>
+        /// <summary>Tutorial: all monsters are killed (= GuideEventId.KillDone).</summary>
         public const int FireKillAll = 6;
         /// <summary>&lt;int hearts&gt; hearts lost (= EventDefine.DecreaseHome).</summary>
         public const int EndlessEnemyReachedEndOfPath = 9;
@@ -54,7 +54,7 @@ namespace TeldeVio
         public const int AGENT_DIE = 38;
         /// <summary>Old tutorial: the skill is over.</summary>
         public const int StopUseDezhu = 40;
-        /// <summary>The buff list changed (= EventDefine.UpdateEndlessLife, the literal 41).</summary>
+        /// <summary>The buff list changed (= EventDefine.UpdateEndlessLife).</summary>
         public const int EndlessRefreshBuffPreview = 41;
     }
 }

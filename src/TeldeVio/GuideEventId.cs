@@ -5,11 +5,11 @@ namespace TeldeVio
     /// </summary>
     public enum GuideEventId
     {
-        /// <summary>All monsters killed (= the literal 6).</summary>
+        /// <summary>All monsters killed.</summary>
         KillDone = 6,
-        /// <summary>Drag the towers (= the literal 12).</summary>
+        /// <summary>Drag the towers.</summary>
         DragStep = 12,
-        /// <summary>Flash the warning (= the literal 13).</summary>
+        /// <summary>Flash the warning.</summary>
         ShowWarningTips = 13,
         AddCard = 16,
         CreateFireLv2 = 18,
