@@ -166,31 +166,31 @@ namespace Game.Tests
                 Assert.True(score.DoubleHit.activeSelf);
                 Assert.Equal("10", score.DoubleHitText.text);
                 hit(39);
-                Assert.Equal(0, EndlessScoreData.CurrentSocre);
+                Assert.Equal(0, EndlessScoreData.CurrentScore);
                 hit(1);
-                Assert.Equal(200, EndlessScoreData.CurrentSocre);
+                Assert.Equal(200, EndlessScoreData.CurrentScore);
                 hit(49);
-                Assert.Equal(200, EndlessScoreData.CurrentSocre);
+                Assert.Equal(200, EndlessScoreData.CurrentScore);
                 hit(1);
-                Assert.Equal(700, EndlessScoreData.CurrentSocre);
+                Assert.Equal(700, EndlessScoreData.CurrentScore);
                 StandIn.Step(0.5f);
                 hit(100);
-                Assert.Equal(2200, EndlessScoreData.CurrentSocre);
+                Assert.Equal(2200, EndlessScoreData.CurrentScore);
                 hit(100);
                 Assert.Equal("300", score.DoubleHitText.text);
-                Assert.Equal(2200, EndlessScoreData.CurrentSocre);
+                Assert.Equal(2200, EndlessScoreData.CurrentScore);
                 StandIn.Step(0.5f);
                 StandIn.Step(0.5f);
                 StandIn.Step(0.5f);
                 hit(50);
                 Assert.Equal("50", score.DoubleHitText.text);
-                Assert.Equal(2400, EndlessScoreData.CurrentSocre);
+                Assert.Equal(2400, EndlessScoreData.CurrentScore);
 
                 foreach (int kills in new[] { 4, 5, 9, 12 })
                 {
                     EventCenter.Ins.BroadCast((int)EventEnum.OneTimeKill, kills);
                 }
-                Assert.Equal(3200, EndlessScoreData.CurrentSocre);
+                Assert.Equal(3200, EndlessScoreData.CurrentScore);
                 Assert.Equal(new[] { "UI/DoubleHit/hit_5", "UI/DoubleHit/hit_8", "UI/DoubleHit/hit_10" },
                     panel.GetComponentsInChildren<Image>().Where(i => i.name == "Badge(Clone)").Select(i => i.sprite.name));
                 StandIn.Step(1f);
@@ -203,7 +203,7 @@ namespace Game.Tests
             {
                 UnityEngine.Object.Destroy(panel);
                 StandIn.Step(0.1f);
-                EndlessScoreData.CurrentSocre = 0;
+                EndlessScoreData.CurrentScore = 0;
                 ResetEvents();
             }
         }

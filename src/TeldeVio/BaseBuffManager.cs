@@ -143,9 +143,9 @@ namespace TeldeVio
                 // 过滤掉有效波数生命周期的buff
                 if (BuffList[j].LifeCycleType == EndlessBuffLifeCycleType.LimitedWave)
                 {
-                    BuffList[j].TackEffectWaves += waves;
+                    BuffList[j].ElapsedEffectWaves += waves;
                     // 如果持续时间到了，则移除掉
-                    if (BuffList[j].TackEffectWaves >= BuffList[j].TotalEffectWaves)
+                    if (BuffList[j].ElapsedEffectWaves >= BuffList[j].TotalEffectWaves)
                     {
                         RemoveBuff(BuffList[j]);
                         count = BuffList.Count;

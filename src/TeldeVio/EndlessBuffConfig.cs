@@ -7,7 +7,7 @@ namespace TeldeVio
     {
         public endless_buff Config;
         public int SelectCount;
-        public int TackEffectWaves;
+        public int ElapsedEffectWaves;
 
         public EndlessBuffConfig(endless_buff config)
         {

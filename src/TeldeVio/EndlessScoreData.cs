@@ -5,7 +5,7 @@ namespace TeldeVio
     /// </summary>
     public static class EndlessScoreData
     {
-        public static int CurrentSocre;
+        public static int CurrentScore;
 
         /// <summary>
         /// The score as the HUD shows it, seven digits padded with zeros.
@@ -14,7 +14,7 @@ namespace TeldeVio
         {
             get
             {
-                return CurrentSocre.ToString().PadLeft(7, '0');
+                return CurrentScore.ToString().PadLeft(7, '0');
             }
         }
     }

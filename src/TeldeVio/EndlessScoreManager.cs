@@ -192,7 +192,7 @@ namespace TeldeVio
         public void Init()
         {
             // Resets the stored total and the label at once, with no roll-down tween.
-            EndlessScoreData.CurrentSocre = 0;
+            EndlessScoreData.CurrentScore = 0;
             score = 0;
             ScoreText.text = EndlessScoreData.FormatScore;
             HideDoubleHit();
@@ -202,8 +202,8 @@ namespace TeldeVio
             // The total updates immediately. The label then tweens from its current value to the
             // new total over RollTime (0.4 s). An overlapping call starts a tween toward the
             // latest total.
-            EndlessScoreData.CurrentSocre += score;
-            DOTween.To(() => { return CurrentScore; }, (v) => { CurrentScore = v; }, EndlessScoreData.CurrentSocre, RollTime).SetEase(Ease.Linear);
+            EndlessScoreData.CurrentScore += score;
+            DOTween.To(() => { return CurrentScore; }, (v) => { CurrentScore = v; }, EndlessScoreData.CurrentScore, RollTime).SetEase(Ease.Linear);
         }
 
 

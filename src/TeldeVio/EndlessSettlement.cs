@@ -65,7 +65,7 @@ namespace TeldeVio
             // Needs "UICamera/BottomCanvas" and its "Panel" child in the scene. GameObject.Find
             // returns null otherwise.
             var finalPanel = GameObject.Instantiate<GameObject>(go, GameObject.Find("UICamera/BottomCanvas").transform).GetComponent<FinalPanel>();
-            finalPanel.SetData($"成绩 {EndlessLevelManager.Ins.CurrentLevel}关 {EndlessLevelManager.Ins.WaveManager.CurrentWaveIndex}波", EndlessScoreData.CurrentSocre);
+            finalPanel.SetData($"成绩 {EndlessLevelManager.Ins.CurrentLevel}关 {EndlessLevelManager.Ins.WaveManager.CurrentWaveIndex}波", EndlessScoreData.CurrentScore);
             finalPanel.SetPlayEffectAC(PlayEffect);
 
             var canvasGroup = GameObject.Find("UICamera/BottomCanvas/Panel").GetComponent<CanvasGroup>();

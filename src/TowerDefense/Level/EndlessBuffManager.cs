@@ -59,10 +59,10 @@ public class EndlessBuffManager : Core.Utilities.Singleton<EndlessBuffManager>
 		{
 			if (BuffList[i].LifeCycleType == EndlessBuffLifeCycleType.LimitedWave)
 			{
-				BuffList[i].TackEffectWaves += waves;
+				BuffList[i].ElapsedEffectWaves += waves;
 				// A buff with TotalEffectWaves 3 expires after three waves of one, or on one call
 				// with waves 3.
-				if (BuffList[i].TackEffectWaves >= BuffList[i].TotalEffectWaves)
+				if (BuffList[i].ElapsedEffectWaves >= BuffList[i].TotalEffectWaves)
 				{
 					// After removal the next buff shifts into slot i, so the count is refreshed
 					// and i is stepped back to check that slot again.

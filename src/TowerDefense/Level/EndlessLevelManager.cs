@@ -56,7 +56,7 @@ namespace TowerDefense.Level
         public int CurrentLevel { get; set; } = 1;
 
         public int CompletedLevels { get; protected set; }
-        public int SelectBuffNeddLevels { get; set; }
+        public int SelectBuffNeedLevels { get; set; }
      
         public EndlessLevelManager()
         {
@@ -71,7 +71,7 @@ namespace TowerDefense.Level
         public event Action LevelCompleted;
 
   
-        public LevelState EndlessLeveltate { get; protected set; }
+        public LevelState EndlessLevelState { get; protected set; }
 
         public event Action<LevelState, LevelState> LevelStateChanged;
         public event Action<int> numberOfEnemiesChanged;
@@ -178,7 +178,7 @@ namespace TowerDefense.Level
 
         #region -----checkState-----
 
-        public bool isGameOver { get { return EndlessLeveltate == LevelState.Win || EndlessLeveltate == LevelState.Lose; } }
+        public bool isGameOver { get { return EndlessLevelState == LevelState.Win || EndlessLevelState == LevelState.Lose; } }
         #endregion
 
         public virtual void IncrementNumberOfEnemies()
@@ -215,7 +215,7 @@ namespace TowerDefense.Level
                 NumberOfEnemies = 0;
             }
 
-            if (NumberOfEnemies == 0 && EndlessLeveltate == LevelState.AllEnemiesSpawned)
+            if (NumberOfEnemies == 0 && EndlessLevelState == LevelState.AllEnemiesSpawned)
             {
                 ChangeLevelState(LevelState.Win);
             }
@@ -248,7 +248,7 @@ namespace TowerDefense.Level
             #endregion
             this.WaveManager = base.GetComponent<EndlessWaveManager>();
             this.WaveManager.AllWaveCompleted += this.AllWaveCompleted;
-            EndlessLeveltate = LevelState.Intro;
+            EndlessLevelState = LevelState.Intro;
             NumberOfEnemies = 0;
 
             Currency = new Currency(StartingCurrency);
@@ -281,7 +281,7 @@ namespace TowerDefense.Level
             }
             // Currency is gained in every state except Building and Intro, unless
             // alwaysGainCurrency is set.
-            if (this.alwaysGainCurrency || (!this.alwaysGainCurrency && this.EndlessLeveltate != LevelState.Building && this.EndlessLeveltate != LevelState.Intro))
+            if (this.alwaysGainCurrency || (!this.alwaysGainCurrency && this.EndlessLevelState != LevelState.Building && this.EndlessLevelState != LevelState.Intro))
             {
                 this.CurrencyGainer.Tick(Time.deltaTime);
             }
@@ -302,7 +302,7 @@ namespace TowerDefense.Level
             // UpdateLevel must stay last. It increments CurrentLevel and starts the next-level
             // delay, so it may run only when every earlier condition holds. Past MaxLevel it
             // returns false, and the state moves on toward Win.
-            if (this.EndlessLeveltate == LevelState.SpawningEnemies &&
+            if (this.EndlessLevelState == LevelState.SpawningEnemies &&
                 this.IsAllWaveCompleted &&
                 this.NumberOfEnemies == 0 &&
                 !GameConfig.IsNewbie &&
@@ -455,12 +455,12 @@ namespace TowerDefense.Level
         /// </summary>
         protected virtual void ChangeLevelState(LevelState newState)
         {
-            if (EndlessLeveltate == newState)
+            if (EndlessLevelState == newState)
             {
                 return;
             }
-            LevelState oldState = EndlessLeveltate;
-            EndlessLeveltate = newState;
+            LevelState oldState = EndlessLevelState;
+            EndlessLevelState = newState;
             if (LevelStateChanged != null)
             {
                 LevelStateChanged(oldState, newState);

@@ -641,7 +641,7 @@ namespace TowerDefense.UI.HUD
         {
             if (m_CurrentArea != null && m_CurrentArea is TowerPlacementGridEndless)
             {
-                checkTowerPlaceTower = isFreeAttackGridOnDrag(pointerInfo);
+                checkTowerPlaceTower = findDropTargetTower(pointerInfo);
                 if (checkTowerPlaceTower != null)
                 {
                     if(m_CurrentTower.controller.towerFeature == EFeatureTower.NULL)
@@ -655,7 +655,7 @@ namespace TowerDefense.UI.HUD
                         }
 
                         // A target is lit only while the dragged tower is outside attack mode,
-                        // where isFreeAttackGridOnDrag returned it as a same-name, same-level
+                        // where findDropTargetTower returned it as a same-name, same-level
                         // merge target.
                         if (!towerToMove.bInAttackMode)
                         {
@@ -737,7 +737,7 @@ namespace TowerDefense.UI.HUD
             }
         }
 
-        protected Tower isFreeAttackGridOnDrag(PointerInfo pinfo)
+        protected Tower findDropTargetTower(PointerInfo pinfo)
         {
             UIPointer wrappedPointer = WrapPointer(pinfo);
 
