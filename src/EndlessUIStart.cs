@@ -167,6 +167,15 @@ public class EndlessUIStart : Singleton<EndlessUIStart>
         fireSkillCost = JsonDataCenter.GetSkillLevelInfo(fireSkillID, GameConfig.SkillLevel).cost;
         bombSkillCost = JsonDataCenter.GetSkillLevelInfo(bombSkillID, GameConfig.SkillLevel).cost;
         energyMax = JsonDataCenter.GetById<battle>(22).value;
+        ShowSkillCosts();
+    }
+
+    /// <summary>
+    /// Writes both skill costs on their buttons, then EnergyUp(0) re-evaluates the ready effect
+    /// against them.
+    /// </summary>
+    void ShowSkillCosts()
+    {
         transform.Find("Panel/Energy/FireSkillBtn/Image/EnergyText").GetComponent<TMPro.TextMeshProUGUI>().text = fireSkillCost.ToString();
         transform.Find("Panel/Energy/BombSkillBtn/Image/EnergyText").GetComponent<TMPro.TextMeshProUGUI>().text = bombSkillCost.ToString();
         EnergyUp(0);
@@ -554,8 +563,7 @@ public class EndlessUIStart : Singleton<EndlessUIStart>
 
     private void SkillLevelUpBuff()
     {
-        // The skill level is capped at 5. Costs are reloaded for the new level, shown on the
-        // buttons, and EnergyUp(0) re-evaluates the ready effect against the new cost.
+        // The skill level is capped at 5. Costs are reloaded for the new level and shown.
         if (GameConfig.SkillLevel < 5)
         {
             GameConfig.SkillLevel += 1;
@@ -564,9 +572,7 @@ public class EndlessUIStart : Singleton<EndlessUIStart>
             Debug.Log(string.Format("技能最高5级,当前技能等级：{0}  fireSkillCost:{1}  ", GameConfig.SkillLevel,fireSkillCost));
             fireSkillLevelText.text = "Lv." + GameConfig.SkillLevel;
             bombSkillLevelText.text = "Lv." + GameConfig.SkillLevel;
-            transform.Find("Panel/Energy/FireSkillBtn/Image/EnergyText").GetComponent<TMPro.TextMeshProUGUI>().text = fireSkillCost.ToString();
-            transform.Find("Panel/Energy/BombSkillBtn/Image/EnergyText").GetComponent<TMPro.TextMeshProUGUI>().text = bombSkillCost.ToString();
-            EnergyUp(0);
+            ShowSkillCosts();
         }
     }
 

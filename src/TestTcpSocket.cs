@@ -139,17 +139,10 @@ public class TestTcpSocket : Core.Utilities.Singleton<TestTcpSocket>
             isCurrentClient = cl == client;
             NetworkStream ns = ss.socketStream;
             byteRead = ns.EndRead(asr);
-            // A zero-byte read means the remote side closed. The connection is closed, and if it is
-            // the current one the fields are cleared, so the next connectTcp connects again.
+            // A zero-byte read means the remote side closed.
             if (byteRead < 1)
             {
-                ns.Close();
-                cl.Close();
-                if (isCurrentClient)
-                {
-                    client = null;
-                    socketStream = null;
-                }
+                CloseConnection(cl, ns, isCurrentClient);
                 return;
             }
             OnReceive(byteBuffer, byteRead);
@@ -161,13 +154,22 @@ public class TestTcpSocket : Core.Utilities.Singleton<TestTcpSocket>
         catch (Exception ex)
         {
             Debug.Log("出现了异常：" + ex.ToString());
-            ss.socketStream.Close();
-            cl.Close();
-            if (isCurrentClient)
-            {
-                client = null;
-                socketStream = null;
-            }
+            CloseConnection(cl, ss.socketStream, isCurrentClient);
+        }
+    }
+
+    /// <summary>
+    /// Closes a connection; when it is the current one the fields are cleared, so the next
+    /// connectTcp connects again.
+    /// </summary>
+    private void CloseConnection(TcpClient cl, NetworkStream ns, bool isCurrentClient)
+    {
+        ns.Close();
+        cl.Close();
+        if (isCurrentClient)
+        {
+            client = null;
+            socketStream = null;
         }
     }
 

@@ -186,8 +186,9 @@ namespace TowerDefense.Level
                 ps.Play();
                 // Each portal lasts three times its particle duration (2 s gives 6 s); the timer
                 // below waits for the longest.
-                maxTime = Mathf.Max(maxTime, ps.main.duration * 3f);
-                Destroy(faZhen, ps.main.duration * 3f);
+                float portalTime = ps.main.duration * 3f;
+                maxTime = Mathf.Max(maxTime, portalTime);
+                Destroy(faZhen, portalTime);
             }
 
             // 法阵播放完成后开始出怪
